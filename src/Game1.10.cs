@@ -1,6 +1,3 @@
-using MonoGameGum;
-using Gum.Forms.DefaultVisuals;
-using Gum.Forms.Controls;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Graphics;

@@ -2,6 +2,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Media;
 using System;
 using System.IO;
 using System.Linq;
@@ -81,7 +82,7 @@ namespace Lightrealm
         public static float FadeSpeed = 0.005f; // Adjust the speed as needed
 
 
-        public static string NextSong = null;
+        private static Song NextSong;
         public static bool IsFadingOut = false;
         public static bool IsFadingIn = false;
 
@@ -366,7 +367,7 @@ namespace Lightrealm
         public static Location CombatLocation = null;
         public static District CombatDistrict = null;
 
-        public static Random TemporaryRand = null;
+        public static SerializableRandom TemporaryRand;
 
         /// <summary>
         /// The same action can appear in several categories, for example "approach target" appears
@@ -642,7 +643,7 @@ namespace Lightrealm
         /// Ordered from largest to smallest. CurrentResolutionIndex is an index into this list, so
         /// reordering it changes which resolution a saved index refers to.
         /// </summary>
-        public static List<(int, int, string)> CommonResolutions = new()
+        public static List<(int width, int height, string displayName)> CommonResolutions = new()
         {
             (3840, 2160, "3840x2160 (May Cause Blur)"),
             (3440, 1440, "3440x1440 (May Cause Blur)"),
@@ -799,7 +800,7 @@ namespace Lightrealm
         };
 
         public static List<Vector2> crds = new();
-        public static List<(Rectangle, Entity)> EntityHitboxes = new();
+        public static List<(Rectangle hitbox, Entity entity)> EntityHitboxes = new();
 
         public static Dictionary<int, Entity> TemporaryEntityLedger = new();
         /// <summary>
@@ -1042,8 +1043,8 @@ namespace Lightrealm
             "archancient"
         };
 
-        public static StringAttack StoredAttack = null;
-        public static StringEvent StoredEvent = null;
+        public static Attack StoredAttack;
+        public static Unit StoredEvent;
 
         public static Dictionary<string, Color> ColorConverter = new();
 
@@ -1833,7 +1834,7 @@ namespace Lightrealm
         };
 
 
-        public static SpriteBatch _spriteBatch;
+        private SpriteBatch? _spriteBatch;
         public static SpriteFont DebugFont;
         public static SpriteFont mohave;
         public static SpriteFont harlow;
@@ -1930,7 +1931,388 @@ namespace Lightrealm
             set { _selectedIndex = value; }
         }
 
+        
 
 
+        private Texture2D WaterOverlayT;
+
+        // Stat boxes
+        private Texture2D CharacterSheet;
+        private Texture2D CharacterSheetPhysical;
+        private Texture2D CharacterSheetOther;
+        private Texture2D CharacterSheetBrands;
+        private Texture2D CharacterSheetWeapons;
+        private Texture2D FurnitureSheet;
+
+        private Texture2D DistrictTileMap;
+        public static Texture2D ItemGridTexture;
+
+        private Texture2D ImbuementNode;
+
+        private const int TotalFadeCycles = 120; // Total number of fade cycles
+
+        // Initial delay duration in cycles before switching to the next song
+        private const int SwitchDelay = 60;
+        public static DateTime LastSave;
+        public bool SoundLockedToX;
+        public bool MusicLockedToX;
+
+        public int MoveTicks;
+
+        public bool ZoomOnMap;
+
+        public static GameWindow windowRef;
+
+        // Sounds
+
+        private float soundTimer;
+
+        // Animation
+        public int PlayFrame;
+
+        // Music / SFX loading
+        public static SoundEffect Apply;
+        public static SoundEffect Augment;
+        public static SoundEffect ConjureSpark;
+        public static SoundEffect EvokeSpark;
+        public static SoundEffect FlameStrike;
+        public static SoundEffect Invisibility;
+        public static SoundEffect SpectralBolt;
+        public static SoundEffect StarSmite;
+        public static SoundEffect StarStrike;
+        public static SoundEffect Brewing;
+        public static SoundEffect Clean;
+        public static SoundEffect Craft;
+        public static SoundEffect Holster;
+        public static SoundEffect Swing;
+        public static SoundEffect Swing2;
+        public static SoundEffect Swing3;
+        public static SoundEffect Throw;
+        public static SoundEffect Wield;
+        public static SoundEffect DoorSound1;
+        public static SoundEffect DoorSound2;
+        public static SoundEffect FS0;
+        public static SoundEffect FS1;
+        public static SoundEffect FS2;
+        public static SoundEffect FS3;
+        public static SoundEffect Cloth;
+        public static SoundEffect Leather;
+        public static SoundEffect LightMetalOrGlass;
+        public static SoundEffect Metal;
+        public static SoundEffect Money;
+        public static SoundEffect OpenInv;
+        public static SoundEffect TurnPage;
+        public static SoundEffect BookFlip1;
+        public static SoundEffect BookFlip2;
+        public static SoundEffect MenuSelect;
+        public static SoundEffect Block;
+        public static SoundEffect Disarm;
+        public static SoundEffect Duck;
+        public static SoundEffect Jump;
+        public static SoundEffect Parry;
+        public static SoundEffect Redirect;
+        public static SoundEffect Roll;
+        public static SoundEffect Animate;
+        public static SoundEffect ChaosFlare;
+        public static SoundEffect Echo;
+        public static SoundEffect Emergence;
+        public static SoundEffect EmergentGrowth;
+        public static SoundEffect EternalBind;
+        public static SoundEffect EtherealRupture;
+        public static SoundEffect Expel;
+        public static SoundEffect Expunge;
+        public static SoundEffect Extract;
+        public static SoundEffect FlashFlame;
+        public static SoundEffect ForceThrow;
+        public static SoundEffect Hold;
+        public static SoundEffect IceShock;
+        public static SoundEffect Immortalize;
+        public static SoundEffect Intercept;
+        public static SoundEffect Resurrect;
+        public static SoundEffect Revive;
+        public static SoundEffect Rise;
+        public static SoundEffect Shatter;
+        public static SoundEffect Tremor;
+        public static SoundEffect Truthfulness;
+        public static SoundEffect WaterBolt;
+        public static SoundEffect Talk1;
+        public static SoundEffect Talk2;
+        public static SoundEffect Talk3;
+        public static SoundEffect Talk4;
+        public static SoundEffect Talk5;
+        public static SoundEffect Talk6;
+        public static SoundEffect Talk7;
+
+        int ShobeCycle;
+
+        public Architect CraftingArchitect;
+
+
+        // Structure AND travel GUI buttons:
+        public static Button InspirationAButton;
+        public static Button InspirationBButton;
+        public static Button InspirationCButton;
+
+        public static Button MusicSlider;
+
+        public static Button SoundSlider;
+
+
+        // Level-based
+        public static Button StrButton;
+        public static Button AglButton;
+        public static Button DexButton;
+        public static Button EndButton;
+
+        public static Button CreButton;
+        public static Button ChaButton;
+
+        public static Button FocButton;
+
+        public static Rectangle RectangleN;
+        public static Rectangle RectangleNE;
+        public static Rectangle RectangleE;
+        public static Rectangle RectangleSE;
+        public static Rectangle RectangleS;
+        public static Rectangle RectangleSW;
+        public static Rectangle RectangleW;
+        public static Rectangle RectangleNW;
+        public static Rectangle RectangleCenter;
+        public bool TriedDeathSeed;
+        public int HistoricalScrollValue;
+        public static MouseState previousMouseState = Mouse.GetState();
+        public static MouseState currentMouseState = Mouse.GetState();
+
+        // Tracks the max region index for "significant" regions where the cycle ends for Ascendant mode
+        public int MaxRegionIndex = 0;
+        public bool ShowSignificant = false;
+
+        // For Ascendant mode..
+        public int AscendantCursor;
+
+        public int AscendantPage;
+
+        public Lightrealm.Party CurrentlySelectedAscendantParty;
+        public Architect CurrentlySelectedAscendantArchitect;
+        public District CurrentlySelectedAscendantDistrict = null;
+        public Entity SelectedAscendantTarget;
+
+        // For Storage StorageList, Item Manager and Organize mode:
+
+        static List<(string Name, int OGAmount, int CurrentAmount, Color Color, Object Item)>
+            StructuredStorageList;
+
+        static List<(string Name, int OGAmount, int CurrentAmount, Color Color, Object Item)>
+            StructuredArchitectItemList;
+
+        private static Architect SelectedArchitectForItems;
+        static int StorageCursor = 0;
+        static int ArchitectCursor = 0;
+        static int ArchitectItemCursor = 0;
+        static int ArchitectItemPage = 0;
+        static int StoragePage = 0;
+
+        public bool SpeechToText;
+
+        public bool GoToLoadingGameAfterLibrariesAreInstalled = false;
+
+
+
+        private GraphicsDeviceManager _graphics;
+
+        private Texture2D StructureSheet;
+        private Lightrealm.Diagnostics.FrameCounter FrameCounter;
+        private Lightrealm.Input.GameInput GameInput;
+        public bool SeenTips;
+        private int objectCycles;
+        private int objectOpacity;
+        public int PlayerSpendableLevelsLastTick;
+
+        public int StoredStr;
+        public int StoredDex;
+        public int StoredEnd;
+        public int StoredCha;
+        public int StoredFoc;
+        public int StoredAgl;
+        public int StoredCre;
+        public string ContentPath;
+
+        public static World GameWorld;
+
+        private int TotalCivTries;
+
+
+        public int FlashTick = 0;
+        public int ColorTick = 0;
+
+
+
+        public bool HasTriedToMoveManually = false;
+        public KeyboardState previousState;
+
+        public int CombatLensScroll = 0;
+        public int MaxCombatLensScroll = 0;
+
+        private Texture2D Tiles96;
+        private Texture2D Tiles64;
+
+        public static string LastRanCommand;
+        public int FindTicks;
+
+
+
+
+
+
+
+        // Repo GUI
+        private Texture2D whiteRect; // used to draw a pixel on mouse selection of art
+
+        // UI
+        private Texture2D GUI;
+        private Texture2D InStructureGUI;
+        private Texture2D QuickStartGUI;
+        private Texture2D InventoryGUI;
+        private Texture2D ThisListT;
+        private Texture2D FavoritesT;
+        private Texture2D CombatLensT;
+        private Texture2D CombatLensTabT;
+        private Texture2D RepeatTabT;
+        private Texture2D TutorialT;
+        private Texture2D PaintThingT;
+        private Texture2D CuteGuyT;
+        private Texture2D InfoT;
+        private Texture2D CompGUIT;
+        private Texture2D DeadPersonT;
+        public static Texture2D ButtonT;
+        private Texture2D SkillPullUpT;
+        private Texture2D SpellPullUpT;
+        private Texture2D BodyPartPullUpT;
+        private Texture2D CMDPullUpT;
+
+        // Character customization
+        public static Architect? TheChosenOne;
+        public static Group? TheChosenGroup;
+        public static Architect? StoredPortrait;
+        public static int CurrentlySelectingSex = 0;
+        public static SpriteFont BlackChancerySmall;
+        public static SpriteFont BlackChanceryLarge;
+        public static SpriteFont DePixelSmall;
+        public static SpriteFont DePixelLarge;
+
+        // Music
+        public static Song LightrealmMainTheme;
+        public static Song Introspection;
+        public static Song SeaGlass;
+        public static Song SlateBlueGlass;
+        public static Song OrangeGlass;
+        public static Song WhiteGlass;
+
+        public Texture2D RapierR;
+        public Texture2D RapierL;
+        public Texture2D GreataxeR;
+        public Texture2D GreataxeL;
+        public Texture2D ScourgeR;
+        public Texture2D ScourgeL;
+        public Texture2D LongswordR;
+        public Texture2D LongswordL;
+        public Texture2D DaggerR;
+        public Texture2D DaggerL;
+        public Texture2D WhipR;
+        public Texture2D WhipL;
+        public Texture2D PikeR;
+        public Texture2D PikeL;
+        public Texture2D MaceR;
+        public Texture2D MaceL;
+        public Texture2D FlailR;
+        public Texture2D FlailL;
+        public Texture2D BattleaxeR;
+        public Texture2D BattleaxeL;
+        public Texture2D ChainR;
+        public Texture2D ChainL;
+        public Texture2D StaffR;
+        public Texture2D StaffL;
+        public Texture2D PickaxeR;
+        public Texture2D PickaxeL;
+        public Texture2D SpearR;
+        public Texture2D SpearL;
+        public Texture2D ScytheR;
+        public Texture2D ScytheL;
+        public Texture2D ShovelR;
+        public Texture2D ShovelL;
+        public Texture2D HammerR;
+        public Texture2D HammerL;
+        public Texture2D KnifeR;
+        public Texture2D KnifeL;
+        public Texture2D ShieldR;
+        public Texture2D ShieldL;
+        public Texture2D ShortswordR;
+        public Texture2D ShortswordL;
+
+        // New GUI stuff
+        public Texture2D GameStateSwitcherT;
+        public Texture2D BaseRepositionGUIT;
+        public Texture2D BodyFrameT;
+        public Texture2D HeadRepT;
+        public Texture2D LeftArmRepT;
+        public Texture2D RightArmRepT;
+        public Texture2D LeftFootRepT;
+        public Texture2D LeftHandRepT;
+        public Texture2D RightHandRepT;
+        public Texture2D RightFootLeftT;
+        public Texture2D RightLegT;
+        public Texture2D LeftLegT;
+        public Texture2D TorsoT;
+        public Texture2D RightShoulderT;
+        public Texture2D LeftShoulderT;
+
+        // Textures to draw.
+
+        //NEW TEXTURES FOR 2.0 GUI OVERHAUL
+        public Texture2D MirrorT;
+        public Texture2D Astrionalis;
+        public Texture2D Celestrioris;
+
+        public Texture2D BetterCursorT;
+        public Texture2D Gradient;
+        public Texture2D Title;
+        public Texture2D GuideT;
+        public Texture2D ReactionGUIT;
+        public Texture2D ReactionGUIHelpT;
+        public Texture2D MessageGUIT;
+
+        public Texture2D BleedT;
+        public Texture2D FrameT;
+
+        public Texture2D AbilityLensT;
+        public Texture2D AbilityGUIT;
+        public Texture2D MoveMapFrameT;
+        public Texture2D MoveMapInStructureT;
+        public Texture2D SpeakingT;
+
+        public Texture2D QuitGuiT;
+
+        public Texture2D TitleScreenT;
+        public Texture2D ExclamationT;
+
+        public Texture2D HealthGuiT;
+
+        public Texture2D Chain1T;
+        public Texture2D Chain2T;
+        public Texture2D Chain3T;
+
+        public Texture2D BaseT;
+
+
+        // "Room" and "Outside" tilesheets used for the new environment drawing.
+        private Texture2D OutsideT;
+        private Texture2D RoomT;
+        
+
+        
+
+        int WaitingTicks;
+        int LoadGameCursor;
+        public bool RestartGame;
     }
 }

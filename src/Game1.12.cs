@@ -1,7 +1,4 @@
 using Humanizer;
-using Lightrealm.Assets;
-using Lightrealm.Assets.Map;
-using Lightrealm.Items;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;

@@ -137,7 +137,7 @@ namespace Lightrealm
                 // throws.
                 Rectangle tabRect = tabRects[category];
 
-                DrawCenteredTextAtPosition(spriteBatch, CapitalizeFirstLetter(category), tabRect.X + tabRect.Width / 2, tabRect.Y + 32, font, color);
+                DrawCenteredTextAtPosition(spriteBatch, Capitalize(category), tabRect.X + tabRect.Width / 2, tabRect.Y + 32, font, color);
 
                 // SwitchDelay is used here as the vertical gap between the tab's top edge and its
                 // first action.
@@ -164,14 +164,14 @@ namespace Lightrealm
                 }
             }
         }
-        internal static string CapitalizeFirstLetter(string input)
+        internal static string Capitalize(string input)
         {
             if (string.IsNullOrEmpty(input))
                 return input;
 
             return char.ToUpper(input[0]) + input.Substring(1);
         }
-        internal static void DrawBodyPartExposure(SpriteBatch spriteBatch, Texture2D texture, string bodyPartType, Vector2 position)
+        internal static void DrawRepresentation(SpriteBatch spriteBatch, Texture2D texture, string bodyPartType, Vector2 position)
         {
             Object bodyPart = MostRecentPartyTurnArchitect.FindBodyPart(bodyPartType);
             int exposure = bodyPart.Exposure;

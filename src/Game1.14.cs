@@ -5,10 +5,7 @@ using Microsoft.Xna.Framework.Media;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static Lightrealm.Enums;
-using Lightrealm.Data;
 using Newtonsoft.Json;
-using SimplexNoise;
 using Humanizer;
 
 

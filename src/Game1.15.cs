@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Newtonsoft.Json;
-using SimplexNoise;
 
 namespace Lightrealm
 {
@@ -420,7 +419,7 @@ namespace Lightrealm
     return;
     }
     
-    var handText = GetQualifiedNameForAppendage(appendage, heldObject, isMain, true);
+    var handText = AppendageItemText(appendage, heldObject, isMain, true);
     bdo._spriteBatch.DrawString(Shibafont, handText, position, Color.White);
     // The hitbox points at the held item if there is one, else at the hand itself.
     Entity toAdd = heldObject != null ? heldObject : appendage;
@@ -432,8 +431,8 @@ namespace Lightrealm
     // An empty hand shows "[Dropped]" only when the appendage's flag says it let go. Otherwise it
     // is just an empty hand.
     bool wasActuallyDropped = wasDropped && appendage != null && appendage.OopsIDroppedIt;
-    var handName = GetName(appendage, isMain, heldObject, false);
-    var handState = wasActuallyDropped ? handName + "[Dropped]" : GetQualifiedNameForAppendage(appendage, heldObject, isMain, false);
+    var handName = GetHandDescription(appendage, isMain, heldObject, false);
+    var handState = wasActuallyDropped ? handName + "[Dropped]" : AppendageItemText(appendage, heldObject, isMain, false);
     var handColor = wasActuallyDropped ? new Color(255, 255, 0) : Color.White;
     bdo._spriteBatch.DrawString(Shibafont, handState, position, handColor);
     Entity toAdd = heldObject != null ? heldObject : appendage;
@@ -560,7 +559,7 @@ namespace Lightrealm
     bool isHovering = false;
     // Hover is only tested while the raw mouse position is inside the window, so a cursor outside
     // it collapses the panel.
-    if (mouseState.X >= 0 && mouseState.Y >= 0 && mouseState.X < bdo.Window.ClientBounds.Width && mouseState.Y < bdo.Window.ClientBounds.Height)
+    if (MouseState.X >= 0 && MouseState.Y >= 0 && MouseState.X < bdo.Window.ClientBounds.Width && MouseState.Y < bdo.Window.ClientBounds.Height)
     {
     isHovering = leftTabRect.Contains(scaledMousePosition) ||
     rightTabRect.Contains(scaledMousePosition);

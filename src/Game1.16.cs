@@ -34,7 +34,7 @@ namespace Lightrealm
 					Rectangle itemRect = new Rectangle(pinnedTabRect.X + 64, yOffset, itemWidth, itemHeight);
 					// Underscores become spaces for display only; the stored rectangle maps to the
 					// raw item string.
-					string itemText = pt(item.Replace('_', ' '));
+					string itemText = FormatActionText(item.Replace('_', ' '));
 					float itemX = itemRect.X + (itemRect.Width / 2);
 					float itemY = itemRect.Y + (itemRect.Height / 2);
 

@@ -7,7 +7,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
-using Breath_of_Lightrealm;
 using Humanizer;
 
 namespace Lightrealm
@@ -563,7 +562,7 @@ namespace Lightrealm
 			}
 		}
 
-		public static void SwitchState(string State, bool Override)
+		public static void SwitchState(string State, bool Override = false)
 		{
 			// A pending switch, marked by a non-empty StateToSwitchTo, is kept unless Override is
 			// set.
@@ -650,7 +649,7 @@ namespace Lightrealm
 			while (n > 1)
 			{
 				n--;
-				RNG random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
+				SerializableRandom random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
 				int k = random.Next(n + 1);
 				T value = list[k];
 				list[k] = list[n];
@@ -665,7 +664,7 @@ namespace Lightrealm
 			while (n > 1)
 			{
 				n--;
-				RNG random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
+				SerializableRandom random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
 				int k = random.Next(n + 1);
 				T value = shuffledList[k];
 				shuffledList[k] = shuffledList[n];
@@ -680,7 +679,7 @@ namespace Lightrealm
 			while (n > 1)
 			{
 				n--;
-				RNG random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
+				SerializableRandom random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
 				int k = random.Next(n + 1);
 				T value = list[k];
 				list[k] = list[n];
@@ -696,7 +695,7 @@ namespace Lightrealm
 			while (n > 1)
 			{
 				n--;
-				RNG random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
+				SerializableRandom random = GameWorld.rnd == null ? TemporaryRand : GameWorld.rnd;
 				int k = random.Next(n + 1);
 				T value = shuffledList[k];
 				shuffledList[k] = shuffledList[n];

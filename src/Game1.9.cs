@@ -89,7 +89,7 @@ public partial class Game1 : Microsoft.Xna.Framework.Game
         }
     }
 
-    public static void HandleThrownObjects(EntityList<Object> objects, EntityList<Architect> architects, Block b, Room r)
+    public static void HandleThrownObjects(EntityList<Object> objects, EntityList<Architect> architects, Block b, Room r = null)
     {
         //handle objects
         EntityList<Object> objectsToDelete = new EntityList<Object>();

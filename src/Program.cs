@@ -5,11 +5,6 @@ using System;
 using System.Linq;
 using Microsoft.Xna.Framework.Input;
 using Humanizer;
-using static Lightrealm.Guis;
-using static Lightrealm.Enums;
-using static Lightrealm.Furnishings;
-using MonoGame.Extended.BitmapFonts;
-using SimplexNoise;
 
 namespace Lightrealm;
 
@@ -661,7 +656,7 @@ public partial class Game1 : Game
                 .IndexOf(arch);
 
                 int drawIndex = arch.OnTopOfStructure.DrawIndex;
-                bool dirIsBottom = DrawPositions.TryGetValue(drawIndex, out var drawInfo) && drawInfo.mirrored;
+                bool dirIsBottom = DrawPositions.TryGetValue(drawIndex, out var drawInfo) && drawInfo.Item3;
                 // Mirrored draw entries stack to the right and others to the left, so the stack
                 // grows away from the mirrored side of the sprite.
                 int xMod = myIndex * 70 * (dirIsBottom ? 1 : -1);
@@ -886,5 +881,15 @@ public partial class Game1 : Game
         }
 
         return dyes.ToList();
+    }
+}
+
+public static class Program
+{
+    [STAThread]
+    static void Main()
+    {
+        using var game = new Game1();
+        game.Run();
     }
 }

@@ -1,0 +1,98 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Lightrealm
+{
+    public partial class Game1 : Game
+    {
+        /// <summary>
+        /// Adds a line to the observation log that DrawAnnouncements shows.
+        /// </summary>
+        public static void MakeObservation(string data, Color color, List<Entity> entities)
+        {
+            Announcements.Add(new TextStorage(data, color, entities));
+        }
+
+        /// <summary>
+        /// Fills RelevantEntities with what can fill a command's slot of the given kind: an
+        /// "architect" near the acting architect, an "object" at hand, an "item" it carries, a
+        /// "container" near it, a "structure" or "door" of its block; any other kind takes every
+        /// subject the world knows. A slot after the first is never the entity picked before it.
+        /// </summary>
+        public static void SetUpRelevantEntities(string subjectType, Entity lastPicked)
+        {
+            Architect executor = MostRecentPartyTurnArchitect;
+            IEnumerable<Entity> nearObjects = (executor.Room != null ? executor.Room.Objects : executor.Block.Objects).Cast<Entity>();
+            IEnumerable<Entity> carried = executor.Inventory.Concat(executor.Clothing).Concat(new[] { executor.MainHeldObject, executor.OffHeldObject }.Where(o => o != null));
+            RelevantEntities = (subjectType switch
+            {
+                "architect" => (executor.Room != null ? executor.Room.Architects : executor.Block.Architects).Cast<Entity>(),
+                "object" => nearObjects.Concat(carried),
+                "item" => carried,
+                "container" => nearObjects.Concat(carried).Where(e => ((Object)e).ContainedObjects.Count > 0 || ((Object)e).IsContainer),
+                "structure" => executor.Block.Structures.Cast<Entity>(),
+                "door" => nearObjects.Where(e => e is Door),
+                _ => CollectAllSubjects(executor, subjectType),
+            }).Where(e => e != lastPicked).ToList();
+        }
+
+        /// <summary>
+        /// Whether the tile (x, z) lies within radius hexes of the centre; off the segment view the
+        /// centre is the party's map cursor, as CheckSpatialRelation measures it.
+        /// </summary>
+        private static bool WithinHexRadius(int centerX, int centerZ, int x, int z, int radius, ref gt a)
+        {
+            return CheckSpatialRelation(centerX, centerZ, x, z, radius, a.isSegment);
+        }
+
+        /// <summary>
+        /// Whether DrawTiles draws the 7x7 segment around a centre or the whole map.
+        /// </summary>
+        private struct gt
+        {
+            public bool isSegment;
+        }
+
+        /// <summary>
+        /// The horizontal span and the two shades of a separator line in the observation log.
+        /// </summary>
+        private struct gw
+        {
+            public int minX;
+            public int maxX;
+            public Color darkGray;
+            public Color lightGray;
+        }
+
+        private sealed partial class gs
+        {
+            /// <summary>
+            /// The game whose sprite batch, textures and fonts these helpers draw with.
+            /// </summary>
+            internal Game1 bdo;
+            internal Matrix? scaleMatrix;
+            internal Point scaledMousePosition;
+            internal float DrawX;
+            internal int DrawY;
+
+            internal gs(Game1 game)
+            {
+                bdo = game;
+            }
+
+            /// <summary>
+            /// A straight line one pixel thick from start to end.
+            /// </summary>
+            internal void DrawTradeRouteLine(SpriteBatch spriteBatch, Vector2 start, Vector2 end, Color color)
+            {
+                Vector2 edge = end - start;
+                float angle = (float)Math.Atan2(edge.Y, edge.X);
+                spriteBatch.Draw(bdo.whiteRect, new Rectangle((int)start.X, (int)start.Y, (int)edge.Length(), 1), null, color, angle, Vector2.Zero, SpriteEffects.None, 0);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Lightrealm
+{
+    /// <summary>
+    /// Named by a field of Game1 that nothing reads.
+    /// </summary>
+    public class GameState
+    {
+    }
+}
