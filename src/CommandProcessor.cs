@@ -20,6 +20,29 @@ namespace Lightrealm
         public static Dictionary<string, Command> Commands = new();
 
         /// <summary>
+        /// Fills Commands and Game1.RecognizedCommands; called once when the game starts.
+        /// </summary>
+        public static void RegisterAll()
+        {
+            RegisterMovement();
+            RegisterObjects();
+            RegisterCombat();
+            RegisterConversation();
+            RegisterAbilities();
+            RegisterEngagement();
+            RegisterExpression();
+        }
+
+        // Each group of categoryActions registers its commands here.
+        static partial void RegisterMovement();
+        static partial void RegisterObjects();
+        static partial void RegisterCombat();
+        static partial void RegisterConversation();
+        static partial void RegisterAbilities();
+        static partial void RegisterEngagement();
+        static partial void RegisterExpression();
+
+        /// <summary>
         /// Registers a command with the phrases that name it, the kind of subject each of its slots
         /// takes (see Game1.SetUpRelevantEntities) and the question asked for each slot.
         /// </summary>

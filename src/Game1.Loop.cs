@@ -21,6 +21,13 @@ namespace Lightrealm
         public static Dictionary<string, Action> StateDraws = new();
 
         /// <summary>
+        /// Work done every frame whatever the state, and what is drawn over every state's screen
+        /// (before the buttons).
+        /// </summary>
+        public static List<Action> EveryFrameUpdates = new();
+        public static List<Action> OverlayDraws = new();
+
+        /// <summary>
         /// The 2560x1440 layout the screens are drawn for, scaled to the back buffer, and the mouse
         /// position in that layout.
         /// </summary>
@@ -72,10 +79,41 @@ namespace Lightrealm
             UpdateStatButtons();
             Gs = new gs(this);
 
+            CommandProcessor.RegisterAll();
             RegisterMenus();
+            RegisterNewGame();
+            RegisterCharacter();
+            RegisterTravel();
+            RegisterPlay();
+            RegisterItems();
+            RegisterCombat();
+            RegisterConversation();
+            RegisterCharacterMenu();
+            RegisterCraftingAndTrade();
+            RegisterQuests();
+            RegisterSaving();
+            RegisterAscendant();
+            RegisterTutorial();
+            RegisterVoice();
 
             base.Initialize();
         }
+
+        // Each part of the game registers its buttons, states and per-frame work here.
+        partial void RegisterNewGame();
+        partial void RegisterCharacter();
+        partial void RegisterTravel();
+        partial void RegisterPlay();
+        partial void RegisterItems();
+        partial void RegisterCombat();
+        partial void RegisterConversation();
+        partial void RegisterCharacterMenu();
+        partial void RegisterCraftingAndTrade();
+        partial void RegisterQuests();
+        partial void RegisterSaving();
+        partial void RegisterAscendant();
+        partial void RegisterTutorial();
+        partial void RegisterVoice();
 
         /// <summary>
         /// Reads the settings that SaveSettings writes, when they exist.
@@ -213,6 +251,10 @@ namespace Lightrealm
             {
                 stateUpdate();
             }
+            foreach (Action update in EveryFrameUpdates)
+            {
+                update();
+            }
 
             foreach (var sound in SFX)
             {
@@ -320,6 +362,10 @@ namespace Lightrealm
             if (StateDraws.TryGetValue(GameState, out Action stateDraw))
             {
                 stateDraw();
+            }
+            foreach (Action overlay in OverlayDraws)
+            {
+                overlay();
             }
 
             foreach (Button button in Buttons.Where(b => b.IsActive(GameState)))
