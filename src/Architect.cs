@@ -42,6 +42,8 @@ namespace Lightrealm
         public (Location, District, Block, Structure, Room) RematerializeLocation;
         /// <summary>"north", "east", "south", "west", "outside" or the GUID of the structure being entered.</summary>
         public string CurrentlyMovingPlace = "";
+        /// <summary>How it goes on foot: "walk", "sneak" or "sprint"; "prone" while it lies down.</summary>
+        public string Stance = "walk";
         public Room SearchRoom;
         public double YLevelInFeet;
 

@@ -86,9 +86,10 @@ namespace Lightrealm
                         b.Architects.Remove(a);
                     }
                     // The pending lists are cleared once applied so the same changes are not
-                    // replayed next turn. ArchitectsToRemove is not cleared at this point.
+                    // replayed next turn.
                     b.ObjectsToRemove.Clear();
                     b.ObjectsToAdd.Clear();
+                    b.ArchitectsToRemove.Clear();
                     // MoveFlag is set false at the start and never changed in this method, so this
                     // resync of architect positions does not run as written.
                     if (MoveFlag == true)
@@ -592,7 +593,7 @@ namespace Lightrealm
             // second value returned by Obsolete passed to Dissolve.
             if ((ulong)Math.Round(GameWorld.Cycle) % 50 == 0)
             {
-                foreach (Objective o in GameWorld.GamePlayerAssociation.ActiveParty.ActiveObjectives)
+                foreach (Objective o in GameWorld.GamePlayerAssociation.ActiveParty.ActiveObjectives.ToList())
                 {
                     var completed = o.ParentQuest.Obsolete();
                     if (completed.Item1 == true)

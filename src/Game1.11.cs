@@ -385,7 +385,7 @@ namespace Lightrealm
             { "expression", new List<string> { "brew", "carve", "craft", "fix hair", "perform composition", "read object", "sculpt", "stretch", "tell story about", "write about topic", "write composition" } },
             { "objects", new List<string> { "bury something", "carve", "carry", "clean", "bind", "consume", "craft", "demand item", "drop item","drop haul", "examine", "game menu", "give item", "holster item", "ignite", "invoke crystal", "pick up item", "place item in", "polish", "read object", "remove worn item", "repair", "take item from", "throw item at", "toggle console", "wear item", "wield item"} },
             { "environmental", new List<string> { "ascend", "assemble trap", "bury something", "carry", "carve", "claim structure", "clean", "dig", "disarm traps", "dismember corpse", "free", "give item", "hide", "knock", "pick up item", "reinforce", "take item from", "toggle console", "wait" } },
-            { "abilities", new List<string> { "augment creature", "become shadow", "blip", "flight_boost", "cast spell", "conjure spark", "curse", "decrease aerodynamics", "decrease integrity", "decrease temperature", "decrease weight", "degravitate", "evoke blindness", "evoke healing", "evoke nexus", "evoke strike", "exit invisibility", "fire spectral bolt", "flamestrike", "heat object", "increase aerodynamics", "increase integrity", "increase temperature", "increase weight", "inflame", "liquify", "mindreave", "peer", "raise dead", "shapeshift", "split", "starstrike", "starsmite", "tame creature", "toggle flight", "unflame", "use skill" } },
+            { "abilities", new List<string> { "augment creature", "become shadow", "blip", "flight boost", "cast spell", "conjure spark", "curse", "decrease aerodynamics", "decrease integrity", "decrease temperature", "decrease weight", "degravitate", "evoke blindness", "evoke healing", "evoke nexus", "evoke strike", "exit invisibility", "fire spectral bolt", "flamestrike", "heat object", "increase aerodynamics", "increase integrity", "increase temperature", "increase weight", "inflame", "liquify", "mindreave", "peer", "raise dead", "shapeshift", "split", "starstrike", "starsmite", "tame creature", "toggle flight", "unflame", "use skill" } },
         };
 
         public static Dictionary<Rectangle, string> RectToString = new Dictionary<Rectangle, string>();
@@ -505,8 +505,8 @@ namespace Lightrealm
 
         /// <summary>
         /// These static initializers run in textual order within the partial class. DoorSound1 and
-        /// DoorSound2 are still null at this point unless they were set earlier, so the list may
-        /// hold null entries.
+        /// DoorSound2 are still null at this point, so LoadContent builds the list again once they
+        /// are loaded.
         /// </summary>
         public static List<SoundEffect> DoorSounds = new()
         {
@@ -1247,8 +1247,7 @@ namespace Lightrealm
 
 
         /// <summary>
-        /// Energy scales by size. Note that this dictionary uses "average" where AllSizes uses
-        /// "humanoid", so "humanoid" has no entry here and a direct index on it throws.
+        /// Energy scales by size, with an entry for each of AllSizes.
         /// </summary>
         public static Dictionary<string, double> EnergySizeMultipliers = new()
         {
@@ -1257,7 +1256,7 @@ namespace Lightrealm
             { "smaller", 0.5 },
             { "small", 0.75 },
             { "medium", 0.9 },
-            { "average", 1.0 },
+            { "humanoid", 1.0 },
             { "large", 1.5 },
             { "huge", 2.5 },
             { "colossal", 3.0 },

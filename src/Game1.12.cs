@@ -258,9 +258,7 @@ namespace Lightrealm
 
             if (input == "ask_directions")
             {
-                // Indexes subjects[0] and subjects[1] directly, so this branch needs at least two
-                // subjects or it throws.
-                if (subjects[0] is Architect tempArch)
+                if (subjects.Count > 1 && subjects[0] is Architect tempArch)
                 {
                     if (tempArch.Race.Name == "nightfell")
                     {
@@ -276,7 +274,9 @@ namespace Lightrealm
             }
 
             // userInput is also passed on with its pronouns already replaced by "/p".
-            return CommandProcessor.RunCommand(executor, input, subjects, LoadedArchitects, GameWorld, r, userInput);
+            bool done = CommandProcessor.RunCommand(executor, input, subjects, LoadedArchitects, GameWorld, r, userInput);
+            if (done) FollowQuests(input, subjects);
+            return done;
 
             
         }
@@ -438,9 +438,8 @@ namespace Lightrealm
         {
             // heldObject must have at least one referred-to name.
             string text = heldObject != null ? GetHandDescription(appendage, isMain, heldObject, otherHandEmpty) + heldObject.ReferredToNames[0] : GetHandDescription(appendage, isMain, heldObject, otherHandEmpty) + "(empty)";
-            // Text longer than 17 characters is cut to 18 and given an ellipsis. An 18-character
-            // text therefore gains "..." without losing anything.
-            return text.Length > 17 ? text.Substring(0, 18) + "..." : text;
+            // Text longer than 18 characters is cut to 18 and given an ellipsis.
+            return text.Length > 18 ? text.Substring(0, 18) + "..." : text;
             
         }
 

@@ -671,12 +671,12 @@ namespace Lightrealm
                     string text;
                     if (TutorialPhase != 40)
                     {
-                        // Placeholders are filled from the current district and the first
-                        // nightfell architect. First() throws if no nightfell architect is loaded.
-                        // Phase 40 uses its text as written.
+                        // Placeholders are filled from the current district and, when the text
+                        // names someone, the first nightfell architect. Phase 40 uses its text as
+                        // written.
                         text = TutorialSteps[TutorialPhase].Item1
                                         .Replace("[DISTRICTNAME]", MostRecentPartyTurnArchitect.District.Name)
-                                        .Replace("[NAME]", LoadedArchitects.First(a => a.Race.Name == "nightfell").Name);
+                                        .Replace("[NAME]", TutorialSteps[TutorialPhase].Item1.Contains("[NAME]") ? LoadedArchitects.First(a => a.Race.Name == "nightfell").Name : "");
                     }
                     else
                     {
@@ -862,8 +862,8 @@ namespace Lightrealm
 
 
 
-                // Calculate the MaximumObjectPage
-                MaximumObjectPage = (int)Math.Round((decimal)(list.Count / itemsPerPage), 0, MidpointRounding.ToPositiveInfinity);
+                // Calculate the MaximumObjectPage (the last page's index)
+                MaximumObjectPage = Math.Max(0, (int)Math.Round((decimal)list.Count / itemsPerPage, 0, MidpointRounding.ToPositiveInfinity) - 1);
             }
         }
     }

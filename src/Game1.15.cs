@@ -497,7 +497,7 @@ namespace Lightrealm
     {
     Color itemColor;
     itemColor = Color.White;
-    if (Entities[i] is Object)
+    if (i < Entities.Count && Entities[i] is Object)
     {
     itemColor = ColorConverter[((Object)Entities[i]).Materials[0].Color];
     }

@@ -69,10 +69,7 @@ namespace Lightrealm
 					case "bashing":
 						proficiency = attacker.GetProficiency("bashing");
 						break;
-					// The case label is "thrash" while the proficiency looked up is "thrashing"; a
-					// weapon whose DamageType is "thrashing" falls to the default and uses bashing
-					// here, unlike CalculateAttackPowerString.
-					case "thrash":
+					case "thrashing":
 						proficiency = attacker.GetProficiency("thrashing");
 						break;
 					default: // Assuming any unknown damage type is bashing as a fallback
@@ -209,7 +206,7 @@ namespace Lightrealm
 			}
 			return (float)successChances.Average();
 		}
-		public (string abilityCostCooldown, string effects) GetAbilityDescription(string abilityName, Architect caster)
+		public static (string abilityCostCooldown, string effects) GetAbilityDescription(string abilityName, Architect caster)
 		{
 			// Initialize the descriptions
 			string abilityCostCooldown = "";
@@ -392,7 +389,7 @@ namespace Lightrealm
 			{
 				try
 				{
-					var lines = File.ReadAllLines(GameDataPath);
+					var lines = File.Exists(GameDataPath) ? File.ReadAllLines(GameDataPath) : new string[0];
 					if (lines.Length > 0 && lines[0].StartsWith("TutorialDone:"))
 					{
 						lines[0] = $"TutorialDone:{(value ? 1 : 0)}";
@@ -400,11 +397,11 @@ namespace Lightrealm
 					else
 					{
 						// When the first line lacks the tutorial flag it is inserted ahead of the
-						// existing lines so other data is kept. If the file does not exist the
-						// read throws and nothing is written.
+						// existing lines so other data is kept. A missing file is made.
 						lines = new[] { $"TutorialDone:{(value ? 1 : 0)}" }.Concat(lines).ToArray();
 					}
 
+					Directory.CreateDirectory(Path.GetDirectoryName(GameDataPath));
 					File.WriteAllLines(GameDataPath, lines);
 				}
 				catch { }
@@ -581,7 +578,7 @@ namespace Lightrealm
 		/// - 2 = smaller
 		/// - 3 = small
 		/// - 4 = medium
-		/// - 5 = average
+		/// - 5 = humanoid
 		/// - 6 = large
 		/// - 7 = huge
 		/// - 8 = colossal
@@ -600,7 +597,7 @@ namespace Lightrealm
 				"smaller",
 				"small",
 				"medium",
-				"average",
+				"humanoid",
 				"large",
 				"huge",
 				"colossal",

@@ -29,7 +29,8 @@ namespace Lightrealm
     {
         /// <summary>
         /// Produces "Type,1,mat1,mat2" followed optionally by
-        /// "&amp;cont(Type,Count,mats,...)&amp;". The count for the outer object is always 1.
+        /// "&amp;cont(Type,Count,mats,...)&amp;", several contained groups joined by "),". The
+        /// count for the outer object is always 1.
         /// Identical contained objects, meaning the same type and the same ordered material names,
         /// are merged into one entry with a count.
         /// </summary>
@@ -42,7 +43,7 @@ namespace Lightrealm
             var containedGroups = obj.ContainedObjects
                 .GroupBy(o => (o.Type, string.Join(",", o.Materials.Select(m => m.Name))))
                 .Select(g => new { g.Key.Type, g.Key.Item2, Count = g.Count() });
-            var containeds = string.Join(",", containedGroups.Select(g => $"{g.Type},{g.Count},{g.Item2}"));
+            var containeds = string.Join("),", containedGroups.Select(g => $"{g.Type},{g.Count},{g.Item2}"));
 
             string contained = containeds.Length > 0 ? "&cont(" + containeds + ")&" : "";
 
@@ -62,10 +63,9 @@ namespace Lightrealm
             var parts = itemString.Split(new[] { ',' }, 3);
             string type = parts[0];
             int count = int.Parse(parts[1]);
-            // Splitting on both "&cont(" and ")" breaks "a,b&cont(x,1,y)&" into "a,b", "x,1,y" and
-            // "&". Only index 0 (materials) and index 1 (contained text) are used. If a nested
-            // "(...)" appears, more pieces are produced, and everything after index 1 is ignored.
-            var matAndContParts = parts[2].Split(new[] { "&cont(", ")" }, StringSplitOptions.None);
+            // Splitting on both "&cont(" and ")&" breaks "a,b&cont(x,1,y),z,2,w)&" into "a,b",
+            // "x,1,y),z,2,w" and "". Only index 0 (materials) and index 1 (contained text) are used.
+            var matAndContParts = parts[2].Split(new[] { "&cont(", ")&" }, StringSplitOptions.None);
             var materials = new EntityList<Material>();
             foreach (var matName in matAndContParts[0].Split(','))
             {
@@ -96,10 +96,7 @@ namespace Lightrealm
                             if (!string.IsNullOrEmpty(trimmedGroupInfo))
                             {
                                 // Each group string is "Type,Count,Mats", so the recursive call
-                                // adds Count objects. The contained section written by
-                                // ConvertObjectToString joins several groups with plain commas,
-                                // not "),". In that case, everything after the first group's count
-                                // becomes that group's material names.
+                                // adds Count objects.
                                 var containedObjs = ConvertStringToObjects(trimmedGroupInfo);
                                 obj.ContainedObjects.AddRange(containedObjs);
                             }

@@ -28,6 +28,8 @@ namespace Lightrealm
     {
         public static void CalculateAttack(string verb, Architect attacker, Object target, string DefenderAction, Object weapon)
         {
+            // An attack without a weapon is made with the bare main hand.
+            weapon ??= attacker.MainInteractionAppendage;
             // Returns true when any active-party member shares w's room, or shares w's block when
             // w has no room.
             bool IsPlayerPartyNearby(Architect w)
@@ -521,7 +523,7 @@ namespace Lightrealm
                             // Verbs ending in "e" and the listed verbs take "s", so "slice"
                             // becomes "slices" and "kick" becomes "kicks". Every other verb takes
                             // "es", so "punch" becomes "punches".
-                            if (verb.EndsWith("e") || new List<string>() { "whip", "hack", "whack", "cut", "bludgeon", "club", "kick", "headbutt", "slap", "jab", "stab" }.Contains(verb))
+                            if (verb.EndsWith("e") || new List<string>() { "whip", "hack", "whack", "cut", "bludgeon", "club", "kick", "headbutt", "slap", "jab", "stab", "attack" }.Contains(verb))
                             {
                                 conjugatedVerb = verb + "s";
                             }

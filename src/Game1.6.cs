@@ -203,13 +203,6 @@ public partial class Game1 : Game
         if (GameWorld.GamePlayerAssociation != null)
         {
             string gameModeData = File.ReadAllText(Path.Combine(loadingDirectory, "gamemode.txt"));
-            if (gameModeData == "ascendant")
-            {
-                AscendantState = "main";
-                SwitchState("ascendant");
-                return;
-            }
-
             MostRecentPartyTurnArchitect = GameWorld.GamePlayerAssociation.ActiveParty.Architects[0];
             foreach (var a in GameWorld.GamePlayerAssociation.ActiveParty.Architects)
             {
@@ -218,6 +211,13 @@ public partial class Game1 : Game
             }
             MostRecentPartyTurnArchitect.AddReferredToName("myself");
             MostRecentPartyTurnArchitect.AddReferredToName("me");
+            if (gameModeData == "ascendant")
+            {
+                AscendantState = "main";
+                SwitchState("ascendant");
+                return;
+            }
+
             UpdateTravelButtons();
             SwitchState("travelmenu");
         }
@@ -249,11 +249,12 @@ public partial class Game1 : Game
             return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
         }
     }
-    public static void SaveGame(World world, bool endgame)
+    /// <summary>
+    /// The folder SaveGame writes the world to: named after the world, or after the leader and
+    /// party of its player association.
+    /// </summary>
+    public static string SaveDirectoryOf(World world)
     {
-        AnnouncementScrollValue = 0;
-        LastTravelActMsg = "";
-
         // Determine the directory name based on the leader of the game
         string directoryName;
         if (world.GamePlayerAssociation == null || world.GamePlayerAssociation.ActiveParty == null)
@@ -267,8 +268,15 @@ public partial class Game1 : Game
             directoryName = $"Legacy of {leaderName}, leader of {world.GamePlayerAssociation.ActiveParty.Name} in {continentName}";
         }
 
-        string baseDir = Path.Combine(DocumentsFolderPath, "LightrealmData");
-        string directoryPath = Path.Combine(baseDir, directoryName);
+        return Path.Combine(DocumentsFolderPath, "LightrealmData", directoryName);
+    }
+    public static void SaveGame(World world, bool endgame)
+    {
+        AnnouncementScrollValue = 0;
+        LastTravelActMsg = "";
+
+        string directoryPath = SaveDirectoryOf(world);
+        string baseDir = Path.GetDirectoryName(directoryPath);
         string incompleteDirectoryPath = directoryPath + "_incomplete";
         string backupDirectoryPath = directoryPath + "_backup";
 

@@ -726,6 +726,7 @@ public partial class Game1 : Game
 
         DoorSound1 = Content.Load<SoundEffect>("soundeffects/doors/doorclose0");
         DoorSound2 = Content.Load<SoundEffect>("soundeffects/doors/dooropen1");
+        DoorSounds = new List<SoundEffect> { DoorSound1, DoorSound2 };
 
         FS0 = Content.Load<SoundEffect>("soundeffects/footsteps/fs0");
         FS1 = Content.Load<SoundEffect>("soundeffects/footsteps/fs1");

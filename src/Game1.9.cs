@@ -70,9 +70,9 @@ public partial class Game1 : Microsoft.Xna.Framework.Game
             RestoreBlindAnnouncements();
         }
 
-        // With one architect left, the world advances on every call. When the wrap above also ran
-        // in this call, the cycle and TicksSinceLoad go up twice.
-        if(LoadedArchitects.Count() == 1)
+        // With one architect left, the world advances on every call, unless the wrap above already
+        // advanced it in this call.
+        if(LoadedArchitects.Count() == 1 && ArchitectIndex != 0)
         {
             ArchitectIndex = 0;
             foreach (Architect architect in LoadedArchitectsToRemove)

@@ -164,7 +164,7 @@ namespace Lightrealm
         /// </summary>
         private void RegisterMenus()
         {
-            ButtonActions[NewGameButton] = () => SwitchState(TutorialDone ? "worldgenscreen" : "tutorialask");
+            ButtonActions[NewGameButton] = () => SwitchState("worldgenscreen");
             ButtonActions[SettingsButton] = () => { LastStoredGameStateForMenu = GameState; SwitchState("optionsmenu"); };
             ButtonActions[Credits] = () => SwitchState("credits");
             ButtonActions[ReturnFromCredits] = () => SwitchState("mainscreen");

@@ -20,8 +20,13 @@ namespace Lightrealm
         /// <summary>
         /// Fills RelevantEntities with what can fill a command's slot of the given kind: an
         /// "architect" near the acting architect, an "object" at hand, an "item" it carries, a
-        /// "container" near it, a "structure" or "door" of its block; any other kind takes every
-        /// subject the world knows. A slot after the first is never the entity picked before it.
+        /// "nearby" object lying by it, a "contained" one inside something at hand, a
+        /// "container" near it, a "structure" or "door" of its block, an "entrance" (a door of its
+        /// room, or a structure of its block when outside), a "direction", a "bodypart" of another
+        /// architect near it, one of its own ("ownbodypart"), a "weapon" it holds or its own body
+        /// part, a "place" (a structure of its district, a district of its location or a location
+        /// of the world), "theiritem" (what the architect picked before carries, wears or holds);
+        /// any other kind takes every subject the world knows. A slot after the first is never the entity picked before it.
         /// </summary>
         public static void SetUpRelevantEntities(string subjectType, Entity lastPicked)
         {
@@ -33,9 +38,18 @@ namespace Lightrealm
                 "architect" => (executor.Room != null ? executor.Room.Architects : executor.Block.Architects).Cast<Entity>(),
                 "object" => nearObjects.Concat(carried),
                 "item" => carried,
+                "nearby" => nearObjects,
+                "contained" => ReachableContents(executor).Select(c => c.Item),
                 "container" => nearObjects.Concat(carried).Where(e => ((Object)e).ContainedObjects.Count > 0 || ((Object)e).IsContainer),
                 "structure" => executor.Block.Structures.Cast<Entity>(),
                 "door" => nearObjects.Where(e => e is Door),
+                "entrance" => executor.Room != null ? nearObjects.Where(e => e is Door || e.Type == "exit door") : executor.Block.Structures.Cast<Entity>(),
+                "direction" => GameWorld.ExtraEntities.Where(e => e.Metadata == "direction"),
+                "ownbodypart" => executor.BodyParts.Cast<Entity>(),
+                "bodypart" => (executor.Room != null ? executor.Room.Architects : executor.Block.Architects).Where(a => a != executor).SelectMany(a => a.BodyParts).Cast<Entity>(),
+                "weapon" => new[] { executor.MainHeldObject, executor.OffHeldObject }.Where(o => o != null).Concat(executor.BodyParts).Cast<Entity>(),
+                "place" => executor.District.DistrictMap.SelectMany(b => b.Structures).Cast<Entity>().Concat(executor.Location.Districts).Concat(GameWorld.AllLocations),
+                "theiritem" => lastPicked is Architect owner ? Belongings(owner) : new List<Entity>(),
                 _ => CollectAllSubjects(executor, subjectType),
             }).Where(e => e != lastPicked).ToList();
         }

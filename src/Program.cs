@@ -126,7 +126,7 @@ public partial class Game1 : Game
         AnnouncementsLastTick = Announcements.Count();
     }
 
-    private void PickUpItems(int count)
+    internal static void PickUpItems(int count)
     {
         // Gather objects from Room or Block
         var searchLocation = MostRecentPartyTurnArchitect.Room != null
@@ -283,6 +283,7 @@ public partial class Game1 : Game
                 string itOrThem = pickedUp > 1 ? "them" : "it";
 
             MakeObservation($"You pick up {count_expr} and put {itOrThem} in your inventory.", Color.Yellow, new EntityList<Entity>());
+            ProgressTutorial(18);
         }
         if (failedDueToWeight > 0)
         {
@@ -449,7 +450,7 @@ public partial class Game1 : Game
         RelevantEntities.RemoveAll(e => !GetDisplayName(e).ToLower().Contains(SubjectPrompt.ToLower()));
     }
 
-    private void TakeItems(int count)
+    internal static void TakeItems(int count)
     {
         Architect architect = MostRecentPartyTurnArchitect;
         Object? container = architect.SelectedContainer!;
@@ -523,7 +524,7 @@ public partial class Game1 : Game
         GameState = "otherturn";
     }
 
-    private void DropItems(int count)
+    internal static void DropItems(int count)
     {
         var matchingItems = MostRecentPartyTurnArchitect.Inventory
     .Where(item => item.Type == MostRecentPartyTurnArchitect.TryDropItemType &&

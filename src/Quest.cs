@@ -68,11 +68,7 @@ namespace Lightrealm
                 if (i == 0)
                 {
                     var qLocs = new EntityList<Location>(Game1.GameWorld.AllLocations.Where(l => Game1.GameWorld.SettlementTypes.Contains(l.Type) && l.TruePopulation() > 0).ToList());
-                    // This continue does not call ql, so i is not decremented and
-                    // FailedQuestPoints does not grow. With no populated settlement, step 0 is
-                    // skipped and the loop moves to i == 1 with CurrentObjectiveLocation still
-                    // null.
-                    if (qLocs.Count == 0) continue;
+                    if (qLocs.Count == 0) { ql("There were no populated settlements."); continue; }
                     QuestLocation = qLocs[Game1.GameWorld.rnd.Next(qLocs.Count)];
                 }
                 else
@@ -762,8 +758,7 @@ namespace Lightrealm
                             EntityWhoseQuestGetsAdvanced = new Object(null, "scroll", new EntityList<Material>() { Game1.GameWorld.Sheets[Game1.GameWorld.rnd.Next(Game1.GameWorld.Sheets.Count)] }, null);
                             ThisEntityWillBeFlippedToTheBackground = false;
                             theirMessageHasAnyAssociatedActions = "read";
-                            // The object itself is interpolated here rather than one of its names.
-                            associatedEntityHistoricalMessage = $"{EntityWhoseQuestGetsAdvanced} reads, \"{targetX2.ReferredToNames[0]}, seek out {associatedLocation.Name}. Your next engagement is there.\"";
+                            associatedEntityHistoricalMessage = $"The {EntityWhoseQuestGetsAdvanced.ReferredToNames[0]} reads, \"{targetX2.ReferredToNames[0]}, seek out {associatedLocation.Name}. Your next engagement is there.\"";
                             associatedEntities.Add(EntityWhoseQuestGetsAdvanced);
                             associatedEntities.Add(targetX2);
                             associatedEntities.Add(associatedLocation);
@@ -934,8 +929,8 @@ namespace Lightrealm
 
         /// <summary>
         /// Cancels the quest. Dissolve removes the buried crystal, strips the player's intrigue
-        /// tied to it, and detaches or re-homes every hook. It also frees any claimed consoles and
-        /// removes the quest from AllQuests.
+        /// and active objectives tied to it, and detaches or re-homes every hook. It also frees any
+        /// claimed consoles and removes the quest from AllQuests.
         /// </summary>
         public void Dissolve(string Reason)
         {
@@ -985,6 +980,7 @@ namespace Lightrealm
                     
                     Game1.GameWorld.GamePlayerAssociation.ActiveParty.Intrigue.Remove(Intrigue);
                 }
+                Game1.GameWorld.GamePlayerAssociation.ActiveParty.ActiveObjectives.RemoveAll(Objectives.Contains);
             }
 
             foreach (var Objective in Objectives)
@@ -994,15 +990,15 @@ namespace Lightrealm
                 Objective.Hook.HookedObjective = null;
                 Objective.Hook.AssociatedQuest = null;
                 Objective.AppearingEntity.IAmAFinalPointerThatFollowsAfterThisObjective = null;
+                Game1.LoadedFinalPointers.Remove(Objective.AppearingEntity);
+                Objective.ObjectiveLocation.Objectives.Remove(Objective);
                 // A hook that is currently loaded is only dropped from LoadedHooks and left where
-                // it is. Unloaded hooks are removed from the location's objectives and placed back
-                // into the world.
+                // it is. Unloaded hooks are placed back into the world.
                 if (Game1.LoadedHooks.Contains(Objective.Hook))
                 {
                     Game1.LoadedHooks.Remove(Objective.Hook);
                 } else
                 {
-                    Objective.ObjectiveLocation.Objectives.Remove(Objective);
                     if (Objective.Hook is Object)
                     {
                         if (Objective.ObjectiveLocation.AllStructures.Count > 0)
@@ -1028,9 +1024,9 @@ namespace Lightrealm
                         }
 
                         var settlementLocations = Game1.GameWorld.AllLocations.Where(loc => Game1.GameWorld.SettlementTypes.Contains(loc.Type)).ToList();
-                        // Shades and other special races, plus constructs, are not re-homed. They
-                        // stay removed from every district.
-                        if (settlementLocations.Count > 0 && !specialRaces.Contains((Objective.Hook as Architect).Race.Name) && !Game1.GameWorld.ConstructRaces.Contains((Objective.Hook as Architect).Race))
+                        // The dead, shades and other special races, plus constructs, are not
+                        // re-homed. They stay removed from every district.
+                        if (settlementLocations.Count > 0 && (Objective.Hook as Architect).IsAlive && !specialRaces.Contains((Objective.Hook as Architect).Race.Name) && !Game1.GameWorld.ConstructRaces.Contains((Objective.Hook as Architect).Race))
                         {
                             var chosenLocation = settlementLocations[Game1.GameWorld.rnd.Next(settlementLocations.Count)];
                             if (chosenLocation.Districts.Count > 0)

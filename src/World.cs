@@ -17,7 +17,8 @@ namespace Lightrealm
         /// <summary>Every entity of the world by ID; filled from the field initialiser on, so that the world registers itself.</summary>
         public Dictionary<int, Entity> EntityLedger = new Dictionary<int, Entity>();
         public int NextUniqueID = 1;
-        public SerializableRandom rnd;
+        /// <summary>Saved apart in GameRandom.json (System.Random, its base, cannot go in the binary save).</summary>
+        [NonSerialized] public SerializableRandom rnd;
         public int Width;
         public int Length;
         public List<Region> WorldMap = new List<Region>();

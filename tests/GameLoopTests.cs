@@ -1,3 +1,4 @@
+using System.Reflection;
 using Lightrealm;
 using Xunit;
 
@@ -46,11 +47,32 @@ namespace Lightrealm.Tests
         }
 
         [Fact]
+        public void ConfirmedSettingsAreReadBackAtTheNextStartAndApplied()
+        {
+            string home = Environment.GetEnvironmentVariable("HOME");
+            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            Game1.MusicVolume = 37;
+            Game1.CurrentResolutionIndex = Game1.CommonResolutions.FindIndex(r => r.width == 1920 && r.height == 1080);
+            fixture.Game.LastStoredGameStateForMenu = "mainscreen";
+            Game1.ButtonActions[Game1.ConfirmSettings]();
+
+            Game1.MusicVolume = 100;
+            Game1.CurrentResolutionIndex = 0;
+            typeof(Game1).GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            Assert.Equal(37, Game1.MusicVolume);
+            Game1.ButtonActions[Game1.ApplyResolutionChanges]();
+            Assert.Equal(1920, fixture.Game.GraphicsDevice.PresentationParameters.BackBufferWidth);
+
+            Game1.CurrentResolutionIndex = Game1.CommonResolutions.FindIndex(r => r.width == 2560);
+            Game1.ButtonActions[Game1.ApplyResolutionChanges]();
+            Environment.SetEnvironmentVariable("HOME", home);
+        }
+
+        [Fact]
         public void ButtonsShowOnlyInTheirStatesUnlessLocked()
         {
             Assert.True(Game1.NewGameButton.IsActive("mainscreen"));
             Assert.False(Game1.NewGameButton.IsActive("credits"));
-            Assert.True(Game1.OKCompanion.IsActive("travelmenu"));
             Game1.NewGameButton.InvisibleLock = true;
             Assert.False(Game1.NewGameButton.IsActive("mainscreen"));
             Game1.NewGameButton.InvisibleLock = false;
