@@ -117,14 +117,14 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// Whether the architect can write on the object: a blank writing (no title, letter or
-        /// composition) that it carries; when not, says why.
+        /// Whether the architect can write on the object: a writing it carries with no letter or
+        /// composition in it yet; when not, says why.
         /// </summary>
         private static bool CanWriteOn(Architect a, Object o)
         {
             return (o.IsWritable || Say($"You can't write on the {o.ReferredToNames[0]}."))
                 && (Game1.CarriedObjects(a).Contains(o) || Say($"You have to carry the {o.ReferredToNames[0]} to write on it."))
-                && ((o.Name == null && o.LetterContent == null && o.CompositionContent == null) || Say($"The {o.ReferredToNames[0]} is already written on."));
+                && ((o.LetterContent == null && o.CompositionContent == null) || Say($"The {o.ReferredToNames[0]} is already written on."));
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// Writes what history tells of a topic (its latest event) into a blank writing.
+        /// Writes what history tells of a topic (its latest event) into a writing, titled anew.
         /// </summary>
         private static bool WriteAboutTopic(Architect a, List<Entity> s, string _)
         {
@@ -159,7 +159,7 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// Writes a composition of four lines of three words into a blank writing.
+        /// Writes a composition of four lines of three words into a writing, titled anew.
         /// </summary>
         private static bool WriteComposition(Architect a, List<Entity> s, string _)
         {

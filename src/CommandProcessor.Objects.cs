@@ -19,6 +19,7 @@ namespace Lightrealm
         /// </summary>
         static partial void RegisterObjects()
         {
+            Add("game_menu", new() { "game menu", "menu", "player information" }, new(), new(), (a, s, _) => { Game1.SetCharacterMenu(true); return false; });
             Add("pick_up_item", new() { "pick up ~", "pick ~ up", "grab ~", "take ~", "get ~", "lift ~" }, new() { "nearby" }, new() { "What do you want to pick up?" },
                 (a, s, _) => Is(s[0], "pick up", out Object o) && Game1.ChooseItemToPickUp(o, false));
             Add("take_item_from", new() { "take ~ from ~", "take ~ out of ~", "get ~ from ~", "remove ~ from ~" }, new() { "contained", "container" }, new() { "What do you want to take?", "Take it from what?" }, TakeFrom);

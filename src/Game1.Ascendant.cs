@@ -8,6 +8,9 @@ namespace Lightrealm
 {
     public partial class Game1 : Game
     {
+        /// <summary>The left edge of the ascendant screen's panel, right of the map.</summary>
+        private const int PanelX = 1760;
+
         /// <summary>
         /// Ascendant mode: the player guides the government of a nation from above the map. Its
         /// members are the associates, its groups and those formed in its settlements are the
@@ -112,7 +115,6 @@ namespace Lightrealm
                 AscendantEntityLedger.Add(p);
                 AscendantEntityLedger.AddRange(p.Architects);
             }
-            AscendantCursor = Math.Clamp(AscendantCursor, 0, Math.Max(0, AscendantEntityLedger.Count - 1));
         }
 
         /// <summary>
@@ -272,14 +274,14 @@ namespace Lightrealm
             Region hovered = GameWorld.WorldMap.FirstOrDefault(r => r.BoundingBox().Contains(ScaledMouse));
             if (hovered != null && hovered.Explored && (hovered.Location == null || hovered.Location.Explored))
             {
-                Gs.DrawX = 1900;
+                Gs.DrawX = PanelX;
                 Gs.DrawY = 40;
                 Gs.DrawRegionInfo();
             }
             int y = 380;
             void Line(string text, Color color)
             {
-                _spriteBatch.DrawString(BabyShibafont, text, new Vector2(1900, y), color);
+                _spriteBatch.DrawString(BabyShibafont, text, new Vector2(PanelX, y), color);
                 y += 30;
             }
             Region here = GameWorld.WorldMap[association.AscendantX + association.AscendantZ * GameWorld.Width];
@@ -293,7 +295,7 @@ namespace Lightrealm
                 bool give = AscendantState == "giveitems";
                 Line(give ? $"The stockpile, to give to {selected.Name}" : $"What {selected.Name} carries", Color.White);
                 int cursor = give ? StorageCursor : ArchitectItemCursor;
-                Gs.ShowChronicleObjectPage(_spriteBatch, give ? StructuredStorageList : StructuredArchitectItemList, new Vector2(1900, y), BabyShibafont, cursor / InventoryItemsPerPage, InventoryItemsPerPage, cursor);
+                Gs.ShowChronicleObjectPage(_spriteBatch, give ? StructuredStorageList : StructuredArchitectItemList, new Vector2(PanelX, y), BabyShibafont, cursor / InventoryItemsPerPage, InventoryItemsPerPage, cursor);
                 return;
             }
             if (AscendantEntityLedger.Count == 0)

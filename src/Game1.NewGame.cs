@@ -38,7 +38,7 @@ namespace Lightrealm
             }
 
             ButtonActions[DecreaseContinentAge] = () => CurrentlySelectedWorldAge = Math.Max(25, CurrentlySelectedWorldAge - 25);
-            ButtonActions[IncreaseContinentAge] = () => CurrentlySelectedWorldAge = Math.Min(1000, CurrentlySelectedWorldAge + 25);
+            ButtonActions[IncreaseContinentAge] = () => CurrentlySelectedWorldAge = Math.Min(500, CurrentlySelectedWorldAge + 25);
             ButtonActions[CalamitySelectionDown] = () => CurrentlySelectedGrievanceType = Math.Max(0, CurrentlySelectedGrievanceType - 1);
             ButtonActions[CalamitySelectionUp] = () => CurrentlySelectedGrievanceType = Math.Min(ThreatTypes.Count - 1, CurrentlySelectedGrievanceType + 1);
             ButtonActions[NumberOfCivsDown] = () => NumberOfCivilizations = Math.Max(1, NumberOfCivilizations - 1);

@@ -147,6 +147,10 @@ namespace Lightrealm
         /// </summary>
         private void DrawIntrigue()
         {
+            if (TravelParty.Intrigue.Count > 0)
+            {
+                _spriteBatch.DrawString(BabyShibafont, "Intrigue", new Vector2(IntrigueLeft, IntrigueTop - 40), Color.LightGray);
+            }
             int y = IntrigueTop;
             foreach (TextStorage intrigue in TravelParty.Intrigue.TakeLast(IntrigueShown))
             {

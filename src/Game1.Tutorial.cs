@@ -22,8 +22,8 @@ namespace Lightrealm
         private const int TutorialStartBlock = 22, TutorialHouseBlock = 23, TutorialTailorBlock = 24, TutorialKetaraBlock = 26;
 
         /// <summary>
-        /// The states in which the tutorial's text is shown over the screen; on the travel map only
-        /// its last step is.
+        /// The states in which the tutorial's text is shown over the screen (its box lies over the
+        /// bottom of the play screen); on the travel map only its last step is.
         /// </summary>
         private static readonly string[] TutorialStates = { "partyturn", "otherturn", "reaction" };
 
@@ -41,9 +41,15 @@ namespace Lightrealm
             EveryFrameUpdates.Add(UpdateTutorial);
             OverlayDraws.Add(() =>
             {
-                if (GameState == "travelmenu" ? TutorialPhase == 40 : TutorialStates.Contains(GameState))
+                // A raised action tab under the text box is left uncovered (the Continue with it).
+                bool tabRaised = new[] { conversationTabRect, informationTabRect, requestsTabRect, engagementTabRect, combatTabRect, movementTabRect }.Any(tab => tab.Y != 1380);
+                if (GameState == "travelmenu" ? TutorialPhase == 40 : TutorialStates.Contains(GameState) && !tabRaised)
                 {
                     Gs.DrawTutorialText();
+                }
+                else
+                {
+                    TutorialContinue.InvisibleLock = true;
                 }
             });
         }
@@ -82,10 +88,11 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// Starts the tutorial in a world of its own, made from the settings on the screen
-        /// (without its history): on an open region of it stands Ketara, a village of one
-        /// district whose middle row holds all the tutorial's steps name. Its player is a new
-        /// architect whose party starts on the west of that row.
+        /// Starts the tutorial in a world of its own, made from the world settings (without its
+        /// history): on an open region of it stands Ketara, a village of one district whose middle
+        /// row holds the places, people and things the steps name. Its player is a new architect
+        /// (not of the nightfell, whom the steps name by the tailor's name), whose party starts on
+        /// the west of that row, one level's path point still to spend.
         /// </summary>
         private void StartTutorial(World offeredFrom)
         {
@@ -113,21 +120,22 @@ namespace Lightrealm
             Room hall = house.Rooms[0], back = house.Rooms[1];
             TutorialDoor(house.Block, hall, back, "east", "door 0");
             TutorialDoor(house.Block, back, hall, "west", "door 0");
-            back.Objects.Add(new Object(null, "sword", new EntityList<Material> { w.Materials["steel"] }, null) { Room = back, Block = house.Block });
+            back.Objects.Add(new Object(null, "shortsword", new EntityList<Material> { w.Materials["steel"] }, null) { Room = back, Block = house.Block });
             Structure ketara = TutorialStructure(TutorialDistrict.DistrictMap[TutorialKetaraBlock], "tavern", "Ketara Avarne", 1);
 
-            Architect shiba = TutorialResident(new Architect("", Sexes[w.rnd.Next(Sexes.Count)], w.GetRace("shiba"), 0, "shiba", new EntityList<Object>(), null, null, TutorialLocation, TutorialDistrict, 1), house.Block, hall);
-            Architect tailor = TutorialResident(new Architect(Named(), "female", w.GetRace("nightfell"), 0, "tailor", new EntityList<Object>(), null, null, TutorialLocation, TutorialDistrict, 2), TutorialDistrict.DistrictMap[TutorialTailorBlock], null);
+            TutorialResident(new Architect("", Sexes[w.rnd.Next(Sexes.Count)], w.GetRace("shiba"), 0, "shiba", new EntityList<Object>(), null, null, TutorialLocation, TutorialDistrict, 1), house.Block, hall);
+            TutorialResident(new Architect(Named(), "female", w.GetRace("nightfell"), 0, "tailor", new EntityList<Object>(), null, null, TutorialLocation, TutorialDistrict, 2), TutorialDistrict.DistrictMap[TutorialTailorBlock], null);
             Architect mercenary = TutorialResident(new Architect(Named(), "male", PickRace(), 0, "mercenary", new EntityList<Object>(), null, null, TutorialLocation, TutorialDistrict, 1), ketara.Block, ketara.Rooms[0]);
             mercenary.KitOutArchitect(mercenary.Profession);
+            // He falls to a blow, always takes it, and his head is open to it.
             mercenary.Energy = 5;
             mercenary.TutorialSickness = true;
+            mercenary.FindBodyPart("head").UpdateExposure(50);
 
             Architect player = new Architect(Named(), Sexes[CurrentlySelectingSex], PickRace(), CurrentlySelectingHandedness ? 0 : 1, "adventurer", new EntityList<Object>(), null, null, TutorialLocation, TutorialDistrict, 1);
             player.KitOutArchitect(player.Profession);
             TakeControlOf(player);
             mercenary.SetOpinion(player, -100);
-            // A level's path point to spend in the character menu.
             player.ChangeXP("slashing", (int)(CalculateXPneeded(2) - CalculateXPneeded(1)));
 
             TutorialActive = true;

@@ -147,6 +147,7 @@ namespace Lightrealm.Tests
             Assert.Equal((str + 3, System.Math.Max(1, foc - 3), speed - 0.2), (a.Strength, a.Focus, a.Speed));
             Arrive("decidecompanion");
 
+            Game1.TutorialDone = false;
             Game1.ButtonActions[Game1.EnableCompanion]();
             Party party = Game1.GameWorld.GamePlayerAssociation.ActiveParty;
             Assert.Equal((a, a, a.Location.Region.X, a.Location.Region.Z), (party.Leader, party.originalLeader, party.MapCursorX, party.MapCursorZ));

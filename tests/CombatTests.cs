@@ -40,6 +40,8 @@ namespace Lightrealm.Tests
             Game1.MostRecentPartyTurnArchitect = ada;
             Game1.StoredAttack = null;
             Game1.Announcements.Clear();
+            // Bram has had his word with Ada this visit, so his turns are about the fight alone.
+            Game1.MessagesThisLoad = new List<Message> { new Message { Sender = bram, Reciever = ada, Reply = "" } };
         }
 
         private bool Run(string command, params Entity[] subjects) => CommandProcessor.RunCommand(ada, command, subjects.ToList(), Game1.LoadedArchitects, w, Game1.r, command);

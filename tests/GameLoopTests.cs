@@ -55,6 +55,7 @@ namespace Lightrealm.Tests
             Game1.CurrentResolutionIndex = Game1.CommonResolutions.FindIndex(r => r.width == 1920 && r.height == 1080);
             fixture.Game.LastStoredGameStateForMenu = "mainscreen";
             Game1.ButtonActions[Game1.ConfirmSettings]();
+            Game1.StateToSwitchTo = "";
 
             Game1.MusicVolume = 100;
             Game1.CurrentResolutionIndex = 0;

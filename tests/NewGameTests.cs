@@ -55,7 +55,7 @@ namespace Lightrealm.Tests
                 for (int i = 0; i < 10; i++) Game1.ButtonActions[Game1.DecreaseContinentAge]();
                 Game1.SeedPrompt = "1234";
                 Game1.ButtonActions[Game1.StartGeneration]();
-                StepUntil("generatehistory");
+                Assert.Equal(("generatehistory", 0), (Game1.StateToSwitchTo, WorldGenerator.Year(Game1.GameWorld)));
                 Assert.StartsWith("The Continent of ", Game1.GameWorld.Name);
                 StepUntil("choosegamemode");
                 Assert.Equal(25, WorldGenerator.Year(Game1.GameWorld));
@@ -103,7 +103,7 @@ namespace Lightrealm.Tests
                 foreach (Button b in buttons) for (int i = 0; i < 50; i++) Game1.ButtonActions[b]();
                 Assert.Equal((25, 0, 1, 0.25, 0, 64, 64), (Game1.CurrentlySelectedWorldAge, Game1.CurrentlySelectedGrievanceType, Game1.NumberOfCivilizations, Game1.ProsperityMultiplier, Game1.CurrentlySelectedWorldSize, Game1.CurrentlySelectedWorldWidth, Game1.CurrentlySelectedWorldLength));
                 foreach (Button b in new[] { Game1.IncreaseContinentAge, Game1.CalamitySelectionUp, Game1.NumberOfCivsUp, Game1.ProsperityUp, Game1.SizeUp }) for (int i = 0; i < 50; i++) Game1.ButtonActions[b]();
-                Assert.Equal((1000, Game1.ThreatTypes.Count - 1, Game1.Colors.Count, 3.0, 2, 192, 128), (Game1.CurrentlySelectedWorldAge, Game1.CurrentlySelectedGrievanceType, Game1.NumberOfCivilizations, Game1.ProsperityMultiplier, Game1.CurrentlySelectedWorldSize, Game1.CurrentlySelectedWorldWidth, Game1.CurrentlySelectedWorldLength));
+                Assert.Equal((500, Game1.ThreatTypes.Count - 1, Game1.Colors.Count, 3.0, 2, 192, 128), (Game1.CurrentlySelectedWorldAge, Game1.CurrentlySelectedGrievanceType, Game1.NumberOfCivilizations, Game1.ProsperityMultiplier, Game1.CurrentlySelectedWorldSize, Game1.CurrentlySelectedWorldWidth, Game1.CurrentlySelectedWorldLength));
 
                 bool sideQuests = Game1.UseSideQuests;
                 Game1.ButtonActions[Game1.SideQuests]();

@@ -69,6 +69,8 @@ namespace Lightrealm.Tests
             Game1.GameState = "partyturn";
             Game1.ResetCommandBuilder();
             Game1.Announcements.Clear();
+            // Bo has had his word with Ada this visit, so his turns are about walking alone.
+            Game1.MessagesThisLoad = new List<Message> { new Message { Sender = bo, Reciever = ada, Reply = "" } };
         }
 
         private void Press(Keys key)

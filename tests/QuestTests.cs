@@ -10,7 +10,10 @@ namespace Lightrealm.Tests
     public class QuestTests : IDisposable
     {
         private readonly GameFixture fixture;
-        private static readonly string[] EasyTasks = { "steal x", "deactivate x", "reactivate x" };
+        private static readonly string[] EasyTasks = { "steal x", "deactivate x", "reactivate x", "intercept x and kill them", "capture x", "free x from bondage" };
+
+        /// <summary>The command that takes up a hook, for each RequiredInteraction.</summary>
+        private static readonly Dictionary<string, string> HookCommand = new() { { "examine", "examine" }, { "read", "read_object" }, { "offerassistance", "offer_assistance" } };
 
         public QuestTests(GameFixture fixture)
         {
@@ -31,16 +34,17 @@ namespace Lightrealm.Tests
         }
 
         /// <summary>
-        /// A generated world with a side quest whose two hooks are examined and whose tasks are
-        /// done with things (stolen, or a console toggled), and the player's party of one.
+        /// A generated world with a side quest whose tasks are done to a thing or a person (not
+        /// to a plan, a place or a delivery), and the player's party of one who has no part in it.
         /// </summary>
         private static (World, Quest, Architect) WorldWithQuest()
         {
             for (int seed = 1; ; seed++)
             {
+                Assert.True(seed < 50, "No world with such a quest.");
                 World w = WorldGenerator.Generate(seed);
-                Quest q = w.AllQuests.FirstOrDefault(q => q.Objectives.All(o => o.RequiredInteraction == "examine" && EasyTasks.Contains(o.ActualTask)));
-                Architect me = w.AllHistoricalArchitects.FirstOrDefault(a => a.IsAlive && a.Location != null && w.HumanoidRaces.Contains(a.Race) && a.IsValidQuestTarget());
+                Quest q = w.AllQuests.FirstOrDefault(q => q.Objectives.All(o => EasyTasks.Contains(o.ActualTask)));
+                Architect me = w.AllHistoricalArchitects.FirstOrDefault(a => a.IsAlive && a.Location != null && w.HumanoidRaces.Contains(a.Race) && a.IsValidQuestTarget() && !w.AllQuests.Any(q => q.Objectives.Any(o => o.InflictUponEntityX == a)));
                 if (q == null || me == null) continue;
                 Party party = new Party { Name = "party", Leader = me, originalLeader = me };
                 party.Architects.Add(me);
@@ -60,14 +64,30 @@ namespace Lightrealm.Tests
 
         private static void Stand(Architect me, Block at, Room room)
         {
-            (me.Room?.Architects ?? me.Block.Architects).Remove(me);
+            (me.Room?.Architects ?? me.Block?.Architects)?.Remove(me);
             (me.Block, me.Room) = (at, room);
             (room?.Architects ?? at.Architects).Add(me);
         }
 
-        /// <summary>Does the objective's task: takes the thing to steal, or switches the console.</summary>
+        /// <summary>Takes up the objective at its hook, in the way it asks.</summary>
+        private static bool TakeUp(Objective o, Architect me) => Game1.ExecuteCommand(me, HookCommand[o.RequiredInteraction], new List<Entity> { o.Hook });
+
+        /// <summary>
+        /// Does the objective's task: the person is brought here, killed, bound or freed; the
+        /// thing to steal is taken, the console switched.
+        /// </summary>
         private static void DoTask(Objective o, Architect me)
         {
+            if (o.InflictUponEntityX is Architect person)
+            {
+                (person.Room?.Architects ?? person.Block?.Architects)?.Remove(person);
+                person.District?.DistrictArchitects.Remove(person);
+                Stand(person, me.Block, me.Room);
+                Game1.LoadedArchitects.Add(person);
+                person.IsAlive = o.ActualTask != "intercept x and kill them";
+                person.Bound = o.ActualTask == "capture x";
+                return;
+            }
             var x = (Object)o.InflictUponEntityX;
             Game1.ObjectsHere(me).Add(x);
             if (o.ActualTask == "steal x")
@@ -95,7 +115,7 @@ namespace Lightrealm.Tests
                 Assert.Contains(o.Hook, Game1.LoadedHooks);
                 Assert.True(Said(o.SightMessage.Data));
 
-                Assert.True(Game1.ExecuteCommand(me, "examine", new List<Entity> { o.Hook }));
+                Assert.True(TakeUp(o, me));
                 Assert.Contains(o, party.ActiveObjectives);
                 Assert.True(Said(o.PointerMessage.Data));
                 Assert.Contains(party.Intrigue, t => t.Data == o.PointerIntrigue);
@@ -105,6 +125,10 @@ namespace Lightrealm.Tests
                 Game1.UpdateNonPlayerWorld();
                 fixture.Game.RunOneFrame();
                 Assert.True(o.MarkedAsComplete);
+                if (o.RequiredInteractionForLast == "read")
+                {
+                    Assert.True(Game1.ExecuteCommand(me, "read_object", new List<Entity> { o.AppearingEntity }));
+                }
                 Assert.True(Said(o.FinalMessage.Data));
                 Assert.DoesNotContain(o, party.ActiveObjectives);
             }
@@ -143,7 +167,7 @@ namespace Lightrealm.Tests
             Party party = w.GamePlayerAssociation.ActiveParty;
             Objective o = q.Objectives[0];
             GoToHook(o, me);
-            Game1.ExecuteCommand(me, "examine", new List<Entity> { o.Hook });
+            Assert.True(TakeUp(o, me));
             o.InflictUponEntityX.Expunged = true;
 
             w.Cycle = 50;
