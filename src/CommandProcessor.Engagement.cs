@@ -42,8 +42,9 @@ namespace Lightrealm
         /// </summary>
         private static bool Carry(Architect a, List<Entity> s, string _)
         {
+            static string Called(Entity x) => x is Architect ? Game1.SpokenName(x) : $"the {NameOf(x)}";
             Entity e = s[0];
-            string name = e is Architect ? Game1.SpokenName(e) : $"the {NameOf(e)}";
+            string name = Called(e);
             if (a.CarryingEntity == e)
             {
                 if (e is Object carried)
@@ -55,7 +56,7 @@ namespace Lightrealm
             }
             if (a.CarryingEntity != null)
             {
-                return Say($"Your arms are full: you carry {(a.CarryingEntity is Architect ? Game1.SpokenName(a.CarryingEntity) : $"the {NameOf(a.CarryingEntity)}")}.");
+                return Say($"Your arms are full: you carry {Called(a.CarryingEntity)}.");
             }
             if (e is Architect other)
             {
