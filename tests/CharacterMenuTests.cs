@@ -59,14 +59,7 @@ namespace Lightrealm.Tests
             Game1.StateToSwitchTo = "";
         }
 
-        private static void Click(Point at)
-        {
-            Game1.ScaledMouse = at;
-            Game1.previousMouseState = new MouseState();
-            Game1.MouseState = new MouseState(at.X, at.Y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
-            Game1.StateUpdates[Game1.GameState]();
-            Game1.MouseState = new MouseState();
-        }
+        private static void Click(Point at) => GameFixture.Click(at);
 
         /// <summary>Goes to a screen of the menu and draws it once, which lays out what it lists.</summary>
         private void Show(string state)

@@ -57,12 +57,7 @@ namespace Lightrealm.Tests
             return o;
         }
 
-        private void Press(params Keys[] keys)
-        {
-            fixture.Game.KeysNewlyPressed = keys.ToList();
-            Game1.StateUpdates[Game1.GameState]();
-            fixture.Game.KeysNewlyPressed = new List<Keys>();
-        }
+        private void Press(params Keys[] keys) => fixture.Press(keys);
 
         private void Type(string command)
         {
@@ -70,14 +65,7 @@ namespace Lightrealm.Tests
             Press(Keys.Enter);
         }
 
-        private static void Click(Point at)
-        {
-            Game1.ScaledMouse = at;
-            Game1.previousMouseState = new MouseState();
-            Game1.MouseState = new MouseState(at.X, at.Y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
-            Game1.StateUpdates[Game1.GameState]();
-            Game1.MouseState = new MouseState();
-        }
+        private static void Click(Point at) => GameFixture.Click(at);
 
         private static string LastObservation => Game1.Announcements.Last().Data;
 

@@ -1,4 +1,6 @@
 using Lightrealm;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -27,6 +29,29 @@ namespace Lightrealm.Tests
             {
                 Game.RunOneFrame();
             }
+        }
+
+        /// <summary>
+        /// The given keys are pressed for one run of the current state's work.
+        /// </summary>
+        public void Press(params Keys[] keys)
+        {
+            Game.KeysNewlyPressed = keys.ToList();
+            Game1.StateUpdates[Game1.GameState]();
+            Game.KeysNewlyPressed = new List<Keys>();
+        }
+
+        /// <summary>
+        /// A left click at a point of the 2560x1440 layout, for one run of the current state's
+        /// work.
+        /// </summary>
+        public static void Click(Point at)
+        {
+            Game1.ScaledMouse = at;
+            Game1.previousMouseState = new MouseState();
+            Game1.MouseState = new MouseState(at.X, at.Y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+            Game1.StateUpdates[Game1.GameState]();
+            Game1.MouseState = new MouseState();
         }
 
         public void Dispose() => Game.Dispose();

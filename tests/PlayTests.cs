@@ -73,12 +73,7 @@ namespace Lightrealm.Tests
             Game1.MessagesThisLoad = new List<Message> { new Message { Sender = bo, Reciever = ada, Reply = "" } };
         }
 
-        private void Press(Keys key)
-        {
-            fixture.Game.KeysNewlyPressed = new List<Keys> { key };
-            Game1.StateUpdates[Game1.GameState]();
-            fixture.Game.KeysNewlyPressed = new List<Keys>();
-        }
+        private void Press(params Keys[] keys) => fixture.Press(keys);
 
         private void Type(string command)
         {
@@ -86,13 +81,7 @@ namespace Lightrealm.Tests
             Press(Keys.Enter);
         }
 
-        private static void Click(Point at)
-        {
-            Game1.ScaledMouse = at;
-            Game1.previousMouseState = new MouseState();
-            Game1.MouseState = new MouseState(at.X, at.Y, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
-            Game1.StateUpdates[Game1.GameState]();
-        }
+        private static void Click(Point at) => GameFixture.Click(at);
 
         private static void OthersTakeTheirTurns()
         {
