@@ -58,6 +58,9 @@ namespace Lightrealm
         public List<string> OppositionTags = new();
         public List<Entity> CultureBank = new();
         public List<string> Invocations = new();
+        /// <summary>The spells and skills the architect has learnt, from the world's lists.</summary>
+        public List<Entity> Spells = new();
+        public List<Entity> Skills = new();
         public bool Bound;
         public bool TerminalTalk;
         public bool HookSupposedToBeAlive;

@@ -176,8 +176,9 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// Reads out what a thing at hand bears: its title, letter, composition and carved marks.
-        /// A writing is always read, blank or not; anything else needs something on it to read.
+        /// Reads out what a thing at hand bears: its title, letter, composition and carved marks,
+        /// and teaches the spell or skill it holds. A writing is always read, blank or not;
+        /// anything else needs something on it to read.
         /// </summary>
         private static bool ReadObject(Architect a, List<Entity> s, string _)
         {
@@ -190,7 +191,7 @@ namespace Lightrealm
             {
                 lines.Add($"Carved into it: {Game1.FormatList(o.CarvedSymbols.Select(b => $"the mark of the {b}").ToList())}.");
             }
-            if (!o.IsWritable && lines.Count == 0)
+            if (!o.IsWritable && lines.Count == 0 && o.SpecialKnowledge == null)
             {
                 return Say($"There is nothing to read on the {o.ReferredToNames[0]}.");
             }
@@ -200,8 +201,23 @@ namespace Lightrealm
             {
                 Game1.MakeObservation(line, Color.LightBlue, new List<Entity> { o });
             }
+            Learn(a, o.SpecialKnowledge);
             o.PlaySound();
             return Done(a, null, 10);
+        }
+
+        /// <summary>
+        /// What is read of a spell or skill (SpecialKnowledge) is learnt, once, with its
+        /// description.
+        /// </summary>
+        private static void Learn(Architect a, Entity knowledge)
+        {
+            List<Entity> known = knowledge?.Type == "skill" ? a.Skills : a.Spells;
+            if (knowledge != null && Game1.SkillSpellDescriptions.ContainsKey(knowledge.Name) && !known.Contains(knowledge))
+            {
+                known.Add(knowledge);
+                Game1.MakeObservation($"You learn {knowledge.Name}: {Game1.SkillSpellDescriptions[knowledge.Name]}", Color.Aquamarine, new List<Entity> { knowledge });
+            }
         }
 
         /// <summary>

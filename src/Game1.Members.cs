@@ -49,6 +49,8 @@ namespace Lightrealm
                 "bodypart" => (executor.Room != null ? executor.Room.Architects : executor.Block.Architects).Where(a => a != executor).SelectMany(a => a.BodyParts).Cast<Entity>(),
                 "weapon" => new[] { executor.MainHeldObject, executor.OffHeldObject }.Where(o => o != null).Concat(executor.BodyParts).Cast<Entity>(),
                 "place" => executor.District.DistrictMap.SelectMany(b => b.Structures).Cast<Entity>().Concat(executor.Location.Districts).Concat(GameWorld.AllLocations),
+                "spell" => executor.Spells,
+                "skill" => executor.Skills,
                 "theiritem" => lastPicked is Architect owner ? Belongings(owner) : new List<Entity>(),
                 _ => CollectAllSubjects(executor, subjectType),
             }).Where(e => e != lastPicked).ToList();

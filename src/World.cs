@@ -173,6 +173,8 @@ namespace Lightrealm
             {
                 loot.Imbuements.Add(new Imbuement(true, triggers[rnd.Next(triggers.Length)], powers[rnd.Next(powers.Length)], level, level, loot));
             }
+            // One artifact in three is a focus that teaches a legendary spell.
+            loot.SpecialKnowledge = rnd.Next(3) == 0 ? AllLegendarySpells[rnd.Next(AllLegendarySpells.Count)] : null;
             AllArtifacts.Add(loot);
             return loot;
         }

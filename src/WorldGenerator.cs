@@ -157,6 +157,15 @@ namespace Lightrealm
             {
                 w.StructureTypes.Add(new Entity(type) { Type = "structure type" });
             }
+            // Each skill or spell of SkillSpellDescriptions: the skills are initiated, the spells
+            // cast; those from ethereal rupture on are the legendary ones.
+            bool legendary = false;
+            foreach (string name in Game1.SkillSpellDescriptions.Keys)
+            {
+                legendary |= name == "ethereal rupture";
+                var knowledge = new Entity(name) { Type = Game1.SkillSpellDescriptions[name].Contains("(Initiate with") ? "skill" : "spell" };
+                (knowledge.Type == "skill" ? w.AllSkills : legendary ? w.AllLegendarySpells : w.AllSpells).Add(knowledge);
+            }
             w.Purity = new Entity("purity");
             w.LightDeity = new Entity { Type = "deity" };
             w.GenerateUniqueName("1S2s", w.LightDeity, w.rnd);
@@ -641,8 +650,11 @@ namespace Lightrealm
                 switch (type)
                 {
                     case "bookcase":
-                        Object book = Held("book", Pick(w.Sheets));
-                        book.Name = Game1.GenerateBookName(Pick(Game1.MagicSchools.Concat(Game1.CultureSchools).Concat(Game1.ScienceSchools).Append(b.District.Location.Name.ToLower()).ToList()));
+                        // One book in five teaches a spell, and one more a skill, on a skill scroll.
+                        int lore = w.rnd.Next(5);
+                        Object book = Held(lore == 1 ? "skill scroll" : "book", Pick(w.Sheets));
+                        book.SpecialKnowledge = lore == 0 ? Pick(w.AllSpells) : lore == 1 ? Pick(w.AllSkills) : null;
+                        book.Name = Game1.GenerateBookName(book.SpecialKnowledge?.Name ?? Pick(Game1.MagicSchools.Concat(Game1.CultureSchools).Concat(Game1.ScienceSchools).Append(b.District.Location.Name.ToLower()).ToList()));
                         book.AddReferredToName(book.Name);
                         o.ContainedObjects.Add(book);
                         break;
