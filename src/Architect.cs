@@ -61,6 +61,10 @@ namespace Lightrealm
         /// <summary>The spells and skills the architect has learnt, from the world's lists.</summary>
         public List<Entity> Spells = new();
         public List<Entity> Skills = new();
+        /// <summary>Those it always tells the truth (the spell of truthfulness).</summary>
+        public List<Architect> TruthfulTo = new();
+        /// <summary>An immortal architect does not die when its energy runs out.</summary>
+        public bool Immortal;
         public bool Bound;
         public bool TerminalTalk;
         public bool HookSupposedToBeAlive;
@@ -379,6 +383,31 @@ namespace Lightrealm
         public void SetOpinion(Architect other, int value)
         {
             opinions[other.ID] = Math.Clamp(value, -100, 100);
+        }
+
+        /// <summary>
+        /// Every opinion of others is gone (eternal bind).
+        /// </summary>
+        public void ForgetOpinions()
+        {
+            opinions.Clear();
+        }
+
+        /// <summary>
+        /// An exact clone (the spell of echo) that acts on its own: the same looks, stats, paths,
+        /// proficiencies and knowledge, with copies of what it carries, wears and holds.
+        /// </summary>
+        public Architect Echo()
+        {
+            var twin = new Architect(Name, Sex, Race, MainInteractionAppendage == FindBodyPart("left hand") ? 1 : 0, Profession, new EntityList<Object>(Inventory.Select(Game1.Clone)), MainHeldObject == null ? null : Game1.Clone(MainHeldObject), OffHeldObject == null ? null : Game1.Clone(OffHeldObject), Location, District, Level);
+            (twin.Strength, twin.Dexterity, twin.Focus, twin.Speed, twin.Energy, twin.experience) = (Strength, Dexterity, Focus, Speed, Energy, experience);
+            (twin.HairID, twin.Brand, twin.BrandColor, twin.ColossalColoring) = (HairID, Brand, BrandColor, ColossalColoring);
+            (twin.PathOfShadowLevel, twin.PathOfLifeLevel, twin.PathOfDeathLevel, twin.PathOfStarsLevel) = (PathOfShadowLevel, PathOfLifeLevel, PathOfDeathLevel, PathOfStarsLevel);
+            (twin.PathOfHeatLevel, twin.PathOfBodyLevel, twin.PathOfLightLevel, twin.PathOfRealityLevel) = (PathOfHeatLevel, PathOfBodyLevel, PathOfLightLevel, PathOfRealityLevel);
+            (twin.Proficiencies, twin.Spells, twin.Skills, twin.Invocations) = (Proficiencies.ToList(), Spells.ToList(), Skills.ToList(), Invocations.ToList());
+            twin.Clothing = Clothing.Select(Game1.Clone).ToList();
+            twin.ReferredToNames = ReferredToNames.ToList();
+            return twin;
         }
 
         public void ChangeOpinion(Architect other, int amount)

@@ -238,8 +238,8 @@ namespace Lightrealm
 
         /// <summary>
         /// Harm done by an ability: integrity off a body part (when one is hit), bleeding and
-        /// energy; both sides are in combat, the attacker is seen, and a target whose energy runs
-        /// out dies.
+        /// energy; both sides are in combat, the attacker is seen, and a mortal target whose
+        /// energy runs out dies.
         /// </summary>
         private static void Wound(Architect a, Architect target, Object part, int integrity, int bleeding, int energy)
         {
@@ -252,7 +252,7 @@ namespace Lightrealm
             target.CombatCycles = a.CombatCycles = 50;
             target.ChangeOpinion(a, -10);
             a.RuinInvisibility();
-            if (target.IsAlive && target.Energy <= 0)
+            if (target.IsAlive && target.Energy <= 0 && !target.Immortal)
             {
                 target.IsAlive = false;
                 target.AnnounceToParty($"{Game1.Capitalize(NameOf(target))} dies!", Color.Red, new List<Entity> { target });

@@ -31,6 +31,7 @@ namespace Lightrealm
             RegisterAbilities();
             RegisterEngagement();
             RegisterExpression();
+            RegisterSpells();
         }
 
         // Each group of categoryActions registers its commands here.
@@ -41,6 +42,7 @@ namespace Lightrealm
         static partial void RegisterAbilities();
         static partial void RegisterEngagement();
         static partial void RegisterExpression();
+        static partial void RegisterSpells();
 
         /// <summary>
         /// Registers a command with the phrases that name it, the kind of subject each of its slots

@@ -212,13 +212,13 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// Resolves the attack with the defender's reaction (CalculateAttack); an architect whose
-        /// energy the exchange has spent dies.
+        /// Resolves the attack with the defender's reaction (CalculateAttack); a mortal architect
+        /// whose energy the exchange has spent dies.
         /// </summary>
         internal static void ResolveAttack(Attack attack, string defenderAction)
         {
             CalculateAttack(attack.Verb, attack.Attacker, attack.Target, defenderAction, attack.Weapon);
-            foreach (Architect a in new[] { attack.Attacker, attack.Target.Creator as Architect }.Where(a => a != null && a.IsAlive && a.Energy <= 0))
+            foreach (Architect a in new[] { attack.Attacker, attack.Target.Creator as Architect }.Where(a => a != null && a.IsAlive && a.Energy <= 0 && !a.Immortal))
             {
                 a.IsAlive = false;
                 a.AnnounceToParty($"{Capitalize(a.ReferredToNames[0])} dies!", Color.Red, new List<Entity> { a });

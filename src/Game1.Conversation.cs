@@ -94,7 +94,8 @@ namespace Lightrealm
         /// always taken to heart; it grants a request only when it thinks well enough of the
         /// sender (it joins only one whose name it knows and when it leads no group of its own,
         /// and hands over an item only to one it surrendered to or thinks the world of, with
-        /// flattery then), and answers nothing else to one it dislikes.
+        /// flattery then), and answers nothing else to one it dislikes, unless a spell binds it to
+        /// tell that one the truth.
         /// </summary>
         internal static string ChooseManner(Message m)
         {
@@ -109,7 +110,7 @@ namespace Lightrealm
                 "insult" => true,
                 "ask_them_join" => opinion >= 0 && me.KnownArchitects.Contains(m.Sender) && me.Group?.Leader != me,
                 "demand_item" => opinion >= 50 || me.ArchitectsWhoISurrenderedTo.Contains(m.Sender),
-                _ => opinion >= 0,
+                _ => opinion >= 0 || me.TruthfulTo.Contains(m.Sender),
             };
             return !willing ? "directrefusal" : opinion >= 50 && new[] { "ask_to_join", "ask_them_join", "demand_item" }.Contains(m.MessageID) ? "flattering" : "truthful";
         }

@@ -202,6 +202,10 @@ namespace Lightrealm.Tests
                 Assert.All(w.Groups.Where(g => g.Type == "trading"), g => Assert.True(g.TradeRoute.Count >= 2));
                 Assert.All(w.AllFactions.Where(f => f.CurrentPlan != null), f => Assert.True(f.CurrentPlan.ObjectiveEntities[0].Count > 0 && new[] { "GI", "ESP", "CI", "SVT", "RB", "GT" }.Contains(f.CurrentPlan.ObjectiveTypes[0])));
                 Assert.All(w.AllQuests, q => Assert.False(q.Failed));
+                Assert.Equal((11, 16, 7), (w.AllSkills.Count, w.AllSpells.Count, w.AllLegendarySpells.Count));
+                var lore = w.AllLocations.SelectMany(l => l.AllStructures).SelectMany(s => s.Rooms).SelectMany(r => r.Objects).SelectMany(o => o.ContainedObjects).Where(o => o.SpecialKnowledge != null).ToList();
+                Assert.Contains(lore, o => o.Type == "book" && w.AllSpells.Contains(o.SpecialKnowledge));
+                Assert.Contains(lore, o => o.Type == "skill scroll" && w.AllSkills.Contains(o.SpecialKnowledge));
 
                 using var stream = new MemoryStream();
                 new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, w);
