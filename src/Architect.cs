@@ -46,6 +46,8 @@ namespace Lightrealm
         public string Stance = "walk";
         public Room SearchRoom;
         public double YLevelInFeet;
+        /// <summary>Cycles spent of the ten seconds of flight the wind gift gives; they come back on the ground.</summary>
+        public int FlightCyclesUsed;
 
         // Who it is
         public Race Race;
@@ -58,6 +60,10 @@ namespace Lightrealm
         public List<string> OppositionTags = new();
         public List<Entity> CultureBank = new();
         public List<string> Invocations = new();
+        /// <summary>The day (cycle over 864000) of the architect's last mindreave; once daily.</summary>
+        public int MindreaveDay = -1;
+        /// <summary>Whether the architect has had its one degravitation (+1 Dexterity).</summary>
+        public bool Degravitated;
         /// <summary>The spells and skills the architect has learnt, from the world's lists.</summary>
         public List<Entity> Spells = new();
         public List<Entity> Skills = new();
@@ -160,12 +166,18 @@ namespace Lightrealm
         public bool SeveringStrikeReady;
         public bool BodySlamReady;
         public bool LegSweepReady;
+        /// <summary>Initiated skills waiting for the next attack: it lands twice; if fatal, it hurts the hostiles nearby.</summary>
+        public bool DoubleStrikeReady;
+        public bool FinaleReady;
         public int CyclesSinceJump;
         public int DivineMight;
         public int DivineProtection;
         public int Bleeding;
         public int FireSeconds;
         public int BlindCycles;
+        /// <summary>Cycles left of an initiated concentration (+1 Focus), and of a summoned architect's stay.</summary>
+        public int ConcentrationCycles;
+        public int SummonCycles;
         public int BoostedCycles;
         public int DestabilizedCycles;
         public int FractalCycles;
@@ -469,9 +481,10 @@ namespace Lightrealm
         /// <summary>
         /// Sets off the power an imbuement's trigger names: one of the initiated skills ("quick
         /// strike", "dropkick", "severing strike", "body slam", "leg sweep", "backflip"), "divine
-        /// might", "divine protection" or "shadows".
+        /// might", "divine protection" or "shadows". The announcement names its source (the
+        /// imbuement, or the skill initiated with "use skill").
         /// </summary>
-        public void ActivatePower(string power)
+        public void ActivatePower(string power, string source = "imbuement")
         {
             switch (power)
             {
@@ -486,7 +499,7 @@ namespace Lightrealm
                 case "shadows": Invisible = InvisibleCheck = true; break;
                 default: return;
             }
-            AnnounceToParty($"{Game1.Capitalize(ReferredToNames[0])}'s imbuement unleashes {power}!", Color.Aquamarine, new List<Entity> { this });
+            AnnounceToParty($"{Game1.Capitalize(ReferredToNames[0])}'s {source} unleashes {power}!", Color.Aquamarine, new List<Entity> { this });
         }
 
         /// <summary>

@@ -11,7 +11,8 @@ namespace Lightrealm
         /// <summary>
         /// The abilities of the "abilities" tab that the paths (and the gifts of detection and
         /// transformation) unlock, each with the effect that GetAbilityDescription or its unlock
-        /// text (GetUnlockedPathAbilities, GiftDescriptions) gives it.
+        /// text (GetUnlockedPathAbilities, GiftDescriptions) gives it; then "use skill", which every
+        /// architect has, and the abilities of the other gifts.
         /// </summary>
         static partial void RegisterAbilities()
         {
@@ -148,6 +149,38 @@ namespace Lightrealm
                 a.ArchitectILookLike = model;
                 return Announce(a, model, model == a ? $"{Game1.Capitalize(NameOf(a))} takes back their own shape." : $"{Game1.Capitalize(NameOf(a))} takes on the look of {NameOf(model)}.", null);
             });
+            Ability("use skill", "skill", "Which skill do you initiate?", new() { "initiate ~", "use skill ~" }, UseSkill);
+            Ability("evoke nexus", null, null, new() { "evoke nexus", "evoke a nexus", "evoke photonexus" }, EvokeNexus);
+            Ability("liquify", "object", "What do you liquify?", new() { "liquify ~" }, Thing((a, o) =>
+            {
+                if (o is Door || o.Type == "exit door" || !(Game1.ObjectsHere(a).Remove(o) || Release(a, o)))
+                {
+                    return Refuse("You can only liquify what you carry or what lies here, and no door.");
+                }
+                return Announce(a, o, $"{Game1.Capitalize(NameOf(a))} liquifies the {NameOf(o)}; it runs off and is gone.", null);
+            }));
+            Ability("toggle flight", null, null, new() { "toggle flight", "toggle_flight" }, ToggleFlight);
+            Ability("flight boost", null, null, new() { "flight boost", "flight_boost", "boost" }, (a, _) =>
+            {
+                if (a.YLevelInFeet == 0)
+                {
+                    return Refuse("You are not flying.");
+                }
+                a.YLevelInFeet += 2;
+                return Announce(a, a, $"{Game1.Capitalize(NameOf(a))} boosts up to {a.YLevelInFeet} feet.", null);
+            });
+            Ability("mindreave", "architect", "Whose mind do you reave?", new() { "mindreave ~", "mindreave /p" }, Foe(Mindreave));
+            Ability("curse", "architect", "Whom do you curse?", new() { "curse ~", "curse /p" }, Foe(Curse));
+            Ability("degravitate", "architect", "Whom do you degravitate?", new() { "degravitate ~", "degravitate /p" }, Foe((a, t) =>
+            {
+                if (t.Degravitated)
+                {
+                    return Refuse($"{Game1.Capitalize(NameOf(t))} has been degravitated before; it works once per person.");
+                }
+                t.Degravitated = true;
+                t.Dexterity++;
+                return Announce(a, t, $"{Game1.Capitalize(NameOf(a))} lightens {NameOf(t)}: +1 Dexterity.", null);
+            }));
         }
 
         /// <summary>
@@ -347,6 +380,74 @@ namespace Lightrealm
             Announce(a, t, $"{Game1.Capitalize(NameOf(a))} evokes the spark into a strike at {NameOf(t)}!", Game1.EvokeSpark);
             Wound(a, t, RandomPart(t), Game1.r.Next(10, 5 * a.PathOfLightLevel + 1), Game1.r.Next(5, 6 + a.PathOfLightLevel), 0);
             return true;
+        }
+
+        /// <summary>
+        /// A photonexus of the caster's level joins the party by the caster's side and fights for
+        /// it until it leaves, a minute later (PassCycle).
+        /// </summary>
+        private static bool EvokeNexus(Architect a, Entity _)
+        {
+            Race race = Game1.GameWorld.GetRace("photonexus");
+            if (race == null)
+            {
+                return Refuse("No photonexus answers in this world.");
+            }
+            Architect nexus = new Architect($"{NameOf(a)}'s photonexus", Game1.Sexes[Game1.r.Next(Game1.Sexes.Count)], race, 0, "sentry", new EntityList<Object>(), null, null, a.Location, a.District, a.Level);
+            (nexus.Block, nexus.Structure, nexus.Room) = (a.Block, a.Structure, a.Room);
+            (a.Room != null ? a.Room.Architects : a.Block.Architects).Add(nexus);
+            Game1.LoadedArchitects.Add(nexus);
+            Game1.GameWorld.GamePlayerAssociation.ActiveParty.Architects.Add(nexus);
+            nexus.SetOpinion(a, 100);
+            nexus.SummonCycles = 600;
+            return Announce(a, nexus, $"{Game1.Capitalize(NameOf(a))} evokes a photonexus to fight at their side.", Game1.EvokeSpark);
+        }
+
+        /// <summary>
+        /// Takes off (two feet up) while flight time is left, or lands; flying spends the wind
+        /// gift's ten seconds, standing recharges them (PassCycle).
+        /// </summary>
+        private static bool ToggleFlight(Architect a, Entity _)
+        {
+            if (a.YLevelInFeet > 0)
+            {
+                a.YLevelInFeet = 0;
+                return Announce(a, a, $"{Game1.Capitalize(NameOf(a))} lands.", null);
+            }
+            if (a.FlightCyclesUsed >= FlightCycles)
+            {
+                return Refuse("Your flight is spent; stay on the ground a while to recharge it.");
+            }
+            a.YLevelInFeet = 2;
+            return Announce(a, a, $"{Game1.Capitalize(NameOf(a))} takes to the air.", null);
+        }
+
+        /// <summary>
+        /// Once a day the mindreaver confuses someone: it forgets what it was doing, whom it was
+        /// after and its grudge against the mindreaver.
+        /// </summary>
+        private static bool Mindreave(Architect a, Architect t)
+        {
+            int today = (int)(Game1.GameWorld.Cycle / 864000);
+            if (a.MindreaveDay == today)
+            {
+                return Refuse("You have already mindreaved today.");
+            }
+            a.MindreaveDay = today;
+            (t.Task, t.CyclesLeftInTask, t.TargetArchitect) = ("", 0, null);
+            t.SetOpinion(a, 0);
+            return Announce(a, t, $"{Game1.Capitalize(NameOf(a))} reaves {NameOf(t)}'s mind; confused, {NameOf(t)} forgets what they were about.", null);
+        }
+
+        /// <summary>
+        /// A blight's curse: one random stat of the target drops for good.
+        /// </summary>
+        private static bool Curse(Architect a, Architect t)
+        {
+            (string name, Action<Architect> effect)[] curses = { ("weakness", x => x.Strength--), ("clumsiness", x => x.Dexterity--), ("dullness", x => x.Focus--) };
+            var (curse, effect) = curses[Game1.r.Next(curses.Length)];
+            effect(t);
+            return Announce(a, t, $"{Game1.Capitalize(NameOf(a))} curses {NameOf(t)} with lasting {curse}.", null);
         }
 
         /// <summary>

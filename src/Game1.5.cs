@@ -1037,6 +1037,12 @@ namespace Lightrealm
                     if (isAttackDodged == false)
                     {
                         CalculatePowerButAlsoDoAttack(attacker, weapon, target, announcements);
+                        // A ready double strike lands the blow a second time.
+                        if (attacker.DoubleStrikeReady)
+                        {
+                            announcements.Add(new TextStorage(attacker.ReferredToNames[0] + " strikes twice!", Color.LightCoral, new EntityList<Entity>() { attacker }));
+                            CalculatePowerButAlsoDoAttack(attacker, weapon, target, announcements);
+                        }
                         foreach (Imbuement imbue in attacker.AllImbuements)
                         {
                             if (imbue.IsTrigger == true && imbue.ConditionOrTrigger == "onattack" && imbue.IsActive == true)
@@ -1052,6 +1058,7 @@ namespace Lightrealm
                         attacker.TryComment("dodge", 20);
                     }
 
+                    attacker.DoubleStrikeReady = false;
                     // A ready quick strike replaces the cooldown for this attack and is used up.
                     if (attacker.QuickStrikeReady)
                     {

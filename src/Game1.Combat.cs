@@ -213,15 +213,23 @@ namespace Lightrealm
 
         /// <summary>
         /// Resolves the attack with the defender's reaction (CalculateAttack); an architect whose
-        /// energy the exchange has spent dies.
+        /// energy the exchange has spent dies. The attack uses up a ready finale, which goes off
+        /// when the attack kills.
         /// </summary>
         internal static void ResolveAttack(Attack attack, string defenderAction)
         {
+            Architect defender = attack.Target.Creator as Architect;
+            bool finale = attack.Attacker.FinaleReady && defender != null && defender.IsAlive;
+            attack.Attacker.FinaleReady = false;
             CalculateAttack(attack.Verb, attack.Attacker, attack.Target, defenderAction, attack.Weapon);
             foreach (Architect a in new[] { attack.Attacker, attack.Target.Creator as Architect }.Where(a => a != null && a.IsAlive && a.Energy <= 0))
             {
                 a.IsAlive = false;
                 a.AnnounceToParty($"{Capitalize(a.ReferredToNames[0])} dies!", Color.Red, new List<Entity> { a });
+            }
+            if (finale && !defender.IsAlive)
+            {
+                CommandProcessor.Finale(attack.Attacker);
             }
         }
 

@@ -304,7 +304,8 @@ namespace Lightrealm
         /// The others' turns, in the order of LoadedArchitects: one with cooldown left sits out a
         /// cycle of it; an architect outside the party acts (ActOnOwnTurn) or goes about its task
         /// and its way; and the turn passes on (IncrementAndCycleWorld). A living party member
-        /// without cooldown gets the turn.
+        /// without cooldown gets the turn. Each turn passed runs a cycle of the architect's timed
+        /// skills and gifts (PassCycle).
         /// </summary>
         private void UpdateOtherTurn()
         {
@@ -323,6 +324,7 @@ namespace Lightrealm
                     GameState = "partyturn";
                     return;
                 }
+                CommandProcessor.PassCycle(a);
                 if (a.CooldownCycles > 0)
                 {
                     a.CooldownCycles--;
