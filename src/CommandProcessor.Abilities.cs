@@ -218,9 +218,8 @@ namespace Lightrealm
 
         /// <summary>
         /// Uses an ability: only one the architect has unlocked (it is in the abilities that
-        /// UpdateAbilitiesBasedOnArchitect lists for it) and has the energy for. After its effect
-        /// the architect pays the energy and takes the cooldown cycles that GetAbilityDescription
-        /// states (no energy and 15 cycles over its speed where it states none).
+        /// UpdateAbilitiesBasedOnArchitect lists for it), paid for as GetAbilityDescription states
+        /// (no energy where it states none).
         /// </summary>
         private static bool UseAbility(Architect a, string name, Entity subject, Func<Architect, Entity, bool> effect)
         {
@@ -229,14 +228,24 @@ namespace Lightrealm
             {
                 return Refuse($"You have not unlocked {name}; follow a path further in the character menu.");
             }
+            return Pay(a, name, 0, () => effect(a, subject));
+        }
+
+        /// <summary>
+        /// Carries out an ability or spell that the architect has the energy for, then pays the
+        /// energy and takes the cooldown cycles that GetAbilityDescription states (where it states
+        /// none, the energy given and 15 cycles over its speed); nothing is paid when it fails.
+        /// </summary>
+        private static bool Pay(Architect a, string name, int energyWhereNoneStated, Func<bool> effect)
+        {
             Match cost = Regex.Match(Game1.GetAbilityDescription(name, a).abilityCostCooldown, @"Energy, (\d+)\s+Cooldown, ([\d.,]+)");
-            int energy = cost.Success ? int.Parse(cost.Groups[1].Value) : 0;
+            int energy = cost.Success ? int.Parse(cost.Groups[1].Value) : energyWhereNoneStated;
             double cooldown = cost.Success ? double.Parse(cost.Groups[2].Value) : 15 / a.Speed;
             if (energy >= a.Energy)
             {
                 return Refuse($"You lack the energy for {name} (it takes {energy}).");
             }
-            if (!effect(a, subject))
+            if (!effect())
             {
                 return false;
             }
@@ -394,11 +403,8 @@ namespace Lightrealm
                 return Refuse("No photonexus answers in this world.");
             }
             Architect nexus = new Architect($"{NameOf(a)}'s photonexus", Game1.Sexes[Game1.r.Next(Game1.Sexes.Count)], race, 0, "sentry", new EntityList<Object>(), null, null, a.Location, a.District, a.Level);
-            (nexus.Block, nexus.Structure, nexus.Room) = (a.Block, a.Structure, a.Room);
-            (a.Room != null ? a.Room.Architects : a.Block.Architects).Add(nexus);
-            Game1.LoadedArchitects.Add(nexus);
-            Game1.GameWorld.GamePlayerAssociation.ActiveParty.Architects.Add(nexus);
-            nexus.SetOpinion(a, 100);
+            Summon(a, nexus);
+            Enthrall(a, nexus);
             nexus.SummonCycles = 600;
             return Announce(a, nexus, $"{Game1.Capitalize(NameOf(a))} evokes a photonexus to fight at their side.", Game1.EvokeSpark);
         }
@@ -462,11 +468,7 @@ namespace Lightrealm
                 t.DestabilizedCycles += 30;
                 return Announce(a, t, $"{Game1.Capitalize(NameOf(t))} flickers; another blip will remove them.", null);
             }
-            (t.Room != null ? t.Room.Architects : t.Block.Architects).Remove(t);
-            t.RematerializeLocation = (t.Location, t.District, t.Block, t.Structure, t.Room);
-            t.FractalCycles = 600;
-            Game1.GameWorld.FractalArchitects.Add(t);
-            Game1.LoadedArchitectsToRemove.Add(t);
+            Banish(a, t);
             return Announce(a, t, $"{Game1.Capitalize(NameOf(t))} blips out of existence!", null);
         }
     }

@@ -139,9 +139,7 @@ namespace Lightrealm
             if (a.SummonCycles > 0 && --a.SummonCycles == 0)
             {
                 a.AnnounceToParty($"{Game1.Capitalize(NameOf(a))} fades away.", Color.Aquamarine, new List<Entity> { a });
-                (a.Room != null ? a.Room.Architects : a.Block.Architects).Remove(a);
-                Game1.GameWorld.GamePlayerAssociation.ActiveParty.Architects.Remove(a);
-                Game1.LoadedArchitectsToRemove.Add(a);
+                Vanish(a);
             }
         }
     }

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework.Audio;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Text.RegularExpressions;
 
 namespace Lightrealm
 {
@@ -43,24 +42,17 @@ namespace Lightrealm
             {
                 return Refuse($"You do not know the spell {NameOf(spell)}.");
             }
-            Match cost = Regex.Match(Game1.GetAbilityDescription(spell.Name, a).abilityCostCooldown, @"Energy, (\d+)\s+Cooldown, ([\d.,]+)");
-            int energy = cost.Success ? int.Parse(cost.Groups[1].Value) : Math.Max(1, 10 - (a.SpellcastingPower + a.Focus / 2));
-            double cooldown = cost.Success ? double.Parse(cost.Groups[2].Value) : 15 / a.Speed;
-            if (energy >= a.Energy)
-            {
-                return Refuse($"You lack the energy for {spell.Name} (it takes {energy}).");
-            }
-            if (spell.Name == "force throw" ? !ForceThrow(a, targets) : spell.Name == "tremor" ? !Tremor(a, targets) : !targets.Select(t => Bewitch(a, spell.Name, t)).ToList().Contains(true))
+            double before = a.Energy;
+            if (!Pay(a, spell.Name, Math.Max(1, 10 - (a.SpellcastingPower + a.Focus / 2)), () => spell.Name == "force throw" ? ForceThrow(a, targets)
+                : spell.Name == "tremor" ? Tremor(a, targets) : targets.Select(t => Bewitch(a, spell.Name, t)).ToList().Contains(true)))
             {
                 return false;
             }
-            a.Energy -= energy;
-            a.CooldownCycles += (int)Math.Round(cooldown);
             // Each spell's sound is the Game1 field named after it ("water bolt", WaterBolt).
             Game1.SFX.Add(typeof(Game1).GetField(string.Concat(spell.Name.Split(' ').Select(Game1.Capitalize))).GetValue(null) as SoundEffect);
             foreach (Architect siphoner in targets.OfType<Architect>().Where(t => t.Invocations.Contains("siphoning")))
             {
-                siphoner.Energy = Math.Min(100, siphoner.Energy + energy);
+                siphoner.Energy = Math.Min(100, siphoner.Energy + before - a.Energy);
             }
             return true;
         }
@@ -257,10 +249,7 @@ namespace Lightrealm
                     }
                     if (who != null)
                     {
-                        (who.Room != null ? who.Room.Architects : who.Block.Architects).Remove(who);
-                        who.District.DistrictArchitects.Remove(who);
-                        Game1.GameWorld.GamePlayerAssociation.ActiveParty.Architects.Remove(who);
-                        Game1.LoadedArchitectsToRemove.Add(who);
+                        Vanish(who);
                     }
                     return Spelled(a, t, $"{Game1.Capitalize(name)} is blotted from existence.");
                 case "echo":
@@ -408,6 +397,17 @@ namespace Lightrealm
             {
                 Game1.LoadedArchitects.Add(who);
             }
+        }
+
+        /// <summary>
+        /// An architect leaves the world: its place, its district, the party and the turns here.
+        /// </summary>
+        internal static void Vanish(Architect who)
+        {
+            (who.Room != null ? who.Room.Architects : who.Block.Architects).Remove(who);
+            who.District.DistrictArchitects.Remove(who);
+            Game1.GameWorld.GamePlayerAssociation.ActiveParty.Architects.Remove(who);
+            Game1.LoadedArchitectsToRemove.Add(who);
         }
 
         /// <summary>

@@ -23,31 +23,9 @@ namespace Lightrealm.Tests
         public CharacterMenuTests(GameFixture fixture)
         {
             this.fixture = fixture;
-            w = Game1.GameWorld = new World(1, 1, 31) { GameMode = "chronicle" };
-            w.Materials["flesh"] = new Material("flesh", "bone", "pink");
-            w.ElevationNoiseValues.Add(100);
-            w.WorldMap[0].Biome = "plains";
-            var nightfell = new Race { Name = "nightfell", Color = "purple", RaceLetter = "n" };
-            w.HumanoidRaces.Add(nightfell);
-            var location = new Location { Name = "Testholm", Region = w.WorldMap[0] };
-            var district = new District { Location = location, Name = "the Old Quarter" };
-            location.Districts.Add(district);
-            Architect Make(string name) => new Architect(name, "female", nightfell, 0, "farmer", new EntityList<Object>(), null, null, location, district, 1);
-            (ada, bo, bram) = (Make("Ada"), Make("Bo"), Make("Bram"));
-            var party = new Party { Leader = ada };
-            party.Architects.AddRange(new[] { ada, bo });
-            w.GamePlayerAssociation = new PlayerAssociation { ActiveParty = party };
-            foreach (Architect a in new[] { ada, bo, bram })
-            {
-                (a.Block = district.DistrictMap[24]).Architects.Add(a);
-            }
-            Game1.LoadedArchitects = new List<Architect> { ada, bo, bram };
-            Game1.ArchitectIndex = 0;
-            Game1.MostRecentPartyTurnArchitect = ada;
-            Game1.StateToSwitchTo = "";
-            Game1.GameState = "partyturn";
-            Game1.ResetCommandBuilder();
-            Game1.Announcements.Clear();
+            Architect[] people = TestWorld.Make(1, 31, 2, "Ada", "Bo", "Bram");
+            (ada, bo, bram) = (people[0], people[1], people[2]);
+            w = Game1.GameWorld;
         }
 
         public void Dispose()

@@ -22,41 +22,14 @@ namespace Lightrealm.Tests
         public SkillsAndGiftsTests(GameFixture fixture)
         {
             this.fixture = fixture;
-            w = Game1.GameWorld = new World(1, 1, 41) { GameMode = "chronicle" };
-            w.Materials["flesh"] = new Material("flesh", "bone", "pink");
-            w.ElevationNoiseValues.Add(100);
-            w.WorldMap[0].Biome = "plains";
-            (w.LightDeity, w.DarkDeity) = (new Entity("Lumen"), new Entity("Umbra"));
-            var nightfell = new Race { Name = "nightfell", Color = "purple", RaceLetter = "n" };
-            w.HumanoidRaces.Add(nightfell);
-            w.Races.AddRange(new[] { nightfell, new Race { Name = "photonexus", Color = "gold", RaceLetter = "P" } });
+            Architect[] people = TestWorld.Make(1, 41, 1, "Ada", "Bram", "Cato");
+            (ada, bram, cato) = (people[0], people[1], people[2]);
+            w = Game1.GameWorld;
+            w.Races.Add(new Race { Name = "photonexus", Color = "gold", RaceLetter = "P" });
             foreach (string skill in new[] { "backflip", "double strike", "finale", "deflect", "escape", "concentration" })
             {
                 w.AllSkills.Add(new Entity(skill) { Type = "skill" });
             }
-            var location = new Location { Name = "Testholm", Region = w.WorldMap[0] };
-            var district = new District { Location = location, Name = "the Old Quarter" };
-            location.Districts.Add(district);
-            Architect Make(string name) => new Architect(name, "female", nightfell, 0, "farmer", new EntityList<Object>(), null, null, location, district, 1);
-            (ada, bram, cato) = (Make("Ada"), Make("Bram"), Make("Cato"));
-            var party = new Party { Leader = ada };
-            party.Architects.Add(ada);
-            w.GamePlayerAssociation = new PlayerAssociation { ActiveParty = party };
-            foreach (Architect a in new[] { ada, bram, cato })
-            {
-                (a.Block = district.DistrictMap[24]).Architects.Add(a);
-            }
-            district.IsLoaded = true;
-            Game1.LoadedArchitects = new List<Architect> { ada, bram, cato };
-            Game1.LoadedArchitectsToRemove = new List<Architect>();
-            Game1.ArchitectIndex = 0;
-            Game1.MostRecentPartyTurnArchitect = ada;
-            Game1.StateToSwitchTo = "";
-            Game1.GameState = "partyturn";
-            Game1.ResetCommandBuilder();
-            Game1.Announcements.Clear();
-            // Bram and Cato have had their word with Ada this visit.
-            Game1.MessagesThisLoad = new List<Message> { new Message { Sender = bram, Reciever = ada, Reply = "" }, new Message { Sender = cato, Reciever = ada, Reply = "" } };
         }
 
         public void Dispose()

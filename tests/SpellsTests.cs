@@ -21,41 +21,13 @@ namespace Lightrealm.Tests
         public SpellsTests(GameFixture fixture)
         {
             this.fixture = fixture;
-            w = Game1.GameWorld = new World(3, 3, 41) { GameMode = "chronicle" };
-            w.Materials["flesh"] = new Material("flesh", "bone", "pink");
-            (w.LightDeity, w.DarkDeity) = (new Entity("Lumen"), new Entity("Umbra"));
+            Architect[] people = TestWorld.Make(3, 41, 2, "Ada", "Bo", "Bram");
+            (ada, bo, bram) = (people[0], people[1], people[2]);
+            w = Game1.GameWorld;
             w.Races.Add(new Race { Name = "shade", Color = "gray", RaceLetter = "s" });
-            var nightfell = new Race { Name = "nightfell", Color = "purple", RaceLetter = "n" };
-            w.HumanoidRaces.Add(nightfell);
-            foreach (Region r in w.WorldMap)
-            {
-                (r.Biome, w.ElevationNoiseValues) = ("plains", w.ElevationNoiseValues.Append(100).ToList());
-            }
             w.AllSpells.AddRange(Game1.SkillSpellDescriptions.Keys.Select(k => new Entity(k) { Type = "spell" }));
-            var location = new Location { Name = "Testholm", Region = w.WorldMap[4] };
-            var district = new District { Location = location, Name = "the Old Quarter" };
-            location.Districts.Add(district);
-            Architect Make(string name) => new Architect(name, "female", nightfell, 0, "farmer", new EntityList<Object>(), null, null, location, district, 1);
-            (ada, bo, bram) = (Make("Ada"), Make("Bo"), Make("Bram"));
-            var party = new Party { Leader = ada, MapCursorX = 1, MapCursorZ = 1 };
-            party.Architects.AddRange(new[] { ada, bo });
-            w.GamePlayerAssociation = new PlayerAssociation { ActiveParty = party };
-            foreach (Architect a in new[] { ada, bo, bram })
-            {
-                (a.Block = district.DistrictMap[24]).Architects.Add(a);
-                district.DistrictArchitects.Add(a);
-            }
             ada.Focus = 4;
-            Game1.LastLoadedDistrict = district;
-            Game1.LoadedArchitects = new List<Architect> { ada, bo, bram };
-            Game1.LoadedArchitectsToRemove = new List<Architect>();
-            Game1.ArchitectIndex = 0;
-            Game1.MostRecentPartyTurnArchitect = ada;
-            (Game1.StateToSwitchTo, Game1.GameState) = ("", "partyturn");
-            Game1.ResetCommandBuilder();
-            Game1.Announcements.Clear();
             Game1.SFX.Clear();
-            Game1.MessagesThisLoad = new List<Message> { new Message { Sender = bram, Reciever = ada, Reply = "" } };
         }
 
         private Entity Spell(string name) => w.AllSpells.First(s => s.Name == name);
