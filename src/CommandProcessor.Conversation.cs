@@ -42,9 +42,12 @@ namespace Lightrealm
             AddMessage("ask_profession", new() { "ask ~ about /p profession", "ask ~ what /p does", "ask profession ~" }, one, new() { "Whom do you ask?" }, "What do you do?");
             AddMessage("ask_ruler", new() { "ask ~ who rules here", "ask ~ about the ruler", "ask ruler ~" }, one, new() { "Whom do you ask?" }, "Who rules here?");
             AddMessage("ask_story", new() { "ask ~ for a story", "ask ~ to tell a story", "ask story ~" }, one, new() { "Whom do you ask for a story?" }, "Tell me a story.");
-            Add("ask_trade", new() { "ask trade", "ask ~ to trade", "trade with ~" }, new(), new(), (e, s, u) =>
+            Add("ask_trade", new() { "ask trade ~", "ask ~ to trade", "trade with ~" }, one, new() { "With whom do you trade?" }, (e, s, u) =>
             {
-                Game1.MakeObservation("Open the trade menu with the Trade button.", Color.Yellow, new EntityList<Entity>());
+                if (IsWithinReach(e, s[0], out Architect other))
+                {
+                    Game1.OpenTrade(other);
+                }
                 return false;
             });
             Add("recall_information", new() { "recall information", "recall", "what do i know" }, new(), new(), RecallInformation);

@@ -55,6 +55,7 @@ namespace Lightrealm
             var drink = new Object(a, "drink", new EntityList<Material>(), a) { Name = brew, Description = $"{Game1.Capitalize(brew)} brewed by {a.Name}." };
             drink.ReferredToNames.Insert(0, brew);
             a.Inventory.Add(drink);
+            Game1.SFX.Add(Game1.Brewing);
             return Done(a, $"You brew {brew} from the {o.ReferredToNames[0]}.", 50);
         }
 
@@ -202,7 +203,7 @@ namespace Lightrealm
                 Game1.MakeObservation(line, Color.LightBlue, new List<Entity> { o });
             }
             Learn(a, o.SpecialKnowledge);
-            o.PlaySound();
+            Game1.SFX.Add(Game1.r.Next(2) == 0 ? Game1.BookFlip1 : Game1.BookFlip2);
             return Done(a, null, 10);
         }
 

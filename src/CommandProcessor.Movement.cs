@@ -147,7 +147,11 @@ namespace Lightrealm
             a.Block.Architects.Remove(a);
             next.Architects.Add(a);
             a.Block = next;
-            if (inParty) Game1.ProgressTutorial(5);
+            if (inParty)
+            {
+                Game1.ProgressTutorial(5);
+                Game1.StepSound(2);
+            }
             if (inParty && next.Architects.Count > 1) Game1.ProgressTutorial(22);
             Tell(a, $"You arrive at {next.GetTextDescription()}.", $"{who} arrives.");
         }
@@ -210,6 +214,7 @@ namespace Lightrealm
                 default:
                     return Refuse($"You can't enter {name} from here.");
             }
+            Game1.SFX.Add(Game1.DoorSounds[Game1.r.Next(2)]);
             a.CooldownCycles += StepCycles(a);
             return true;
         }
@@ -227,6 +232,7 @@ namespace Lightrealm
             string name = a.Structure != null ? NameOf(a.Structure) : "the structure";
             Tell(a, $"You leave {name}.", $"{Game1.Capitalize(NameOf(a))} leaves.");
             Relocate(a, null);
+            Game1.SFX.Add(Game1.DoorSounds[Game1.r.Next(2)]);
             Game1.ProgressTutorial(21);
             Game1.ProgressTutorial(38);
             Tell(a, null, $"{Game1.Capitalize(NameOf(a))} comes out of {name}.");

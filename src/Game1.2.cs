@@ -345,7 +345,7 @@ namespace Lightrealm
 			spriteBatch.DrawString(font, text, textPosition, c);
 			return new Rectangle((int)topLeftX, (int)topLeftY, (int)textSize.X, (int)textSize.Y);
 		}
-		public void StepSound(int Count)
+		public static void StepSound(int Count)
 		{
 			// New steps are queued only while fewer than two step sounds are already pending,
 			// which keeps steps from piling up; Count itself is not capped.

@@ -90,6 +90,7 @@ namespace Lightrealm
             ButtonsUnderMenu.ForEach(b => b.InvisibleLock = true);
             if (open)
             {
+                SFX.Add(OpenInv);
                 UpdateAbilitiesBasedOnArchitect(MostRecentPartyTurnArchitect);
             }
             ProgressTutorial(open ? 35 : 37);

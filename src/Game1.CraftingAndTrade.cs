@@ -48,7 +48,7 @@ namespace Lightrealm
             StateUpdates["crafting"] = UpdateCrafting;
             StateDraws["crafting"] = DrawCrafting;
 
-            ButtonActions[TradeButton] = OpenTrade;
+            ButtonActions[TradeButton] = () => OpenTrade(TradePartner(MostRecentPartyTurnArchitect));
             ButtonActions[ReturnTradeButton] = () => SwitchState(MostRecentPartyTurnArchitect.CooldownCycles > 0 ? "otherturn" : "partyturn");
             ButtonActions[InvLeft] = () => InventoryPage = Math.Max(0, InventoryPage - 1);
             ButtonActions[InvRight] = () => InventoryPage = Math.Min(InventoryMaxPage, InventoryPage + 1);
@@ -296,13 +296,13 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// The Trade button: the trade menu opens with the nearest architect here, unless it
-        /// thinks ill of the party member (opinion below 0).
+        /// The Trade button (with the nearest architect here) and "ask trade": the trade menu opens
+        /// with the partner, unless it thinks ill of the party member (opinion below 0).
         /// </summary>
-        private static void OpenTrade()
+        internal static void OpenTrade(Architect partner)
         {
             Architect me = MostRecentPartyTurnArchitect;
-            Trader = TradePartner(me);
+            Trader = partner;
             if (Trader.GetOpinion(me) < 0)
             {
                 MakeObservation($"{Capitalize(SpokenName(Trader))} won't trade with you.", Color.Yellow, new List<Entity> { Trader });
@@ -329,6 +329,7 @@ namespace Lightrealm
             }
             CommandProcessor.Hand(a, other, offered);
             CommandProcessor.Hand(other, a, asked);
+            SFX.Add(Money);
             a.CooldownCycles += 5;
             MakeObservation($"You trade your {offered.ReferredToNames[0]} for {name}'s {asked.ReferredToNames[0]}.", Color.LightGreen, named);
             other.TryComment("exchange", 50);

@@ -120,6 +120,7 @@ namespace Lightrealm.Tests
         [Fact]
         public void InAGeneratedWorldTheRankedStatsApplyAndTheCompanionChoiceMakesTheArchitectThePlayers()
         {
+            using var home = new TestHome();
             Game1 game = fixture.Game;
             (Game1.CurrentlySelectedWorldWidth, Game1.CurrentlySelectedWorldLength, Game1.NumberOfCivilizations) = (24, 24, 3);
             WorldGenerator.Generate(5);

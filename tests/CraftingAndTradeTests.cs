@@ -162,6 +162,25 @@ namespace Lightrealm.Tests
         }
 
         [Fact]
+        public void AskingToTradeOpensTheTradeScreenWithTheNamedArchitectUnlessItThinksIllOfYou()
+        {
+            bo.SetOpinion(ada, -1);
+            Type("trade with bo");
+            Assert.Equal("Bo won't trade with you.", LastObservation);
+            Assert.Equal("", Game1.StateToSwitchTo);
+
+            bo.SetOpinion(ada, 0);
+            Type("ask bo to trade");
+            Assert.Equal("tradegui", Game1.StateToSwitchTo);
+            fixture.Settle();
+            Carried(bo, "knife", iron);
+            Press();
+            Assert.Contains(Game1.TradeHitboxes, h => h.Item3?.Type == "knife");
+            Game1.ButtonActions[Game1.ReturnTradeButton]();
+            fixture.Settle();
+        }
+
+        [Fact]
         public void TheBoundAreCarriedAlongAndFreed()
         {
             Type("carry bo");

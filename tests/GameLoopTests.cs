@@ -17,6 +17,7 @@ namespace Lightrealm.Tests
         [Fact]
         public void SettingsOpensFromTitleAndConfirmReturnsThere()
         {
+            using var home = new TestHome();
             Game1.GameState = "mainscreen";
             Game1.ButtonActions[Game1.SettingsButton]();
             Assert.Equal("mainscreen", Game1.GameState);
@@ -49,8 +50,7 @@ namespace Lightrealm.Tests
         [Fact]
         public void ConfirmedSettingsAreReadBackAtTheNextStartAndApplied()
         {
-            string home = Environment.GetEnvironmentVariable("HOME");
-            Environment.SetEnvironmentVariable("HOME", Directory.CreateTempSubdirectory().FullName);
+            using var home = new TestHome();
             Game1.MusicVolume = 37;
             Game1.CurrentResolutionIndex = Game1.CommonResolutions.FindIndex(r => r.width == 1920 && r.height == 1080);
             fixture.Game.LastStoredGameStateForMenu = "mainscreen";
@@ -66,7 +66,6 @@ namespace Lightrealm.Tests
 
             Game1.CurrentResolutionIndex = Game1.CommonResolutions.FindIndex(r => r.width == 2560);
             Game1.ButtonActions[Game1.ApplyResolutionChanges]();
-            Environment.SetEnvironmentVariable("HOME", home);
         }
 
         [Fact]

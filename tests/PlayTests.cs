@@ -106,8 +106,10 @@ namespace Lightrealm.Tests
             Assert.Equal(cycle + 20, Game1.GameWorld.Cycle);
             Assert.Equal("west", bo.CurrentlyMovingPlace);
 
+            Game1.SFX.Clear();
             Press(Keys.D);
             Assert.Same(district.DistrictMap[25], ada.Block);
+            Assert.Contains(Game1.SFX, Game1.StepSounds.Contains);
             OthersTakeTheirTurns();
             Assert.Same(district.DistrictMap[25], bo.Block);
             Assert.Contains(Game1.Announcements, a => a.Data == "Bo arrives.");
