@@ -18,15 +18,12 @@ namespace Lightrealm.Tests
     {
         private readonly GameFixture fixture;
         private readonly Game1 game;
-        private readonly string home = Environment.GetEnvironmentVariable("HOME");
-        private readonly string testHome = Path.Combine(Path.GetTempPath(), "AscendantTests" + Environment.ProcessId);
+        private readonly TestHome home = new TestHome();
 
         public AscendantTests(GameFixture fixture)
         {
             this.fixture = fixture;
             game = fixture.Game;
-            Directory.CreateDirectory(Path.Combine(testHome, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", testHome);
             (Game1.CurrentlySelectedWorldWidth, Game1.CurrentlySelectedWorldLength, Game1.NumberOfCivilizations) = (24, 24, 3);
             World w = WorldGenerator.Generate(7);
             for (int i = 0; i < 5; i++) WorldGenerator.PassYear(w);
@@ -36,11 +33,7 @@ namespace Lightrealm.Tests
             fixture.Settle();
         }
 
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("HOME", home);
-            Directory.Delete(testHome, true);
-        }
+        public void Dispose() => home.Dispose();
 
         private PlayerAssociation Association => Game1.GameWorld.GamePlayerAssociation;
 

@@ -15,22 +15,15 @@ namespace Lightrealm.Tests
     public class SavingTests : IDisposable
     {
         private readonly GameFixture fixture;
-        private readonly string home = Environment.GetEnvironmentVariable("HOME");
-        private readonly string testHome = Path.Combine(Path.GetTempPath(), "SavingTests" + Environment.ProcessId);
+        private readonly TestHome home = new TestHome();
 
         public SavingTests(GameFixture fixture)
         {
             this.fixture = fixture;
-            Directory.CreateDirectory(Path.Combine(testHome, "Documents"));
-            Environment.SetEnvironmentVariable("HOME", testHome);
             Game1.StateToSwitchTo = "";
         }
 
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("HOME", home);
-            Directory.Delete(testHome, true);
-        }
+        public void Dispose() => home.Dispose();
 
         /// <summary>
         /// A small world in the middle of play: Ardin, carrying a longsword, leads the party from
@@ -121,7 +114,7 @@ namespace Lightrealm.Tests
         [Fact]
         public void AFolderWithoutAWorldIsRefusedOnTheLoadMenu()
         {
-            string dir = Path.Combine(testHome, "a folder without a world");
+            string dir = Path.Combine(Game1.DocumentsFolderPath, "a folder without a world");
             Directory.CreateDirectory(dir);
             File.WriteAllText(Path.Combine(dir, "ExtraData.txt"), "1");
             World before = Game1.GameWorld;
