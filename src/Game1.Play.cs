@@ -73,6 +73,37 @@ namespace Lightrealm
                     Act(MostRecentPartyTurnArchitect, door != null ? "enter" : "leave_structure", door != null ? new List<Entity> { door } : new List<Entity>());
                 }
             };
+            // Every loose object in the room (what a click would pick up) is picked up, a kind at a
+            // time; the turn passes on once, as after any pick-up.
+            ButtonActions[QuickLoot] = () =>
+            {
+                Architect a = MostRecentPartyTurnArchitect;
+                if (GameState != "partyturn")
+                {
+                    return;
+                }
+                if (a.Room == null)
+                {
+                    MakeObservation("You are not inside a structure.", Color.Yellow, new EntityList<Entity>());
+                    return;
+                }
+                List<Object> loose = a.Room.Objects.Where(o => o is not Door && !FurnitureItems.Contains(o.Type)).ToList();
+                if (loose.Count == 0)
+                {
+                    MakeObservation("Nothing loose lies in this room.", Color.Yellow, new EntityList<Entity>());
+                    return;
+                }
+                int turn = ArchitectIndex;
+                MoveItems(count =>
+                {
+                    foreach (Object o in loose.Where((o, i) => !loose.Take(i).Any(p => p.Type == o.Type && p.Materials.SequenceEqual(o.Materials))))
+                    {
+                        ArchitectIndex = turn;
+                        (a.TryPickUpItemType, a.TryPickUpMaterials) = (o.Type, o.Materials.ToList());
+                        PickUpItems(count);
+                    }
+                }, loose.Count);
+            };
         }
 
         /// <summary>

@@ -415,9 +415,15 @@ namespace Lightrealm
         /// </summary>
         public void LoadDistrict(District district)
         {
+            // The party first leaves the room or block it stands in (a new party stands where the
+            // world's making put it), as UnloadDistrict forgets where it stood.
+            Party party = TravelParty;
+            foreach (Architect a in party.Architects)
+            {
+                (a.Room?.Architects ?? a.Block?.Architects)?.Remove(a);
+            }
             UnloadDistrict();
             PlaceHooks(district);
-            Party party = TravelParty;
             List<Block> blocks = district.DistrictMap;
             List<Architect> residents = district.DistrictArchitects.Union(ArchitectsIn(district)).Except(party.Architects).ToList();
             district.IsLoaded = true;

@@ -162,6 +162,12 @@ namespace Lightrealm.Tests
             Game1.ButtonActions[Game1.TutorialAskDontAskMeAgainButton]();
             Arrive("travelmenu");
             Assert.False(Game1.VisitThisLocation.InvisibleLock);
+
+            Room room = a.Room;
+            Assert.Contains(a, room.Architects);
+            Game1.ButtonActions[Game1.VisitThisLocation]();
+            Assert.DoesNotContain(a, room.Architects);
+            Assert.Equal(new[] { a }, a.Block.Architects.Where(a.Equals));
         }
     }
 }

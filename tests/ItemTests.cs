@@ -119,6 +119,29 @@ namespace Lightrealm.Tests
         }
 
         [Fact]
+        public void SweepingTheRoomPicksUpEveryLooseObjectButTheFurnitureAndIsRefusedOutside()
+        {
+            Object bandage = Lying("bandage", oak), brick = Lying("brick", iron), chair = Lying("chair", oak);
+            Game1.ButtonActions[Game1.QuickLoot]();
+            Assert.Equal(new[] { bandage, brick }, ada.Inventory);
+            Assert.Equal(new[] { chair }, room.Objects);
+            Assert.Equal("otherturn", Game1.GameState);
+
+            Game1.GameState = "partyturn";
+            Game1.ButtonActions[Game1.QuickLoot]();
+            Assert.Equal("Nothing loose lies in this room.", Game1.Announcements.Last().Data);
+
+            room.Architects.Remove(ada);
+            ada.Room = null;
+            ada.Block.Architects.Add(ada);
+            ada.Block.Objects.Add(bandage = new Object(null, "bandage", new EntityList<Material> { oak }, null) { Block = ada.Block });
+            Game1.ButtonActions[Game1.QuickLoot]();
+            Assert.Equal("You are not inside a structure.", Game1.Announcements.Last().Data);
+            Assert.Contains(bandage, ada.Block.Objects);
+            Assert.Equal("partyturn", Game1.GameState);
+        }
+
+        [Fact]
         public void AWeaponShowsThePickUpNoticeUntilItsOk()
         {
             Object sword = Lying("longsword", iron);
