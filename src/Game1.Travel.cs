@@ -415,8 +415,8 @@ namespace Lightrealm
         /// </summary>
         public void LoadDistrict(District district)
         {
-            // The party first leaves the room or block it stands in (a new party stands where the
-            // world's making put it), as UnloadDistrict forgets where it stood.
+            // The party leaves the room or block it stands in first (a new party stands where the
+            // world's making put it): UnloadDistrict forgets that place without leaving it.
             Party party = TravelParty;
             foreach (Architect a in party.Architects)
             {

@@ -131,9 +131,7 @@ namespace Lightrealm.Tests
             Game1.ButtonActions[Game1.QuickLoot]();
             Assert.Equal("Nothing loose lies in this room.", Game1.Announcements.Last().Data);
 
-            room.Architects.Remove(ada);
-            ada.Room = null;
-            ada.Block.Architects.Add(ada);
+            CommandProcessor.Relocate(ada, null);
             ada.Block.Objects.Add(bandage = new Object(null, "bandage", new EntityList<Material> { oak }, null) { Block = ada.Block });
             Game1.ButtonActions[Game1.QuickLoot]();
             Assert.Equal("You are not inside a structure.", Game1.Announcements.Last().Data);
@@ -258,9 +256,7 @@ namespace Lightrealm.Tests
             Assert.False(Run(ada, "bury_something", coin));
             Assert.Equal("You can't dig indoors.", Game1.Announcements.Last().Data);
 
-            room.Architects.Remove(ada);
-            ada.Room = null;
-            ada.Block.Architects.Add(ada);
+            CommandProcessor.Relocate(ada, null);
             Assert.False(Run(ada, "dig"));
             Assert.Equal("You need a shovel or a pickaxe to dig.", Game1.Announcements.Last().Data);
 
