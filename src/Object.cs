@@ -162,7 +162,7 @@ namespace Lightrealm
             IsContainer = ContainerTypes.Contains(type);
             IsWritable = Game1.WrittenObjectTypes.Contains(type) || type == "skill scroll";
             bool isFurniture = Game1.FurnitureItems.Contains(type);
-            int baseGrams = isFurniture ? 30000 : isBodyPart ? 1000 : IsTwoHanded ? 3000 : DamageType != "" ? 1200 : IsWearable ? 500 : 200;
+            int baseGrams = isFurniture ? 30000 : isBodyPart ? 1000 : IsTwoHanded ? 2000 : DamageType != "" ? 1200 : IsWearable ? 500 : 200;
             Weight = (int)(baseGrams * Materials.Select(m => Properties(m).Density).DefaultIfEmpty(1).Average());
             Integrity = isBodyPart ? 100 : (int)(20 + 10 * FindObjectGenericStrength());
             if (isFurniture)

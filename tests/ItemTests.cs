@@ -119,11 +119,14 @@ namespace Lightrealm.Tests
         }
 
         [Fact]
-        public void SweepingTheRoomPicksUpEveryLooseObjectButTheFurnitureAndIsRefusedOutside()
+        public void SweepingTheRoomPicksUpEveryLooseObjectEvenADroppedMetalScytheButTheFurnitureAndIsRefusedOutside()
         {
-            Object bandage = Lying("bandage", oak), brick = Lying("brick", iron), chair = Lying("chair", oak);
+            Object bandage = Lying("bandage", oak), chair = Lying("chair", oak);
+            Object scythe = ada.MainHeldObject = new Object(null, "scythe", new EntityList<Material> { iron }, null);
+            Run(ada, "drop_item", scythe);
+            Game1.GameState = "partyturn";
             Game1.ButtonActions[Game1.QuickLoot]();
-            Assert.Equal(new[] { bandage, brick }, ada.Inventory);
+            Assert.Equal(new[] { bandage, scythe }, ada.Inventory);
             Assert.Equal(new[] { chair }, room.Objects);
             Assert.Equal("otherturn", Game1.GameState);
 
