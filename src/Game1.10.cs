@@ -575,10 +575,10 @@ namespace Lightrealm
                                         // just the active one.
                                         p.ActiveObjectives.Remove(e.IAmAFinalPointerThatFollowsAfterThisObjective);
                                     }
-                                    // Several party members can match in the same pass, so the
-                                    // same entity can be queued more than once; the removal loop
-                                    // handles that.
+                                    // The first party member who matches ends the check, so
+                                    // the final message and intrigue come once.
                                     EntitiesToRemove.Add(e);
+                                    break;
                                 }
                             }
                         }

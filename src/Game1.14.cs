@@ -89,8 +89,8 @@ namespace Lightrealm
                     return;
 
                 Architect originalArchitect = a;
-                // Appearance comes from the look-alike architect from here on. Alive or dead is
-                // still read from the real one.
+                // Appearance comes from the look-alike architect from here on. Alive or dead, the
+                // hitbox, party membership and where it stands are still read from the real one.
                 a = a.ArchitectILookLike;
 
                 // The main hand is whichever side the main interaction appendage is on. When the
@@ -202,14 +202,14 @@ namespace Lightrealm
                 // split mode, party members are only clickable on the upper half of the box.
                 if (!IsShowingSkills && !IsShowingSpells && !IsShowingBodyParts)
                 {
-                    if (SplitMode && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(a))
+                    if (SplitMode && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(originalArchitect))
                     {
                         Rectangle halfRect = new Rectangle(WeaponRect.X, WeaponRect.Y, WeaponRect.Width, WeaponRect.Height / 2);
-                        EntityHitboxes.Add((halfRect, a));
+                        EntityHitboxes.Add((halfRect, originalArchitect));
                     }
                     else
                     {
-                        EntityHitboxes.Add((WeaponRect, a));
+                        EntityHitboxes.Add((WeaponRect, originalArchitect));
                     }
                 }
 
@@ -550,7 +550,7 @@ namespace Lightrealm
                 }
 
                 //draw the shallow water overlay if the architect is standing over shallow water biome
-                if (!Mirror && GameState != "charedit" && a.YLevelInFeet == 0 && a.Room == null && a.Block != null && a.Block.Biome == "ocean") {
+                if (!Mirror && GameState != "charedit" && originalArchitect.YLevelInFeet == 0 && originalArchitect.Room == null && originalArchitect.Block != null && originalArchitect.Block.Biome == "ocean") {
                     bdo._spriteBatch.Draw(bdo.WaterOverlayT, WeaponRect, Color.White);
                 }
 

@@ -137,12 +137,11 @@ namespace Lightrealm
 				EntityHitboxes.Add((hitbox, item));
 
 				// Wrap check runs after the item is drawn and its hitbox stored, so the item that
-				// crosses the bottom limit stays in the first column and the next one starts the
-				// second column at the top. There is no third column; items past the second
-				// column's limit keep resetting to the same column.
+				// crosses the bottom limit stays in its column and the next one starts the next
+				// column, as far right again as the second is from the first, at the top.
 				if (drawY + textSize.Y > position.Y + 560 - 100)
 				{
-					xOffset = secondColumnX;
+					xOffset += secondColumnX - (position.X + 50);
 					itemIndex = 0;
 					yOffset = position.Y + 100;
 				}

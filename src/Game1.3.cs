@@ -389,7 +389,7 @@ namespace Lightrealm
                 {"thrashing", new List<string> {"scourge", "lash", "thrash"}}
             };
 
-            if (verbs.ContainsKey(weaponType))
+            if (weaponType != null && verbs.ContainsKey(weaponType))
             {
                 return verbs[weaponType][r.Next(verbs[weaponType].Count())];
             }

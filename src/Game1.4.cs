@@ -287,14 +287,13 @@ namespace Lightrealm
             if (triggerPhrases.ContainsKey(MessageID))
             {
 
-                // Seasons are counted by rounding Cycle / 24192000 to the nearest whole number,
-                // then wrapping with % 12 and adding 1, which gives a value from 1 to 12. For
-                // example, Cycle 36288000 gives 1.5, which rounds to 2 (banker's rounding), so the
-                // season is 3. A year is 290304000 cycles, which is exactly 12 seasons.
-                var seasonNum =  ((int)Math.Round((decimal)(GameWorld.Cycle / 24192000.0)) % 12) + 1;
-                // The year number is truncated toward zero rather than rounded, so it only moves
-                // up once a full year of cycles has passed. The season, by contrast, moves up
-                // halfway through a season.
+                // Seasons are counted by rounding Cycle / 24192000 toward zero, then wrapping with
+                // % 12 and adding 1, which gives a value from 1 to 12. For example, Cycle 36288000
+                // gives 1.5, which becomes 1, so the season is 2. A year is 290304000 cycles, which
+                // is exactly 12 seasons.
+                var seasonNum =  ((int)Math.Round((decimal)(GameWorld.Cycle / 24192000.0), MidpointRounding.ToZero) % 12) + 1;
+                // The year number is truncated toward zero too, so it only moves up once a full
+                // year of cycles has passed, as the season moves up once a full season has.
                 var yearNum = (int)Math.Round((decimal)(GameWorld.Cycle / 290304000.0), MidpointRounding.ToZero);
                 string timestamp = "(" + seasonNum.ToString() + "/" + yearNum.ToString() + ")";
 
@@ -328,9 +327,9 @@ namespace Lightrealm
                                 {
                                     if (Sender.Group == null)
                                     {
-                                        // A newly created group already includes the receiver, and
-                                        // the line after this assigns the receiver again. Adding
-                                        // the receiver only happens when this group is created.
+                                        // A newly created group already includes the receiver, who
+                                        // leaves it below with any group of theirs and is then
+                                        // added to the sender's group once.
                                         Sender.Group = new Group(new EntityList<Architect>() { Sender, Reciever }, "adventurer", Sender, Sender.Location);
                                     }
                                     if (Reciever.Group != null)
@@ -338,6 +337,7 @@ namespace Lightrealm
                                         Reciever.Group.Architects.Remove(Reciever);
                                     }
                                     Reciever.Group = Sender.Group;
+                                    Sender.Group.Architects.Add(Reciever);
                                     GameWorld.HistoricalEvents.Add(new Event(timestamp + " " + Reciever.Name + " joined the group of " + Sender.Group.Name + ".", Sender.Location.Region, new EntityList<Entity>() { Reciever, Sender }, ""));
                                 }
 
@@ -373,6 +373,7 @@ namespace Lightrealm
                                         Sender.Group.Architects.Remove(Sender);
                                     }
                                     Sender.Group = Reciever.Group;
+                                    Reciever.Group.Architects.Add(Sender);
                                     GameWorld.HistoricalEvents.Add(new Event(timestamp + " " + Sender.Name + " joined the group of " + Reciever.Name + ".", Sender.Location.Region, new EntityList<Entity>() { Sender, Reciever }, ""));
                                 }
                                 break;

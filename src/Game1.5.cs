@@ -44,9 +44,9 @@ namespace Lightrealm
                 return false;
             }
 
-            // Cycle is converted to a month of 1 to 12. A Cycle of 48384000 gives 48384000 /
-            // 24192000 = 2, then 2 % 12 + 1 = 3.
-            int month = (int)Math.Round(GameWorld.Cycle / 24192000d) % 12 + 1;
+            // Cycle is converted to a month of 1 to 12, rounded toward zero like the year. A
+            // Cycle of 48384000 gives 48384000 / 24192000 = 2, then 2 % 12 + 1 = 3.
+            int month = (int)Math.Round(GameWorld.Cycle / 24192000d, MidpointRounding.ToZero) % 12 + 1;
             // One year is 290304000 cycles, which is twelve months of 24192000. Rounding toward
             // zero truncates, so a Cycle of 300000000 is year 1.
             int year = (int)Math.Round(GameWorld.Cycle / 290304000d, MidpointRounding.ToZero);            
@@ -185,16 +185,18 @@ namespace Lightrealm
                     }
                 }
 
-                // Each attack on a protected target uses one charge of divine protection.
+                // Each attack on a protected target uses one charge of divine protection, and the
+                // attack does no damage.
                 if (TargetArchitect != null && TargetArchitect.DivineProtection > 0)
                 {
                     TargetArchitect.DivineProtection--;
-                    announcements.Add(new TextStorage($"The divine have intervened! The attack is avoided by {targetObject.Owner}'s divine protection. It wears thin, though...", Color.Aquamarine, new EntityList<Entity>()));
+                    announcements.Add(new TextStorage($"The divine have intervened! The attack is avoided by {TargetArchitect.ReferredToNames[0]}'s divine protection. It wears thin, though...", Color.Aquamarine, new EntityList<Entity>()));
 
                     if (TargetArchitect.DivineProtection == 0)
                     {
                         announcements.Add(new TextStorage("The divine protection has worn off!", Color.Aquamarine, new EntityList<Entity>()));
                     }
+                    return;
                 }
 
                 if (TargetArchitect != null)
@@ -451,7 +453,7 @@ namespace Lightrealm
                     {
                         foreach (Architect w in attacker.Room.Architects)
                         {
-                            if ((w.Task == "killtarget" || w.Task == "disabletarget") && ((GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect) == false) || (GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) == false &&
+                            if ((w.Task == "killtarget" || w.Task == "disabletarget") && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(w) == GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect) && ((GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect) == false) || (GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) == false &&
                             GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect))))
                             {
                                 potentialTargets.Add(w);
@@ -462,7 +464,7 @@ namespace Lightrealm
                     {
                         foreach (Architect w in attacker.Block.Architects)
                         {
-                            if ((w.Task == "killtarget" || w.Task == "disabletarget") && ((GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect) == false) || (GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) == false &&
+                            if ((w.Task == "killtarget" || w.Task == "disabletarget") && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(w) == GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect) && ((GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) && GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect) == false) || (GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(attacker) == false &&
                             GameWorld.GamePlayerAssociation.ActiveParty.Architects.Contains(TargetArchitect))))
                             {
                                 potentialTargets.Add(w);
@@ -887,6 +889,7 @@ namespace Lightrealm
                                         }
                                         break;
                                     case "redirect":
+                                        int attackersProficiency = proficiencyModifier;
                                         if (rightWeapon.IsWeapon)
                                         {
                                             switch (rightWeapon.DamageType)
@@ -930,17 +933,22 @@ namespace Lightrealm
                                             }
                                         }
                                         // proficiencyModifier is the same variable the damage
-                                        // formula in CalculatePowerButAlsoDoAttack reads. Whatever
-                                        // redirect assigns here is what a later landed hit uses.
+                                        // formula in CalculatePowerButAlsoDoAttack reads, so the
+                                        // attacker's is put back once the chance is taken, for a
+                                        // hit that lands after a failed redirect.
                                         // Example: redirectChance 30 with proficiency 5 gives 30 +
                                         // 20 = 50.
                                         int calculatedRedirectChance = redirectChance + (proficiencyModifier * 4);
+                                        proficiencyModifier = attackersProficiency;
                                         if (r.Next(0, 101) < calculatedRedirectChance)
                                         {
                                             isAttackDodged = true;
                                             dodgeMessage = "The attack is redirected by the " + (rightWeapon.IsWeapon ? rightWeapon.ReferredToNames[0] : leftWeapon.ReferredToNames[0]) + "!";
                                             TargetArchitect.ChangeXP("redirection", r.Next(1, 4));
-                                            SFX.Add(Redirect);
+                                            if (shouldPlaySound)
+                                            {
+                                                SFX.Add(Redirect);
+                                            }
                                             foreach (Imbuement imbue in TargetArchitect.AllImbuements)
                                             {
                                                 if (imbue.IsTrigger == true && imbue.ConditionOrTrigger == "onredirect" && imbue.IsActive == true)
@@ -954,8 +962,8 @@ namespace Lightrealm
                                             dodgeMessage = "The redirect of " + (rightWeapon.IsWeapon ? rightWeapon.ReferredToNames[0] : leftWeapon.ReferredToNames[0]) + " failed!";
                                         }
                                         // The exposure for the redirecting limbs is taken from the
-                                        // attacker's Dexterity.
-                                        int weaponExposure = 20 - attacker.Dexterity;
+                                        // defender's Dexterity.
+                                        int weaponExposure = 20 - TargetArchitect.Dexterity;
 
                                         Object parryingWeapon = rightWeapon.IsWeapon ? rightWeapon : leftWeapon;
                                         bool isParryingWeaponTwoHanded = parryingWeapon != null && parryingWeapon.IsTwoHanded;

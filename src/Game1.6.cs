@@ -270,7 +270,12 @@ public partial class Game1 : Game
 
         return Path.Combine(DocumentsFolderPath, "LightrealmData", directoryName);
     }
-    public static void SaveGame(World world, bool endgame)
+    /// <summary>
+    /// Saves the world into its folder, keeping the last save until the new one is whole. A save
+    /// that fails puts the last save back, tells the player why on the travel map and in the log,
+    /// and returns false.
+    /// </summary>
+    public static bool SaveGame(World world, bool endgame)
     {
         AnnouncementScrollValue = 0;
         LastTravelActMsg = "";
@@ -354,14 +359,20 @@ public partial class Game1 : Game
         }
         catch (Exception ex)
         {
-            // Save failed - cleanup and preserve backup
+            // Save failed - cleanup and put the last save back under its name
             if (Directory.Exists(incompleteDirectoryPath))
             {
                 Directory.Delete(incompleteDirectoryPath, true);
             }
+            if (Directory.Exists(backupDirectoryPath) && !Directory.Exists(directoryPath))
+            {
+                Directory.Move(backupDirectoryPath, directoryPath);
+            }
 
             Console.WriteLine($"Failed to save game: {ex.Message}");
-            return;
+            LastTravelActMsg = $"The world could not be saved: {ex.Message}";
+            MakeObservation(LastTravelActMsg, Color.Red, new List<Entity>());
+            return false;
         }
 
         if (endgame)
@@ -374,6 +385,7 @@ public partial class Game1 : Game
 
         CompanionMessages.Clear();
         AlreadyTriedASearch = false;
+        return true;
     }
 
     public static string ConvertArchitectToDescription(Architect a)
@@ -497,7 +509,7 @@ public partial class Game1 : Game
     {
         using (FileStream fs = new FileStream(filePath, FileMode.Open))
         {
-            var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var binaryFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter { Binder = new SaveFileBinder() };
             return (T)binaryFormatter.Deserialize(fs);
         }
     }
@@ -506,8 +518,9 @@ public partial class Game1 : Game
         int sectionWidth = arrayWidth / 3;
         int sectionLength = arrayLength / 3;
 
-        int boardSectionX = pointX / sectionWidth;
-        int boardSectionY = pointY / sectionLength;
+        // A size that three does not divide leaves the last points in the last section.
+        int boardSectionX = Math.Min(pointX / sectionWidth, 2);
+        int boardSectionY = Math.Min(pointY / sectionLength, 2);
 
         switch (boardSectionX)
         {
@@ -570,7 +583,7 @@ public partial class Game1 : Game
         if (count == 1)
             return items[0];
         if (count == 2)
-            return $"{items[0]}, and {items[1]}";
+            return $"{items[0]} and {items[1]}";
 
         string lastItem = items[count - 1];
         return $"{string.Join(", ", items.GetRange(0, count - 1))}, and {lastItem}";
@@ -583,7 +596,7 @@ public partial class Game1 : Game
         if (count == 1)
             return items[0];
         if (count == 2)
-            return $"{items[0]}, or {items[1]}";
+            return $"{items[0]} or {items[1]}";
 
         string lastItem = items[count - 1];
         return $"{string.Join(", ", items.GetRange(0, count - 1))}, or {lastItem}";

@@ -426,7 +426,7 @@ public partial class Game1 : Microsoft.Xna.Framework.Game
             int object_pre_intergrity = o.Integrity;
             //the objects deal damage to each other
             o.Integrity = object_pre_intergrity - target_object_pre_integrity;
-            object_in_area.Integrity = object_pre_intergrity - target_object_pre_integrity;
+            object_in_area.Integrity = target_object_pre_integrity - object_pre_intergrity;
 
             o.Thrower.AnnounceToParty("The " + o.ReferredToNames[0] + " has collided into " + object_in_area.ReferredToNames[0] + "!", Color.Orange, new EntityList<Entity> { o, object_in_area });
 

@@ -17,6 +17,11 @@ namespace Lightrealm
         public static string LoadMenuMessage = "";
 
         /// <summary>
+        /// The state the player asked for a save from, where a failed save takes them back.
+        /// </summary>
+        private static string StateBeforeSave = "";
+
+        /// <summary>
         /// Typed on the history screen: only the events that mention it are shown.
         /// </summary>
         private static string HistorySearch = "";
@@ -47,9 +52,17 @@ namespace Lightrealm
                 // The save holds the game up, so it waits until the saving screen has been drawn.
                 if (SaveTicks == 0 || StateToSwitchTo != "") return;
                 SaveTicks = 0;
-                SaveGame(GameWorld, StateToSwitchToAfterSave == "mainscreen");
-                LastSave = DateTime.Now;
-                SwitchState(StateToSwitchToAfterSave);
+                if (SaveGame(GameWorld, StateToSwitchToAfterSave == "mainscreen"))
+                {
+                    LastSave = DateTime.Now;
+                    SwitchState(StateToSwitchToAfterSave);
+                }
+                else
+                {
+                    // A save that failed ends nothing: the player goes back to where they asked for
+                    // it, and the autosave goes on to the travel map.
+                    SwitchState(StateToSwitchToAfterSave == "mainscreen" ? StateBeforeSave : StateToSwitchToAfterSave);
+                }
             };
             StateUpdates["loadinggame"] = UpdateLoadingGame;
             StateUpdates["loadinggamemenu"] = UpdateLoadMenu;
@@ -121,6 +134,7 @@ namespace Lightrealm
         private static void SaveThenSwitchTo(string state)
         {
             StateToSwitchToAfterSave = state;
+            StateBeforeSave = GameState;
             SwitchState("savinggame");
         }
 

@@ -324,7 +324,7 @@ namespace Lightrealm
                                     // Draw faction outlines only for locations with active plans
                                     foreach (Faction faction in Game1.GameWorld.AllFactions)
                                     {
-                                        if (faction.CurrentPlan != null && faction.CurrentPlan.PlanLocation == location && (location.Explored || (Game1.GameState != "travelmenu" && Game1.GameState != "ascendant")))
+                                        if (faction.CurrentPlan != null && faction.CurrentPlan.PlanLocation == location && (location.Explored || (Game1.GameState != "travelmenu" && Game1.GameState != "ascendant" && Game1.GameState != "triggerrupture")))
                                         {
                                             foreach (District district in location.Districts)
                                             {
@@ -406,10 +406,10 @@ namespace Lightrealm
                                 {
                                     // In ascendant state a blue alert is drawn once per unit whose
                                     // faction belongs to an associate. Several such units on one
-                                    // tile stack their draws.
+                                    // tile stack their draws; null entries are skipped.
                                     foreach (Unit u in Game1.GameWorld.WorldMap[index].Units)
                                     {
-                                        if (Game1.GameWorld.GamePlayerAssociation.Associates.Any((Architect f) => f.AssignedFaction == u.AssignedFaction))
+                                        if (u != null && Game1.GameWorld.GamePlayerAssociation.Associates.Any((Architect f) => f.AssignedFaction == u.AssignedFaction))
                                         {
                                             this.bdo._spriteBatch.Draw(this.bdo.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.Blue);
                                         }

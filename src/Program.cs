@@ -443,11 +443,11 @@ public partial class Game1 : Game
         // earlier picks in the command.
         SetUpRelevantEntities(RecognizedCommands[SelectedCommand].Item2[CurrentSubjectIndex], SelectedEntities.Count > 0 ? SelectedEntities.Last() : null);
         RelevantEntities = RelevantEntities.OrderBy(e => CalculateProximityScore(e, MostRecentPartyTurnArchitect, NearbyArchitects, NearbyObjects, true)).ToList();
-        // Page count is taken before the name filter below removes entries, so it counts every
-        // relevant entity, e.g. 41 entities give 3 pages of 20.
+        RelevantEntities.RemoveAll(e => !GetDisplayName(e).ToLower().Contains(SubjectPrompt.ToLower()));
+        // Page count is taken after the name filter, so it counts only the entities shown, e.g.
+        // 41 entities give 3 pages of 20.
         MaxCommandBuilderPage = (int)Math.Ceiling(RelevantEntities.Count() / 20m);
         CurrentCommandBuilderPage = 0;
-        RelevantEntities.RemoveAll(e => !GetDisplayName(e).ToLower().Contains(SubjectPrompt.ToLower()));
     }
 
     internal static void TakeItems(int count)

@@ -47,8 +47,14 @@ namespace Lightrealm
 
             var FailedQuestPoints = 0;
 
+            // The person a "deadperson" hook killed in the step being made, and the record of the
+            // death, until the step is made or fails.
+            Architect DeadHook = null;
+            Event DeadHookEvent = null;
+
             for (int i = 0; i < questLength; i++)
             {
+                DeadHook = null;
                 var ValidTargetsForHiddenQuests = new EntityList<Location>(Game1.GameWorld.AllLocations.Where(l => Game1.GameWorld.SettlementTypes.Contains(l.Type)).ToList());
                 // This is the only way out of the loop when steps keep failing. ql decrements i,
                 // so without this cap a world with no valid targets would loop forever. On this
@@ -149,13 +155,12 @@ namespace Lightrealm
                     {
                         PhysicalObjectAppearingEntity = PossibleArchitectTargets[Game1.GameWorld.rnd.Next(PossibleArchitectTargets.Count)];
                         // 290304000 cycles make one year, as yearYear below shows, and 24192000 is
-                        // a twelfth of that. For example, Cycle 600000000 gives Round(24.8) = 25,
-                        // 25 % 12 = 1, +1 = month 2. The same Cycle gives year 2, since 600000000
-                        // / 290304000 is about 2.07, rounded toward zero. Month uses default
-                        // rounding, so it can read one month ahead of the truncated year.
-                        var yearMonth = ((int)Math.Round((double)Game1.GameWorld.Cycle / 24192000) % 12) + 1;
-                        // MidpointRounding.ToZero keeps the year from advancing at the half-year
-                        // mark, which default rounding would do.
+                        // a twelfth of that. For example, Cycle 600000000 gives 24.8, rounded
+                        // toward zero to 24, 24 % 12 = 0, +1 = month 1. The same Cycle gives year
+                        // 2, since 600000000 / 290304000 is about 2.07, rounded toward zero.
+                        var yearMonth = ((int)Math.Round((double)Game1.GameWorld.Cycle / 24192000, MidpointRounding.ToZero) % 12) + 1;
+                        // MidpointRounding.ToZero keeps the year and month from advancing at the
+                        // half-way mark, which default rounding would do.
                         var yearYear = (int)Math.Round((double)Game1.GameWorld.Cycle / 290304000, MidpointRounding.ToZero);
                         string yearTextForHistoricalEvent = "(" + yearMonth.ToString() + "/" + yearYear.ToString() + ")";
                         if (QuestHook.Contains("dyingman"))
@@ -163,8 +168,10 @@ namespace Lightrealm
                             ((Architect)PhysicalObjectAppearingEntity).TerminalTalk = true;
                         } else if (QuestHook.Contains("deadperson"))
                         {
-                            ((Architect)PhysicalObjectAppearingEntity).IsAlive = false;
-                            Game1.GameWorld.HistoricalEvents.Add(new Event(yearTextForHistoricalEvent + " " + PhysicalObjectAppearingEntity.Name + " died under mysterious circumstances.", QuestLocation.Region, new EntityList<Entity> { PhysicalObjectAppearingEntity }));
+                            DeadHook = (Architect)PhysicalObjectAppearingEntity;
+                            DeadHook.IsAlive = false;
+                            DeadHookEvent = new Event(yearTextForHistoricalEvent + " " + PhysicalObjectAppearingEntity.Name + " died under mysterious circumstances.", QuestLocation.Region, new EntityList<Entity> { PhysicalObjectAppearingEntity });
+                            Game1.GameWorld.HistoricalEvents.Add(DeadHookEvent);
                         }
                     } else
                     {
@@ -833,12 +840,13 @@ namespace Lightrealm
                 }
 
                 // Each failed attempt counts toward the ten-failure limit checked at the top of
-                // the loop. It frees any console this quest claimed and decrements i, so the same
+                // the loop. It frees any console this step claimed, brings back the person a
+                // "deadperson" hook of this step killed, and decrements i, so the same
                 // objective index is retried rather than skipped. Because of the i--, every
                 // "continue" after a ql call repeats the current step, not the next one. Failure
                 // reasons are only tallied in QuestFailureReasons once Cycle / 290304000 exceeds
                 // 180; at that divisor this is after year 180.
-                void ql(string reason){FailedQuestPoints++; if (Game1.GameWorld.Cycle/290304000d > 180) { if (Quest.QuestFailureReasons.ContainsKey(reason)) { Quest.QuestFailureReasons[reason]++; } else { Quest.QuestFailureReasons[reason] = 1; } }  foreach (var Console in Game1.GameWorld.QuestConsoles) { if (Console.QuestConsoleUsedFor == this) Console.QuestConsoleUsedFor = null; } i--; }
+                void ql(string reason){FailedQuestPoints++; if (Game1.GameWorld.Cycle/290304000d > 180) { if (Quest.QuestFailureReasons.ContainsKey(reason)) { Quest.QuestFailureReasons[reason]++; } else { Quest.QuestFailureReasons[reason] = 1; } }  foreach (var Console in Game1.GameWorld.QuestConsoles) { if (Console.QuestConsoleUsedFor == this && !Objectives.Any(o => o.InflictUponEntityX == Console)) Console.QuestConsoleUsedFor = null; } if (DeadHook != null) { DeadHook.IsAlive = true; Game1.GameWorld.HistoricalEvents.Remove(DeadHookEvent); DeadHook = null; } i--; }
             }
 
             string GetRandomMessage(string[] messages)

@@ -59,6 +59,11 @@ namespace Lightrealm.Tests
         public void AttacksBareHandedAndWithAWeaponLandOnADefenderWhoCannotReact()
         {
             bram.UnconsciousCycles = 10;
+            bram.DivineProtection = 1;
+            Assert.True(Run("basic_attack", bram));
+            Assert.True(Told("avoided by bram's divine protection"));
+            Assert.Equal((0, 100d), (bram.DivineProtection, bram.Energy));
+
             Assert.True(Run("basic_attack", bram));
             Assert.True(bram.Energy < 100);
             Assert.True(Told("ada attacks bram's"));
@@ -173,6 +178,44 @@ namespace Lightrealm.Tests
             Game1.HandleThrownObjects(ada.Block.Objects, ada.Block.Architects, ada.Block);
             Assert.Null(rock.AirborneTarget);
             Assert.True(Told("avoids the") || Told("integrity damage"));
+
+            // Thrown at a weaker object, the rock takes the object's integrity off it.
+            var cup = new Object(bram, "cup", new EntityList<Material> { w.Materials["flesh"] }, bram);
+            ada.Block.Objects.Add(cup);
+            (rock.Integrity, cup.Integrity, rock.AirborneTarget, rock.Thrower) = (100, 10, cup, ada);
+            Game1.HandleThrownObjects(ada.Block.Objects, ada.Block.Architects, ada.Block);
+            Assert.True(Told("collided into"));
+            Assert.True(cup.Integrity < 0);
+        }
+
+        [Fact]
+        public void AStarFallsOnTheFoesSideAndAFailedRedirectTakesTheAttackersBlow()
+        {
+            var cato = new Architect("Cato", "male", ada.Race, 0, "soldier", new EntityList<Object>(), null, null, ada.Location, ada.District, 3) { Task = "killtarget" };
+            (cato.Block = ada.Block).Architects.Add(cato);
+            w.GamePlayerAssociation.ActiveParty.Architects.Add(cato);
+            (ada.PathOfStarsLevel, bram.UnconsciousCycles, w.Energy) = (2, 10, new Material("energy", "metaphysic", "yellow"));
+            Assert.True(Run("basic_attack", bram));
+            Assert.Same(bram, ada.Block.Objects.Single(o => o.Type == "star").AirborneTarget);
+
+            // Ada, who has no skill with her sword, cannot turn Bram's mighty blow aside: it
+            // lands as hard as one she sustains.
+            (bram.UnconsciousCycles, ada.MainHeldObject) = (0, new Object(ada, "longsword", new EntityList<Material> { w.Materials["iron"] }, ada));
+            ada.Proficiencies.RemoveAll(p => p.Item1 == "slashing");
+            bram.Proficiencies.RemoveAll(p => p.Item1 == "bashing");
+            bram.Proficiencies.Add(("bashing", 100000));
+            bram.SetOpinion(ada, -75);
+            double Blow(Keys reaction)
+            {
+                ada.Energy = 100;
+                BramsTurn();
+                fixture.Game.KeysNewlyPressed = new List<Keys> { reaction };
+                Game1.StateUpdates["reaction"]();
+                return 100 - ada.Energy;
+            }
+            double sustained = Blow(Keys.D1);
+            Assert.Equal(sustained, Blow(Keys.D8));
+            Assert.True(Told("redirect of iron longsword failed"));
         }
 
         [Fact]

@@ -181,6 +181,13 @@ namespace Lightrealm.Tests
             Assert.Contains(bram, ada.KnownArchitects);
             Game1.MessageWorldEdit(ada, bram, "ask_them_join", new EntityList<Entity>(), "If it means I spend my days at your side, then yes!", new EntityList<Location>(), new EntityList<Architect>());
             Assert.Contains(bram, w.GamePlayerAssociation.ActiveParty.Architects);
+
+            // Outside the party, the one who joins becomes a member of the other's group.
+            Architect[] others = new[] { "Cato", "Dara", "Edo" }.Select(n => new Architect(n, "male", bram.Race, 0, "tailor", new EntityList<Object>(), null, null, bram.Location, bram.District, 3)).ToArray();
+            Game1.MessageWorldEdit(others[0], others[1], "ask_them_join", new EntityList<Entity>(), "I would be honored.", new EntityList<Location>(), new EntityList<Architect>());
+            Game1.MessageWorldEdit(others[2], others[1], "ask_to_join", new EntityList<Entity>(), "Yes, welcome to our group.", new EntityList<Location>(), new EntityList<Architect>());
+            Assert.Equal(others, others[0].Group.Architects);
+            Assert.All(others, o => Assert.Same(others[0].Group, o.Group));
         }
     }
 }

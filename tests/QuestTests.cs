@@ -144,6 +144,21 @@ namespace Lightrealm.Tests
         }
 
         [Fact]
+        public void AStepThatFailsLetsGoOfWhatItTookButNotOfWhatTheStepsBeforeTook()
+        {
+            World w = WorldGenerator.Generate(2);
+            for (int n = 0; n < 200; n++)
+            {
+                int events = w.HistoricalEvents.Count;
+                Quest q = new Quest(w);
+                if (q.Failed) continue;
+                Assert.All(q.Objectives.Where(o => o.ActualTask is "reactivate x" or "deactivate x"), o => Assert.Same(q, o.InflictUponEntityX.QuestConsoleUsedFor));
+                IEnumerable<Entity> died = w.HistoricalEvents.Skip(events).Where(e => e.EventData.EndsWith("died under mysterious circumstances.")).SelectMany(e => e.Entities);
+                Assert.All(died, d => Assert.Contains(q.Objectives, o => o.Hook == d && !((Architect)d).IsAlive));
+            }
+        }
+
+        [Fact]
         public void AHookIsTakenUpOnlyInTheWayItsObjectiveAsksAndOnlyOnce()
         {
             var (w, q, me) = WorldWithQuest();

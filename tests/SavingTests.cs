@@ -126,6 +126,39 @@ namespace Lightrealm.Tests
             Assert.Equal("loadinggamemenu", Game1.GameState);
             Assert.Contains("Invalid Directory", Game1.LoadMenuMessage);
             Assert.Same(before, Game1.GameWorld);
+
+            // A world file that holds something other than a world is refused before it is made.
+            using (var stream = File.Create(Path.Combine(dir, "The Continent of Ka.bin")))
+            {
+                new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, new System.Text.StringBuilder("Ka"));
+            }
+            fixture.Game.SelectedDirectory = dir;
+            Game1.ButtonActions[Game1.PlayButton]();
+            fixture.Settle();
+            Assert.Equal("loadinggamemenu", Game1.GameState);
+            Assert.Contains("A saved world holds no System.Text.StringBuilder", Game1.LoadMenuMessage);
+            Assert.Same(before, Game1.GameWorld);
+        }
+
+        [Fact]
+        public void ASaveThatFailsKeepsTheLastSaveAndTakesThePlayerBackToSayWhy()
+        {
+            World w = PlayedWorld(14);
+            Assert.True(Game1.SaveGame(w, false));
+            string dir = Game1.SaveDirectoryOf(w);
+            // A file stands where the new save is made, so the save fails.
+            File.WriteAllText(dir + "_incomplete", "");
+            w.Cycle = 9999;
+            Game1.GameState = "travelmenu";
+            Game1.ButtonActions[Game1.SaveAndExitTravel]();
+            fixture.Settle();
+            Assert.Equal("travelmenu", Game1.GameState);
+            Assert.StartsWith("The world could not be saved", Game1.LastTravelActMsg);
+
+            File.Delete(dir + "_incomplete");
+            Game1.LoadGame(dir);
+            Assert.Equal(4321, Game1.GameWorld.Cycle);
+            fixture.Settle();
         }
 
         [Fact]

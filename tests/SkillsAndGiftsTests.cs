@@ -142,6 +142,20 @@ namespace Lightrealm.Tests
         }
 
         [Fact]
+        public void AShapeshifterTakesAnothersLookButIsStillTheOneClicked()
+        {
+            fixture.Game.RunOneFrame();
+            int adasFigures = Game1.EntityHitboxes.Count(h => h.entity == ada);
+            ada.Invocations.Add("transformation");
+            Assert.True(Run("shapeshift", bram));
+            Assert.Same(bram, ada.ArchitectILookLike);
+            (Game1.GameState, ada.CooldownCycles) = ("partyturn", 0);
+            Game1.Announcements.Clear();
+            fixture.Game.RunOneFrame();
+            Assert.Equal(adasFigures, Game1.EntityHitboxes.Count(h => h.entity == ada));
+        }
+
+        [Fact]
         public void FlightRunsOutInTheAirAndRechargesOnTheGround()
         {
             Type("toggle flight");
