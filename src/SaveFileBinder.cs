@@ -23,8 +23,8 @@ namespace Lightrealm
         }
 
         /// <summary>
-        /// Resolves only the game's assembly and the core library (older files name it mscorlib);
-        /// no other assembly is loaded for a save file.
+        /// Resolves only the game's assembly and the core library (which a file names mscorlib for
+        /// the collections it took over); no other assembly is loaded for a save file.
         /// </summary>
         private static Assembly FromGameOrCore(AssemblyName name)
         {
