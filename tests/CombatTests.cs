@@ -198,12 +198,12 @@ namespace Lightrealm.Tests
             Assert.True(Run("basic_attack", bram));
             Assert.Same(bram, ada.Block.Objects.Single(o => o.Type == "star").AirborneTarget);
 
-            // Ada, who has no skill with her sword, cannot turn Bram's mighty blow aside: it
-            // lands as hard as one she sustains.
-            (bram.UnconsciousCycles, ada.MainHeldObject) = (0, new Object(ada, "longsword", new EntityList<Material> { w.Materials["iron"] }, ada));
+            // Ada, who has no skill with her sword, no dexterity and little agility, cannot turn
+            // Bram's mighty blow aside: it lands as hard as one she sustains.
+            (bram.UnconsciousCycles, ada.MainHeldObject, ada.Dexterity, ada.Speed) = (0, new Object(ada, "longsword", new EntityList<Material> { w.Materials["iron"] }, ada), 0, 0.5);
             ada.Proficiencies.RemoveAll(p => p.Item1 == "slashing");
             bram.Proficiencies.RemoveAll(p => p.Item1 == "bashing");
-            bram.Proficiencies.Add(("bashing", 100000));
+            bram.Proficiencies.Add(("bashing", 1000000000));
             bram.SetOpinion(ada, -75);
             double Blow(Keys reaction)
             {
