@@ -461,9 +461,9 @@ namespace Lightrealm
                                             // The string is built by concatenating
                                             // InflictUponEntityX itself, not ReferredToNames[0],
                                             // so the text depends on that entity's ToString.
-                                            string[] UABT = { o.InflictUponEntityX + " seems abnormally calm. It isn't until you hear the footsteps that you understand why.",
+                                            string[] CaptureSent = { o.InflictUponEntityX + " seems abnormally calm. It isn't until you hear the footsteps that you understand why.",
                                                             o.InflictUponEntityX + " seems more worried about something else. It isn't until you hear the footsteps you understand why."};
-                                            a.AnnounceToParty(UABT[r.Next(2)], Color.Red, new EntityList<Entity> { });
+                                            a.AnnounceToParty(CaptureSent[r.Next(2)], Color.Red, new EntityList<Entity> { });
                                             break;
                                         case "deactivate x":
                                             string[] DeactSent = { "You see someone ominous in the reflection of the tablet...", "Within the stillness of the quiet, you hear some swift foosteps approach..." };

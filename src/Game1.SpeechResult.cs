@@ -7,20 +7,20 @@ namespace Lightrealm
 
         private void DisplayResult(string result)
         {
-            var shrekResult = JObject.Parse(result)["text"]?.ToString() ?? string.Empty;
+            var spokenText = JObject.Parse(result)["text"]?.ToString() ?? string.Empty;
 
             if (string.IsNullOrEmpty(MostRecentPartyTurnArchitect.Prompt))
             {
-                if (shrekResult.StartsWith("I ") || shrekResult.StartsWith("i "))
+                if (spokenText.StartsWith("I ") || spokenText.StartsWith("i "))
                 {
-                    shrekResult = shrekResult.Substring(2);
+                    spokenText = spokenText.Substring(2);
                 }
             }
 
-            if (shrekResult != "")
+            if (spokenText != "")
             {
                 // Each addition ends with a space, so successive replies stay separated.
-                MostRecentPartyTurnArchitect.Prompt = MostRecentPartyTurnArchitect.Prompt + shrekResult + " ";
+                MostRecentPartyTurnArchitect.Prompt = MostRecentPartyTurnArchitect.Prompt + spokenText + " ";
             }
         }
     }       // class Game1

@@ -37,23 +37,23 @@ namespace Lightrealm
             // Running y position for the next visible button; four always-shown buttons put the
             // first conditional one at 400 + 4 * 70 = 680.
             int offsetY = 400;
-            int itYs = 70;
+            int buttonSpacing = 70;
 
             // each visible button is placed one step below the previous one
             ZoomOut.InvisibleLock = false;
             ZoomOut.Hitbox.Y = offsetY;
-            offsetY += itYs;
+            offsetY += buttonSpacing;
             AssembleRaft.InvisibleLock = false;
             AssembleRaft.Hitbox.Y = offsetY;
-            offsetY += itYs;
+            offsetY += buttonSpacing;
 
             WaitOneWeek.InvisibleLock = false;
             WaitOneWeek.Hitbox.Y = offsetY;
-            offsetY += itYs;
+            offsetY += buttonSpacing;
 
             WaitOneMonth.InvisibleLock = false;
             WaitOneMonth.Hitbox.Y = offsetY;
-            offsetY += itYs;
+            offsetY += buttonSpacing;
             
             // The world map is a flat row-major array: index = x + z * Width. For example, with
             // Width 100 the cursor at (3, 2) reads entry 203.
@@ -66,7 +66,7 @@ namespace Lightrealm
                 VisitThisLocation.InvisibleLock = false;
                 VisitThisLocation.Hitbox.Y = offsetY;
                 VisitThisLocation.Text = "Visit " + tile.Location.Name;
-                offsetY += itYs;
+                offsetY += buttonSpacing;
                 // District switching only makes sense with more than one district. The
                 // district-switch buttons are unhidden here but keep whatever Y they already had.
                 if (tile.Location.Districts.Count() > 1)
@@ -113,7 +113,7 @@ namespace Lightrealm
                 {
                     WaitForPlanActive.InvisibleLock = false;
                     WaitForPlanActive.Hitbox.Y = offsetY;
-                    offsetY += itYs;
+                    offsetY += buttonSpacing;
                 }
             }
             else
@@ -127,24 +127,24 @@ namespace Lightrealm
                     StopAndGather.Text = $"Stop and gather {gatheringOptions}";
                     StopAndGather.InvisibleLock = false;
                     StopAndGather.Hitbox.Y = offsetY;
-                    offsetY += itYs;
+                    offsetY += buttonSpacing;
                 }
 
                 HuntUnknownLocations.InvisibleLock = false;
                 HuntUnknownLocations.Hitbox.Y = offsetY;
-                offsetY += itYs;
+                offsetY += buttonSpacing;
             }
 
             if (StoredEvent != null)
             {
                 ApproachDisturbance.InvisibleLock = false;
                 ApproachDisturbance.Hitbox.Y = offsetY;
-                offsetY += itYs;
+                offsetY += buttonSpacing;
             }
 
             // Leaves one empty slot before Save and Exit, so it always sits apart from the action
             // buttons above it.
-            offsetY += itYs; // Add the extra space you need
+            offsetY += buttonSpacing; // Add the extra space you need
 
             SaveAndExitTravel.InvisibleLock = false;
             SaveAndExitTravel.Hitbox.Y = offsetY;

@@ -56,7 +56,7 @@ namespace Lightrealm
             {
                 DeadHook = null;
                 var ValidTargetsForHiddenQuests = new EntityList<Location>(Game1.GameWorld.AllLocations.Where(l => Game1.GameWorld.SettlementTypes.Contains(l.Type)).ToList());
-                // This is the only way out of the loop when steps keep failing. ql decrements i,
+                // This is the only way out of the loop when steps keep failing. FailStep decrements i,
                 // so without this cap a world with no valid targets would loop forever. On this
                 // return, Failed is set and Objectives may hold fewer than questLength entries or
                 // none at all. The code after the loop, including Objectives[0] and
@@ -74,7 +74,7 @@ namespace Lightrealm
                 if (i == 0)
                 {
                     var qLocs = new EntityList<Location>(Game1.GameWorld.AllLocations.Where(l => Game1.GameWorld.SettlementTypes.Contains(l.Type) && l.TruePopulation() > 0).ToList());
-                    if (qLocs.Count == 0) { ql("There were no populated settlements."); continue; }
+                    if (qLocs.Count == 0) { FailStep("There were no populated settlements."); continue; }
                     QuestLocation = qLocs[Game1.GameWorld.rnd.Next(qLocs.Count)];
                 }
                 else
@@ -105,7 +105,7 @@ namespace Lightrealm
                 
 
 
-                if (PossibleHooks.Count == 0) { ql("There weren't any valid hook types.");
+                if (PossibleHooks.Count == 0) { FailStep("There weren't any valid hook types.");
                     continue; }
                 string QuestHook = PossibleHooks[Game1.GameWorld.rnd.Next(PossibleHooks.Count)];
 
@@ -146,7 +146,7 @@ namespace Lightrealm
                     }
                     if (PhysicalObjectAppearingEntity == null)
                     {
-                        ql("Couldn't find a war report hook.");
+                        FailStep("Couldn't find a war report hook.");
                         continue;
                     }
                 } else if (QuestHook.Contains("personseeks") || QuestHook.Contains("insane") || QuestHook.Contains("dyingman") || QuestHook.Contains("mysterioustalker") || QuestHook.Contains("deadperson"))
@@ -175,7 +175,7 @@ namespace Lightrealm
                         }
                     } else
                     {
-                        ql("Couldn't find a random architect for a general hook type.");
+                        FailStep("Couldn't find a random architect for a general hook type.");
                         continue;
                     }
                 }else if (QuestHook == "deathcreature")
@@ -335,13 +335,13 @@ namespace Lightrealm
                     availableTasks.Remove("deactivate x");
 
                 // Reaching this point with an empty list is counted as a failure and retried.
-                if (availableTasks.Count == 0) { ql("There were no available Task Options left."); continue; }
+                if (availableTasks.Count == 0) { FailStep("There were no available Task Options left."); continue; }
                 string Task = availableTasks[Game1.GameWorld.rnd.Next(availableTasks.Count)];
 
                 Entity InflictX = null;
                 Entity InflictY = null;
 
-                // Every case must either set InflictX or call ql and continue. The later message
+                // Every case must either set InflictX or call FailStep and continue. The later message
                 // code dereferences InflictX for each task.
                 switch (Task)
                         {
@@ -349,7 +349,7 @@ namespace Lightrealm
                                 var possiblePlans = Game1.GameWorld.AllFactions.Where(f => f.CurrentPlan != null).Select(f => f.CurrentPlan).ToList();
                                 if (possiblePlans.Count == 0) 
                                 { 
-                                    ql("No plans existed to attack.");
+                                    FailStep("No plans existed to attack.");
                                     continue; 
                                 }
                                 InflictX = possiblePlans[Game1.GameWorld.rnd.Next(possiblePlans.Count)];
@@ -359,7 +359,7 @@ namespace Lightrealm
                                 var boundTargets = Game1.GameWorld.AllHistoricalArchitects.Where(a => a.Bound && a.IsValidQuestTarget()).ToList();
                                 if (boundTargets.Count == 0) 
                                 { 
-                                    ql("There was no one to free from bondagee.");
+                                    FailStep("There was no one to free from bondagee.");
                                         continue; 
                                 }
                                 InflictX = boundTargets[Game1.GameWorld.rnd.Next(boundTargets.Count)];
@@ -371,7 +371,7 @@ namespace Lightrealm
                                                                                              l.Type != "fortress" && l.Type != "sanctum" && l.AllStructures.Count == 0).ToList();
                                 if (weakLocations.Count == 0) 
                                 { 
-                                    ql("There were no locations to eliminate all life from.");
+                                    FailStep("There were no locations to eliminate all life from.");
                                     continue; 
                                 }
                                 InflictX = weakLocations[Game1.GameWorld.rnd.Next(weakLocations.Count)];
@@ -383,7 +383,7 @@ namespace Lightrealm
                                 var deliveryItems = Game1.GameWorld.AllArtifacts.Where(a => a.Imbuements.Count < 2 && a.IsValidQuestTarget() && a.Weight < 7001).ToList();
                                 if (deliveryItems.Count == 0) 
                                 { 
-                                    ql("There were no artifacts to deliver to anyone.");
+                                    FailStep("There were no artifacts to deliver to anyone.");
                                     continue; 
                                 }
                                 InflictY = deliveryItems[Game1.GameWorld.rnd.Next(deliveryItems.Count)];
@@ -394,7 +394,7 @@ namespace Lightrealm
                                                                                                           a.Location == a.HomeLocation && !Game1.MenacingStructures.Contains(a.Location.Type) && a.IsValidQuestTarget()).ToList();
                                 if (deliveryTargets.Count == 0) 
                                 { 
-                                    ql("There were no people to deliver artifacts to.");
+                                    FailStep("There were no people to deliver artifacts to.");
                                     continue; 
                                 }
                                 InflictX = deliveryTargets[Game1.GameWorld.rnd.Next(deliveryTargets.Count)];
@@ -404,7 +404,7 @@ namespace Lightrealm
                                 var deactivatedConsoles = Game1.GameWorld.QuestConsoles.Where(c => !c.ConsoleOn && c.QuestConsoleUsedFor == null).ToList();
                                 if (deactivatedConsoles.Count == 0) 
                                 { 
-                                    ql("There were no consoles to reactivate.");
+                                    FailStep("There were no consoles to reactivate.");
                                     continue; 
                                 }
                                 InflictX = deactivatedConsoles[Game1.GameWorld.rnd.Next(deactivatedConsoles.Count)];
@@ -418,7 +418,7 @@ namespace Lightrealm
                                 var stealableItems = Game1.GameWorld.AllArtifacts.Where(o => o.Type != "console" && !Game1.GameWorld.AllLegendarySpells.Contains(o.SpecialKnowledge)).ToList();
                                 if (stealableItems.Count == 0) 
                                 { 
-                                    ql("There were no artifacts to steal.");
+                                    FailStep("There were no artifacts to steal.");
                                     continue; 
                                 }
                                 InflictX = stealableItems[Game1.GameWorld.rnd.Next(stealableItems.Count)];
@@ -429,11 +429,11 @@ namespace Lightrealm
                             // 6.
                             case "intercept x and kill them":
                             case "capture x":
-                                // An empty pool sends this step back through ql for a retry.
+                                // An empty pool sends this step back through FailStep for a retry.
                                 var decentTargets = Game1.GameWorld.AllHistoricalArchitects.Where(a => a.Level >= 2 && a.Level <= 6 && a.IsValidQuestTarget()).ToList();
                                 if (decentTargets.Count == 0) 
                                 { 
-                                    ql("There were no decent targets to intercept or capture.");
+                                    FailStep("There were no decent targets to intercept or capture.");
                                     continue; 
                                 }
                                 InflictX = decentTargets[Game1.GameWorld.rnd.Next(decentTargets.Count)];
@@ -443,7 +443,7 @@ namespace Lightrealm
                                 var activeConsoles = Game1.GameWorld.QuestConsoles.Where(c => c.ConsoleOn && c.QuestConsoleUsedFor == null).ToList();
                                 if (activeConsoles.Count == 0) 
                                 { 
-                                    ql("There were no consoles to deactivate.");
+                                    FailStep("There were no consoles to deactivate.");
                                     continue; 
                                 }
                                 InflictX = activeConsoles[Game1.GameWorld.rnd.Next(activeConsoles.Count)];
@@ -451,7 +451,7 @@ namespace Lightrealm
                                 break;
 
                             default:
-                                ql("Invalid task type!");
+                                FailStep("Invalid task type!");
                                 continue;
                                 
                         }
@@ -580,7 +580,7 @@ namespace Lightrealm
                 // The next step's location is drawn from every populated settlement, independent
                 // of the current location, so it may repeat the current one.
                 var spawnableLocations = new EntityList<Location>(Game1.GameWorld.AllLocations.Where(l => Game1.GameWorld.SettlementTypes.Contains(l.Type) && l.TruePopulation() > 0).ToList());
-                if (spawnableLocations.Count == 0) { ql("No possible locations!"); continue; }
+                if (spawnableLocations.Count == 0) { FailStep("No possible locations!"); continue; }
                 var associatedLocation = spawnableLocations[Game1.GameWorld.rnd.Next(spawnableLocations.Count)];
 
                 var associatedEntities = new EntityList<Entity>();
@@ -597,7 +597,7 @@ namespace Lightrealm
                     // This message comes from an arc'ing entity
 
                     var associatedEntityPool = Game1.GameWorld.AllHistoricalArchitects.Where(a => a.IsValidQuestTarget()).ToList();
-                    if (associatedEntityPool.Count == 0) { ql("There were no architects valid to appear on the edge to congratulate you.");  continue; }
+                    if (associatedEntityPool.Count == 0) { FailStep("There were no architects valid to appear on the edge to congratulate you.");  continue; }
                     EntityWhoseQuestGetsAdvanced = associatedEntityPool[Game1.GameWorld.rnd.Next(associatedEntityPool.Count)];
                     ThisEntityWillBeFlippedToTheBackground = true;
                     theirMessageHasAnyAssociatedActions = "approach";
@@ -616,7 +616,7 @@ namespace Lightrealm
                 }
                 else if (Task == "free x from bondage")
                 {
-                    if (InflictX == null || !(InflictX is Architect targetX) || !InflictX.IsValidQuestTarget()) { ql("The target to free was not a valid quest target."); continue; }
+                    if (InflictX == null || !(InflictX is Architect targetX) || !InflictX.IsValidQuestTarget()) { FailStep("The target to free was not a valid quest target."); continue; }
                     EntityWhoseQuestGetsAdvanced = targetX;
                     ThisEntityWillBeFlippedToTheBackground = false;
                     theirMessageHasAnyAssociatedActions = "approach";
@@ -630,7 +630,7 @@ namespace Lightrealm
                     if (Game1.GameWorld.rnd.Next(2) == 0)
                     {
                         var associatedEntityPool = Game1.GameWorld.AllHistoricalArchitects.Where(a => a.IsValidQuestTarget()).ToList();
-                        if (associatedEntityPool.Count == 0) { ql("Could not find an architect to congratulate you for eliminating all life."); continue; }
+                        if (associatedEntityPool.Count == 0) { FailStep("Could not find an architect to congratulate you for eliminating all life."); continue; }
                         EntityWhoseQuestGetsAdvanced = associatedEntityPool[Game1.GameWorld.rnd.Next(associatedEntityPool.Count)];
                         theirMessageHasAnyAssociatedActions = "approach";
                         associatedEntityHistoricalMessage = $"{EntityWhoseQuestGetsAdvanced.ReferredToNames[0]} steps cautiously into the ruins. \"You have done well. Seek out my nuance at {associatedLocation.Name}.\"";
@@ -650,7 +650,7 @@ namespace Lightrealm
                 } 
                 else if (Task == "deliver y to x")
                     {
-                        if (InflictX == null || InflictY == null) { ql("The entities you were supposed to deliver with were null."); continue; }
+                        if (InflictX == null || InflictY == null) { FailStep("The entities you were supposed to deliver with were null."); continue; }
                         // The recipient carries the message only when the coin flip succeeds and
                         // it is still a valid target. Otherwise the delivered artifact carries it,
                         // and that must be valid too.
@@ -667,7 +667,7 @@ namespace Lightrealm
                         else
                         {
                             
-                            if (!InflictY.IsValidQuestTarget()) { ql("The enetities you were supposed to deliver with were not valid quest targets."); continue; }
+                            if (!InflictY.IsValidQuestTarget()) { FailStep("The enetities you were supposed to deliver with were not valid quest targets."); continue; }
                             EntityWhoseQuestGetsAdvanced = InflictY;
                             ThisEntityWillBeFlippedToTheBackground = false;
                             theirMessageHasAnyAssociatedActions = "approach";
@@ -678,7 +678,7 @@ namespace Lightrealm
                     }
                     else if (Task == "reactivate x")
                     {
-                        if (InflictX == null || !(InflictX is Object targetObj) || !InflictX.IsValidQuestTarget()) { ql("The entitiy you were supposed to activate was not a valid quest target."); continue; }
+                        if (InflictX == null || !(InflictX is Object targetObj) || !InflictX.IsValidQuestTarget()) { FailStep("The entitiy you were supposed to activate was not a valid quest target."); continue; }
                         EntityWhoseQuestGetsAdvanced = targetObj;
                         ThisEntityWillBeFlippedToTheBackground = false;
                         theirMessageHasAnyAssociatedActions = "approach";
@@ -697,7 +697,7 @@ namespace Lightrealm
                     } 
                     else if (Task == "steal x")
                     {
-                        if (InflictX == null || !(InflictX is Object stolenObject) || !InflictX.IsValidQuestTarget()) { ql("The entity you were supposed to steal was not a valid quest target."); continue; }
+                        if (InflictX == null || !(InflictX is Object stolenObject) || !InflictX.IsValidQuestTarget()) { FailStep("The entity you were supposed to steal was not a valid quest target."); continue; }
                         // If someone now holds the artifact, half the time that holder becomes the
                         // next lead instead of the object.
                         var checkIfSomeoneBecamePosessedOfIt = Game1.GameWorld.AllHistoricalArchitects.Where(a => a.Inventory.Contains(stolenObject)).ToList();
@@ -722,7 +722,7 @@ namespace Lightrealm
                     }
                     else if (Task == "intercept x and kill them")
                     {
-                        if (InflictX == null || !(InflictX is Architect targetArchitect)) { ql("The entity you were supposed to kill was not a valid quest target."); continue; }
+                        if (InflictX == null || !(InflictX is Architect targetArchitect)) { FailStep("The entity you were supposed to kill was not a valid quest target."); continue; }
                         // An invalid target always takes the loot path, so the architect is never
                         // used as the message carrier.
                         if (Game1.GameWorld.rnd.Next(2) == 0 || !targetArchitect.IsValidQuestTarget())
@@ -749,7 +749,7 @@ namespace Lightrealm
                     } 
                     else if (Task == "capture x")
                     {
-                        if (InflictX == null || !(InflictX is Architect targetX2) || !InflictX.IsValidQuestTarget()) { ql("The entity you were supposed to capture was not a valid quest target."); continue; }
+                        if (InflictX == null || !(InflictX is Architect targetX2) || !InflictX.IsValidQuestTarget()) { FailStep("The entity you were supposed to capture was not a valid quest target."); continue; }
                         if (Game1.GameWorld.rnd.Next(2) == 0)
                         {
                             EntityWhoseQuestGetsAdvanced = targetX2;
@@ -773,7 +773,7 @@ namespace Lightrealm
                     }
                     else if (Task == "deactivate x")
                     {
-                        if (InflictX == null || !(InflictX is Object targetCon) || !InflictX.IsValidQuestTarget()) { ql("The entity you were supposed to deactivate was not avalid quest target."); continue; }
+                        if (InflictX == null || !(InflictX is Object targetCon) || !InflictX.IsValidQuestTarget()) { FailStep("The entity you were supposed to deactivate was not avalid quest target."); continue; }
                         if (Game1.GameWorld.rnd.Next(2) == 0)
                         {
                             EntityWhoseQuestGetsAdvanced = targetCon as Object;
@@ -833,7 +833,7 @@ namespace Lightrealm
                 }
 
                 // Objective i is added at index i only because failed steps never reach Add. This
-                // holds as long as the loop does not skip step 0 without a ql call.
+                // holds as long as the loop does not skip step 0 without a FailStep call.
                 if (i > 0)
                 {
                     Objectives[i - 1].NextObjective = messageHookStorage;
@@ -843,10 +843,10 @@ namespace Lightrealm
                 // the loop. It frees any console this step claimed, brings back the person a
                 // "deadperson" hook of this step killed, and decrements i, so the same
                 // objective index is retried rather than skipped. Because of the i--, every
-                // "continue" after a ql call repeats the current step, not the next one. Failure
+                // "continue" after a FailStep call repeats the current step, not the next one. Failure
                 // reasons are only tallied in QuestFailureReasons once Cycle / 290304000 exceeds
                 // 180; at that divisor this is after year 180.
-                void ql(string reason){FailedQuestPoints++; if (Game1.GameWorld.Cycle/290304000d > 180) { if (Quest.QuestFailureReasons.ContainsKey(reason)) { Quest.QuestFailureReasons[reason]++; } else { Quest.QuestFailureReasons[reason] = 1; } }  foreach (var Console in Game1.GameWorld.QuestConsoles) { if (Console.QuestConsoleUsedFor == this && !Objectives.Any(o => o.InflictUponEntityX == Console)) Console.QuestConsoleUsedFor = null; } if (DeadHook != null) { DeadHook.IsAlive = true; Game1.GameWorld.HistoricalEvents.Remove(DeadHookEvent); DeadHook = null; } i--; }
+                void FailStep(string reason){FailedQuestPoints++; if (Game1.GameWorld.Cycle/290304000d > 180) { if (Quest.QuestFailureReasons.ContainsKey(reason)) { Quest.QuestFailureReasons[reason]++; } else { Quest.QuestFailureReasons[reason] = 1; } }  foreach (var Console in Game1.GameWorld.QuestConsoles) { if (Console.QuestConsoleUsedFor == this && !Objectives.Any(o => o.InflictUponEntityX == Console)) Console.QuestConsoleUsedFor = null; } if (DeadHook != null) { DeadHook.IsAlive = true; Game1.GameWorld.HistoricalEvents.Remove(DeadHookEvent); DeadHook = null; } i--; }
             }
 
             string GetRandomMessage(string[] messages)
@@ -1059,11 +1059,11 @@ namespace Lightrealm
         /// <summary>
         /// Picks one message at random. It matches GetRandomMessage in the constructor.
         /// </summary>
-        internal static string qm(string[] messages) => messages[Game1.GameWorld.rnd.Next(messages.Length)];
+        internal static string PickRandomMessage(string[] messages) => messages[Game1.GameWorld.rnd.Next(messages.Length)];
         /// <summary>
         /// True when no objective of this quest uses the given task yet.
         /// </summary>
-        private bool qn(string task) => !Objectives.Any(o => o.ActualTask == task);
+        private bool IsTaskUnused(string task) => !Objectives.Any(o => o.ActualTask == task);
 
         /// <summary>
         /// Reports whether the quest can no longer be finished, together with a reason to pass to
