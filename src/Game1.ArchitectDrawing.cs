@@ -13,7 +13,7 @@ namespace Lightrealm
 {
     public partial class Game1 : Game
     {
-        private sealed partial class gs {
+        private sealed partial class ScreenDrawer {
             /// <summary>
             /// Draws the given architect at the specified coordinates on the screen.
             /// </summary>
@@ -51,7 +51,7 @@ namespace Lightrealm
                     int shadowWidth = (int)(300 * Scale);
                     int shadowHeight = (int)(1000 * Scale);
                     Rectangle shadowRect = new Rectangle(x, y, shadowWidth, shadowHeight);
-                    bdo._spriteBatch.Draw(bdo.CharacterSheet, shadowRect, bdo.CharacterRects["shadow"], Color.White);
+                    game._spriteBatch.Draw(game.CharacterSheet, shadowRect, game.CharacterRects["shadow"], Color.White);
                     y -= (int)(30 * Scale * a.YLevelInFeet);
                 }
                 // Calculate the dimensions of the architect based on the scale
@@ -127,9 +127,9 @@ namespace Lightrealm
                     // Weapon sprite keys are the type with spaces removed, in lower case, plus "l"
                     // or "r" for the side. A type with no entry simply draws no weapon sprite.
                     characterLRectName = lHand.Type.Replace(" ", "").ToLower() + "l";
-                    if (bdo.CharacterRectsWeapons.TryGetValue(characterLRectName, out var lHandWeaponRect))
+                    if (game.CharacterRectsWeapons.TryGetValue(characterLRectName, out var lHandWeaponRect))
                     {
-                        characterLSheet = bdo.CharacterSheetWeapons;
+                        characterLSheet = game.CharacterSheetWeapons;
                         characterLRect = lHandWeaponRect;
                     }
 
@@ -144,9 +144,9 @@ namespace Lightrealm
                 if (rHand != null) // Right hand
                 {
                     characterRRectName = rHand.Type.Replace(" ", "").ToLower() + "r";
-                    if (bdo.CharacterRectsWeapons.TryGetValue(characterRRectName, out var rHandWeaponRect))
+                    if (game.CharacterRectsWeapons.TryGetValue(characterRRectName, out var rHandWeaponRect))
                     {
-                        characterRSheet = bdo.CharacterSheetWeapons;
+                        characterRSheet = game.CharacterSheetWeapons;
                         characterRRect = rHandWeaponRect;
                     }
 
@@ -159,7 +159,7 @@ namespace Lightrealm
 
                 if (Mirror)
                 {
-                    bdo._spriteBatch.Draw(bdo.MirrorT, WeaponRect, Color.White);
+                    game._spriteBatch.Draw(game.MirrorT, WeaponRect, Color.White);
                 }
 
                 // The left weapon is drawn before the body so the body covers it. The right weapon
@@ -168,13 +168,13 @@ namespace Lightrealm
                 if (!a.Invisible || a.PathOfShadowLevel < 6) { 
                     if (characterLSheet != null && characterLRect.HasValue)
                     {
-                        bdo._spriteBatch.Draw(characterLSheet, ArchitectRect, characterLRect.Value, weaponLColor, 0.0f, Vector2.Zero, SpriteEffect, 0.0f);
+                        game._spriteBatch.Draw(characterLSheet, ArchitectRect, characterLRect.Value, weaponLColor, 0.0f, Vector2.Zero, SpriteEffect, 0.0f);
                     }
                 }
 
 
                 // Set SamplerState based on screen height
-                bdo._spriteBatch.GraphicsDevice.SamplerStates[0] = bdo._graphics.PreferredBackBufferHeight >= 1440
+                game._spriteBatch.GraphicsDevice.SamplerStates[0] = game._graphics.PreferredBackBufferHeight >= 1440
                                                 ? SamplerState.LinearClamp  // High resolution
                                                 : SamplerState.PointClamp;  // Low resolution
 
@@ -192,7 +192,7 @@ namespace Lightrealm
                         break;
                     }
                     if (GameWorld.HumanoidRaces.Contains(a.Race)) {
-                        bdo._spriteBatch.Draw(bdo.CharacterSheet, ArchitectRect, bdo.CharacterRects["dead"], deadColor);
+                        game._spriteBatch.Draw(game.CharacterSheet, ArchitectRect, game.CharacterRects["dead"], deadColor);
                     }
                     return;
                 }
@@ -235,18 +235,18 @@ namespace Lightrealm
                         }
 
                         bool isUseYourImagination = false;
-                        if (bdo.CharacterRectsOther.TryGetValue(raceColor, out Rectangle raceColorARect))
+                        if (game.CharacterRectsOther.TryGetValue(raceColor, out Rectangle raceColorARect))
                         {
-                            characterSheetToDraw = bdo.CharacterSheetOther;
+                            characterSheetToDraw = game.CharacterSheetOther;
                         }
-                        else if (bdo.CharacterRects.TryGetValue(raceColor, out raceColorARect))
+                        else if (game.CharacterRects.TryGetValue(raceColor, out raceColorARect))
                         {
-                            characterSheetToDraw = bdo.CharacterSheet;
+                            characterSheetToDraw = game.CharacterSheet;
                         }
-                        else if (bdo.CharacterRects.TryGetValue("useyourimagination", out raceColorARect))
+                        else if (game.CharacterRects.TryGetValue("useyourimagination", out raceColorARect))
                         {
                             isUseYourImagination = true;
-                            characterSheetToDraw = bdo.CharacterSheet;
+                            characterSheetToDraw = game.CharacterSheet;
                         }
                            
                         switch (a.Race.Name)
@@ -273,9 +273,9 @@ namespace Lightrealm
                                 break;
                         }
                         // Calculate the interpolation factor based on the color tick
-                        int ticksPerChar = bdo.ColorTick / SwitchDelay;
+                        int ticksPerChar = game.ColorTick / SwitchDelay;
                         int index = ticksPerChar % 6; // Number of colors
-                        float progress = (float)(bdo.ColorTick % SwitchDelay) / SwitchDelay;
+                        float progress = (float)(game.ColorTick % SwitchDelay) / SwitchDelay;
 
                         // Start with the initial colors
                         int r = 0, g = 0, b = 0;
@@ -327,7 +327,7 @@ namespace Lightrealm
                         // Shiba races and the fallback sprite use the body box. All others fill
                         // the larger weapon box.
                         Rectangle drawingRect = (a.Race.Name.Contains("shiba") | isUseYourImagination) ? ArchitectRect : WeaponRect;
-                        bdo._spriteBatch.Draw(characterSheetToDraw, drawingRect, raceColorARect, shinningColor, rotation: 0f, Vector2.Zero, Inverted ? SpriteEffects.FlipHorizontally : SpriteEffects.None, layerDepth: 0f);
+                        game._spriteBatch.Draw(characterSheetToDraw, drawingRect, raceColorARect, shinningColor, rotation: 0f, Vector2.Zero, Inverted ? SpriteEffects.FlipHorizontally : SpriteEffects.None, layerDepth: 0f);
 
                         return;
 
@@ -358,11 +358,11 @@ namespace Lightrealm
                     }
                     if (Inverted)
                     {
-                        bdo._spriteBatch.Draw(bdo.CharacterSheet, ArchitectRect, bdo.CharacterRects[racePlate], Color.White, rotation: 0f, Vector2.Zero, SpriteEffects.FlipHorizontally, 0f);
+                        game._spriteBatch.Draw(game.CharacterSheet, ArchitectRect, game.CharacterRects[racePlate], Color.White, rotation: 0f, Vector2.Zero, SpriteEffects.FlipHorizontally, 0f);
                     }
                     else
                     {
-                        bdo._spriteBatch.Draw(bdo.CharacterSheet, ArchitectRect, bdo.CharacterRects[racePlate], Color.White);
+                        game._spriteBatch.Draw(game.CharacterSheet, ArchitectRect, game.CharacterRects[racePlate], Color.White);
                     }
 
 
@@ -387,11 +387,11 @@ namespace Lightrealm
                     {
                         if (Inverted)
                         {
-                            bdo._spriteBatch.Draw(bdo.CharacterSheetBrands, ArchitectRect, bdo.CharacterRectsBrands[a.Brand], ColorConverter[a.BrandColor], 0f, Vector2.Zero, SpriteEffects.FlipHorizontally, 0f);
+                            game._spriteBatch.Draw(game.CharacterSheetBrands, ArchitectRect, game.CharacterRectsBrands[a.Brand], ColorConverter[a.BrandColor], 0f, Vector2.Zero, SpriteEffects.FlipHorizontally, 0f);
                         }
                         else
                         {
-                            bdo._spriteBatch.Draw(bdo.CharacterSheetBrands, ArchitectRect, bdo.CharacterRectsBrands[a.Brand], ColorConverter[a.BrandColor]);
+                            game._spriteBatch.Draw(game.CharacterSheetBrands, ArchitectRect, game.CharacterRectsBrands[a.Brand], ColorConverter[a.BrandColor]);
                         }
                     }
                     
@@ -504,16 +504,16 @@ namespace Lightrealm
                                 Color ClothingColor = clothingItem.DyedColor != "none" ? ColorConverter[clothingItem.DyedColor] : ColorConverter[clothingItem.Materials[0].Color];
 
                                 // Items with no art, or with ClothingVisible off, are skipped.
-                                if (bdo.CharacterRects.ContainsKey(clothingItemTypeFixed) && clothingItem.ClothingVisible)
+                                if (game.CharacterRects.ContainsKey(clothingItemTypeFixed) && clothingItem.ClothingVisible)
                                 {
-                                    Rectangle clothingRect = bdo.CharacterRects[clothingItemTypeFixed];
+                                    Rectangle clothingRect = game.CharacterRects[clothingItemTypeFixed];
                                     if (Inverted)
                                     {
-                                        bdo._spriteBatch.Draw(bdo.CharacterSheet, ArchitectRect, clothingRect, ClothingColor, rotation: 0f, Vector2.Zero, SpriteEffects.FlipHorizontally, 0f);
+                                        game._spriteBatch.Draw(game.CharacterSheet, ArchitectRect, clothingRect, ClothingColor, rotation: 0f, Vector2.Zero, SpriteEffects.FlipHorizontally, 0f);
                                     }
                                     else
                                     {
-                                        bdo._spriteBatch.Draw(bdo.CharacterSheet, ArchitectRect, clothingRect, ClothingColor);
+                                        game._spriteBatch.Draw(game.CharacterSheet, ArchitectRect, clothingRect, ClothingColor);
                                     }
                                 }
                             }
@@ -528,7 +528,7 @@ namespace Lightrealm
                 {
                     if (characterRSheet != null && characterRRect.HasValue)
                     {
-                        bdo._spriteBatch.Draw(characterRSheet, ArchitectRect, characterRRect.Value, weaponRColor, 0.0f, Vector2.Zero, SpriteEffect, 0.0f);
+                        game._spriteBatch.Draw(characterRSheet, ArchitectRect, characterRRect.Value, weaponRColor, 0.0f, Vector2.Zero, SpriteEffect, 0.0f);
                     }
                 }
 
@@ -546,20 +546,20 @@ namespace Lightrealm
                         64); //height
 
                     SpriteEffects a_effect = Inverted ? SpriteEffects.FlipHorizontally : SpriteEffects.None;
-                    bdo._spriteBatch.Draw(bdo.CuteGuyT, CompRect, null, ColorConverter[a.CompanionColor], rotation: 0.0f, Vector2.Zero, a_effect, 0.0f);
+                    game._spriteBatch.Draw(game.CuteGuyT, CompRect, null, ColorConverter[a.CompanionColor], rotation: 0.0f, Vector2.Zero, a_effect, 0.0f);
                 }
 
                 //draw the shallow water overlay if the architect is standing over shallow water biome
                 if (!Mirror && GameState != "charedit" && originalArchitect.YLevelInFeet == 0 && originalArchitect.Room == null && originalArchitect.Block != null && originalArchitect.Block.Biome == "ocean") {
-                    bdo._spriteBatch.Draw(bdo.WaterOverlayT, WeaponRect, Color.White);
+                    game._spriteBatch.Draw(game.WaterOverlayT, WeaponRect, Color.White);
                 }
 
 
 
               // Protected architects get a gray full-body overlay drawn over everything else.
-              if (a.Protected && bdo.CharacterRects.TryGetValue("useyourimagination", out Rectangle FullRect))
+              if (a.Protected && game.CharacterRects.TryGetValue("useyourimagination", out Rectangle FullRect))
               {
-                bdo._spriteBatch.Draw(bdo.CharacterSheet, ArchitectRect, FullRect, Color.Gray, rotation: 0f, Vector2.Zero, SpriteEffects.None, 0f);
+                game._spriteBatch.Draw(game.CharacterSheet, ArchitectRect, FullRect, Color.Gray, rotation: 0f, Vector2.Zero, SpriteEffects.None, 0f);
               }
             }
 
@@ -575,9 +575,9 @@ namespace Lightrealm
                 {
                     string hairKey = hairTypes[a.HairID] + "_" + raceColor;
 
-                    if (bdo.CharacterRects.TryGetValue(hairKey, out Rectangle hairRect))
+                    if (game.CharacterRects.TryGetValue(hairKey, out Rectangle hairRect))
                     {
-                        bdo._spriteBatch.Draw(bdo.CharacterSheet, rect, hairRect, Color.White, 0f, Vector2.Zero, inverted ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0f);
+                        game._spriteBatch.Draw(game.CharacterSheet, rect, hairRect, Color.White, 0f, Vector2.Zero, inverted ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0f);
                     }
                 }
             }
@@ -623,7 +623,7 @@ namespace Lightrealm
                     clothingItemType = clothingItemType + " " + a.Sex;
                 }
 
-                if (!bdo.CharacterRects.ContainsKey(clothingItemType))
+                if (!game.CharacterRects.ContainsKey(clothingItemType))
                 {
                     return;
                 }
@@ -638,9 +638,9 @@ namespace Lightrealm
 
                 // Draw the clothing item
                 SpriteEffects spriteEffect = inverted ? SpriteEffects.FlipHorizontally : SpriteEffects.None;
-                bdo._spriteBatch.Draw(bdo.MirrorT, clothingRect, null, Color.White, 0.0f, Vector2.Zero, spriteEffect, 0.0f);
+                game._spriteBatch.Draw(game.MirrorT, clothingRect, null, Color.White, 0.0f, Vector2.Zero, spriteEffect, 0.0f);
 
-                bdo._spriteBatch.Draw(bdo.CharacterSheet, clothingRect, bdo.CharacterRects[clothingItemType], clothingColor, 0.0f, Vector2.Zero, spriteEffect, 0.0f);
+                game._spriteBatch.Draw(game.CharacterSheet, clothingRect, game.CharacterRects[clothingItemType], clothingColor, 0.0f, Vector2.Zero, spriteEffect, 0.0f);
             }
 
 
@@ -665,7 +665,7 @@ namespace Lightrealm
                     float textBoxY = screenHeight - textBoxHeight - 64;
 
                     Rectangle textBoxRect = new Rectangle((int)textBoxX, (int)textBoxY, textBoxWidth, textBoxHeight);
-                    bdo._spriteBatch.Draw(bdo.TutorialT, new Vector2(textBoxRect.X, textBoxRect.Y), Color.White);
+                    game._spriteBatch.Draw(game.TutorialT, new Vector2(textBoxRect.X, textBoxRect.Y), Color.White);
 
                     // Choose the appropriate text string based on the tutorial phase
                     string text;
@@ -714,7 +714,7 @@ namespace Lightrealm
                         //center the text over the entire window...
                         float lineX = (screenWidth - textSize.X) / 2; // Centered horizontally
 
-                        bdo._spriteBatch.DrawString(BabyShibafont, wrappedText[i], new Vector2(lineX, lineY + (i * 30)), Color.White);
+                        game._spriteBatch.DrawString(BabyShibafont, wrappedText[i], new Vector2(lineX, lineY + (i * 30)), Color.White);
                     }
                     // The step's flag decides whether the continue control is shown.
                     if (TutorialSteps[TutorialPhase].Item2)
@@ -850,7 +850,7 @@ namespace Lightrealm
                             float imbuementY = textPosition.Y + textSize.Y / 2 - 8;
                             Rectangle imbuementRect = new Rectangle((int)imbuementX, (int)imbuementY, 16, 16);
 
-                            spriteBatch.Draw(bdo.ImbuementNode, imbuementRect, imbuementColor);
+                            spriteBatch.Draw(game.ImbuementNode, imbuementRect, imbuementColor);
                         }
                     }
 

@@ -269,14 +269,14 @@ namespace Lightrealm
         private void DrawAscendant()
         {
             PlayerAssociation association = GameWorld.GamePlayerAssociation;
-            Gs.DrawTiles();
-            Gs.DrawAnnouncements();
+            Drawer.DrawTiles();
+            Drawer.DrawAnnouncements();
             Region hovered = GameWorld.WorldMap.FirstOrDefault(r => r.BoundingBox().Contains(ScaledMouse));
             if (hovered != null && hovered.Explored && (hovered.Location == null || hovered.Location.Explored))
             {
-                Gs.DrawX = PanelX;
-                Gs.DrawY = 40;
-                Gs.DrawRegionInfo();
+                Drawer.DrawX = PanelX;
+                Drawer.DrawY = 40;
+                Drawer.DrawRegionInfo();
             }
             int y = 380;
             void Line(string text, Color color)
@@ -295,7 +295,7 @@ namespace Lightrealm
                 bool give = AscendantState == "giveitems";
                 Line(give ? $"The stockpile, to give to {selected.Name}" : $"What {selected.Name} carries", Color.White);
                 int cursor = give ? StorageCursor : ArchitectItemCursor;
-                Gs.ShowChronicleObjectPage(_spriteBatch, give ? StructuredStorageList : StructuredArchitectItemList, new Vector2(PanelX, y), BabyShibafont, cursor / InventoryItemsPerPage, InventoryItemsPerPage, cursor);
+                Drawer.ShowChronicleObjectPage(_spriteBatch, give ? StructuredStorageList : StructuredArchitectItemList, new Vector2(PanelX, y), BabyShibafont, cursor / InventoryItemsPerPage, InventoryItemsPerPage, cursor);
                 return;
             }
             if (AscendantEntityLedger.Count == 0)

@@ -98,7 +98,7 @@ namespace Lightrealm
                 {
                     _spriteBatch.DrawString(BabyShibafont, rows[i], new Vector2(100, 300 + i * 60), Color.White);
                 }
-                Gs.DrawArchitect(a, 1100, 300, 0.8, false, false);
+                Drawer.DrawArchitect(a, 1100, 300, 0.8, false, false);
             };
             StateDraws["pickstatpreferences"] = () =>
             {

@@ -236,8 +236,8 @@ namespace Lightrealm
                 ProficiencyRects[new Rectangle(50, y, (int)BabyShibafont.MeasureString(line).X, 28)] = name;
             }
             y += 60;
-            Gs.DrawHandState(a.MainInteractionAppendage, a.MainHeldObject, true, new Vector2(50, y), a.OffHeldObject == null);
-            Gs.DrawHandState(a.OffInteractionAppendage, a.OffHeldObject, false, new Vector2(50, y + 45), a.MainHeldObject == null);
+            Drawer.DrawHandState(a.MainInteractionAppendage, a.MainHeldObject, true, new Vector2(50, y), a.OffHeldObject == null);
+            Drawer.DrawHandState(a.OffInteractionAppendage, a.OffHeldObject, false, new Vector2(50, y + 45), a.MainHeldObject == null);
             _spriteBatch.DrawString(BabyShibafont, a.Clothing.Count == 0 ? "Wearing nothing" : "Wearing", new Vector2(50, y + 100), Color.LightGray);
             for (int worn = 0; worn < a.Clothing.Count; worn++)
             {
@@ -257,7 +257,7 @@ namespace Lightrealm
 
             _spriteBatch.DrawString(Shibafont, "Inventory", new Vector2(1900, 30), Color.White);
             var items = SortPreservingIndentedGroups(CondenseAndStructureList(a.Inventory, SplitMode));
-            Gs.ShowChronicleObjectPage(_spriteBatch, items, new Vector2(1900, 80), BabyShibafont, CurrentObjectPage, InventoryItemsPerPage, -1);
+            Drawer.ShowChronicleObjectPage(_spriteBatch, items, new Vector2(1900, 80), BabyShibafont, CurrentObjectPage, InventoryItemsPerPage, -1);
 
             DrawCenteredText(_spriteBatch, "Paths", 40, Shibafont, Color.White);
             DrawCenteredText(_spriteBatch, "Hold a path's key [ ] to see its powers; CTRL and the key follow it a level further.", 100, BabyShibafont, Color.LightGray);
@@ -373,7 +373,7 @@ namespace Lightrealm
                 Rectangle box = new Rectangle(100 + 400 * (i % 6), 360 + 520 * (i / 6), 360, 480);
                 Color color = !a.IsAlive ? Color.Gray : a == MostRecentPartyTurnArchitect ? Color.Gold : Color.White;
                 _spriteBatch.Draw(whiteRect, box, color * (box.Contains(ScaledMouse) ? 0.35f : 0.2f));
-                Gs.DrawArchitect(a, box.Center.X - 60, box.Y + 20, 0.4, false, false);
+                Drawer.DrawArchitect(a, box.Center.X - 60, box.Y + 20, 0.4, false, false);
                 DrawRosterQuicklook(_spriteBatch, $"{i + 1}. {Capitalize(a.ReferredToNames[0])}, level {a.Level} {a.Race.Name} {a.Profession}, energy {Math.Round(a.Energy)}, {(!a.IsAlive ? "dead" : a.CooldownCycles > 0 ? $"busy for {a.CooldownCycles} cycles" : "ready")}", box.Center.X, box.Bottom - 60, BabyShibafont, color);
                 ArchitectRects.Add((box, a, color));
             }
@@ -437,7 +437,7 @@ namespace Lightrealm
             Architect a = MostRecentPartyTurnArchitect;
             StoredClothingButtons.Clear();
             DrawCenteredText(_spriteBatch, "Appearance", 40, Shibafont, Color.White);
-            Gs.DrawArchitect(a, 200, 200, 1.0, false, true);
+            Drawer.DrawArchitect(a, 200, 200, 1.0, false, true);
             string plate = a.Race.Name == "luminarch" ? "white" : a.Race.Name == "nightfell" ? "black" : "gray";
             int hair = a.HairID;
             _spriteBatch.DrawString(BabyShibafont, "Hair", new Vector2(700, 150), Color.LightGray);
@@ -445,7 +445,7 @@ namespace Lightrealm
             {
                 _spriteBatch.Draw(whiteRect, HairRect(i), (i == hair ? Color.Gold : Color.White) * 0.25f);
                 a.HairID = i;
-                Gs.DrawSkinTone(a, plate, HairRect(i), false);
+                Drawer.DrawSkinTone(a, plate, HairRect(i), false);
             }
             a.HairID = hair;
 
@@ -455,7 +455,7 @@ namespace Lightrealm
             {
                 Object item = a.Clothing[i];
                 Rectangle row = new Rectangle(1100, 200 + 90 * i, 1400, 80);
-                Gs.DrawClothingItem(new Vector2(row.X, row.Y), item, 0.08f, false, a, false);
+                Drawer.DrawClothingItem(new Vector2(row.X, row.Y), item, 0.08f, false, a, false);
                 _spriteBatch.DrawString(BabyShibafont, Capitalize(item.ReferredToNames[0]), new Vector2(row.X + 40, row.Y + 25), Color.White);
                 List<Rectangle> swatches = Colors.Select((c, j) => new Rectangle(row.X + 500 + 55 * j, row.Y + 20, 45, 45)).ToList();
                 for (int j = 0; j < Colors.Count; j++)

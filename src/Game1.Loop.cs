@@ -33,7 +33,7 @@ namespace Lightrealm
         /// </summary>
         public static Matrix scaleMatrix = Matrix.Identity;
         public static Point ScaledMouse;
-        private gs Gs;
+        private ScreenDrawer Drawer;
 
         // The music slider's track, and the sound slider's track 90 pixels below it.
         private const int SliderMinX = 896, SliderMaxX = 1664, MusicSliderY = 704, SoundSliderY = 794;
@@ -77,7 +77,7 @@ namespace Lightrealm
             MusicSlider = new Button("", 0, MusicSliderY, 32, new List<string>() { "optionsmenu" });
             SoundSlider = new Button("", 0, SoundSliderY, 32, new List<string>() { "optionsmenu" });
             UpdateStatButtons();
-            Gs = new gs(this);
+            Drawer = new ScreenDrawer(this);
 
             CommandProcessor.RegisterAll();
             RegisterMenus();
@@ -232,8 +232,8 @@ namespace Lightrealm
             KeysNewlyPressed = keyboard.GetPressedKeys().Where(k => !previousState.IsKeyDown(k)).ToList();
             scaleMatrix = Matrix.CreateScale(GraphicsDevice.Viewport.Width / 2560f, GraphicsDevice.Viewport.Height / 1440f, 1f);
             ScaledMouse = new Point(MouseState.X * 2560 / Math.Max(1, GraphicsDevice.Viewport.Width), MouseState.Y * 1440 / Math.Max(1, GraphicsDevice.Viewport.Height));
-            Gs.scaleMatrix = scaleMatrix;
-            Gs.scaledMousePosition = ScaledMouse;
+            Drawer.scaleMatrix = scaleMatrix;
+            Drawer.scaledMousePosition = ScaledMouse;
             AnnouncementScrollValue = Math.Max(0, AnnouncementScrollValue + (MouseState.ScrollWheelValue - previousMouseState.ScrollWheelValue) / 40);
 
             ApplyStateSwitch();

@@ -60,15 +60,15 @@ namespace Lightrealm
         /// Whether the tile (x, z) lies within radius hexes of the centre; off the segment view the
         /// centre is the party's map cursor, as CheckSpatialRelation measures it.
         /// </summary>
-        private static bool WithinHexRadius(int centerX, int centerZ, int x, int z, int radius, ref gt a)
+        private static bool WithinHexRadius(int centerX, int centerZ, int x, int z, int radius, ref TileView view)
         {
-            return CheckSpatialRelation(centerX, centerZ, x, z, radius, a.isSegment);
+            return CheckSpatialRelation(centerX, centerZ, x, z, radius, view.isSegment);
         }
 
         /// <summary>
         /// Whether DrawTiles draws the 7x7 segment around a centre or the whole map.
         /// </summary>
-        private struct gt
+        private struct TileView
         {
             public bool isSegment;
         }
@@ -76,7 +76,7 @@ namespace Lightrealm
         /// <summary>
         /// The horizontal span and the two shades of a separator line in the observation log.
         /// </summary>
-        private struct gw
+        private struct SeparatorStyle
         {
             public int minX;
             public int maxX;
@@ -84,20 +84,20 @@ namespace Lightrealm
             public Color lightGray;
         }
 
-        private sealed partial class gs
+        private sealed partial class ScreenDrawer
         {
             /// <summary>
             /// The game whose sprite batch, textures and fonts these helpers draw with.
             /// </summary>
-            internal Game1 bdo;
+            internal Game1 game;
             internal Matrix? scaleMatrix;
             internal Point scaledMousePosition;
             internal float DrawX;
             internal int DrawY;
 
-            internal gs(Game1 game)
+            internal ScreenDrawer(Game1 game)
             {
-                bdo = game;
+                this.game = game;
             }
 
             /// <summary>
@@ -107,7 +107,7 @@ namespace Lightrealm
             {
                 Vector2 edge = end - start;
                 float angle = (float)Math.Atan2(edge.Y, edge.X);
-                spriteBatch.Draw(bdo.whiteRect, new Rectangle((int)start.X, (int)start.Y, (int)edge.Length(), 1), null, color, angle, Vector2.Zero, SpriteEffects.None, 0);
+                spriteBatch.Draw(game.whiteRect, new Rectangle((int)start.X, (int)start.Y, (int)edge.Length(), 1), null, color, angle, Vector2.Zero, SpriteEffects.None, 0);
             }
         }
     }

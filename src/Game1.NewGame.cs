@@ -151,7 +151,7 @@ namespace Lightrealm
         /// </summary>
         private void DrawHistoryGeneration()
         {
-            Gs.DrawTiles();
+            Drawer.DrawTiles();
             _spriteBatch.DrawString(BabyShibafont, $"{GameWorld.Name}, year {WorldGenerator.Year(GameWorld)} of {HistoryTargetYear} (seed {WorldSeed})", new Vector2(RegionXMod, RegionYMod + GameWorld.Length * TileZDistance + 20), Color.White);
             int x = RegionXMod + GameWorld.Width * TileXDistance + TileXDistance + 40;
             int room = (2560 - x - 40) / 11;

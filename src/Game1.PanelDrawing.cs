@@ -11,7 +11,7 @@ namespace Lightrealm
 {
      public partial class Game1 : Game
     {
-        private sealed partial class gs
+        private sealed partial class ScreenDrawer
         {
                 
     internal void DrawRegionInfo()
@@ -27,12 +27,12 @@ namespace Lightrealm
     {
     if ( Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location == null)
     {
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "No Notable Location, " +  Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Biome, new Vector2(DrawX, DrawY), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "No Notable Location, " +  Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Biome, new Vector2(DrawX, DrawY), Color.White);
     }
     else
     {
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Name + ", " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Biome + " " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Type + ".", new Vector2(DrawX, DrawY), Color.White);
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Population: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.TruePopulation().ToString() + (Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.PrimaryRace != null && Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.PrimaryRace.Name != "" ? " (Primarily " +  Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.PrimaryRace.Name + ")" : ""), new Vector2(DrawX, DrawY + 30), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Name + ", " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Biome + " " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Type + ".", new Vector2(DrawX, DrawY), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Population: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.TruePopulation().ToString() + (Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.PrimaryRace != null && Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.PrimaryRace.Name != "" ? " (Primarily " +  Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.PrimaryRace.Name + ")" : ""), new Vector2(DrawX, DrawY + 30), Color.White);
     int architectCount = 0;
     int structureCount = 0;
     int groupCount = 0;
@@ -63,28 +63,28 @@ namespace Lightrealm
     }
     }
     }
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Total Architects: " + architectCount.ToString(), new Vector2(DrawX, DrawY + SwitchDelay), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Total Architects: " + architectCount.ToString(), new Vector2(DrawX, DrawY + SwitchDelay), Color.White);
     
     if (Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Government == null)
     {
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "No Notable Government", new Vector2(DrawX, DrawY + 90), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "No Notable Government", new Vector2(DrawX, DrawY + 90), Color.White);
     }
     else
     {
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Government: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Government.Name, new Vector2(DrawX, DrawY + 90), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Government: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Government.Name, new Vector2(DrawX, DrawY + 90), Color.White);
     
     }
     
     
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Colonization Desire: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.ColonizationDesire.ToString(), new Vector2(DrawX, DrawY + TotalFadeCycles), Color.White);
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Wealth: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Wealth.ToString(), new Vector2(DrawX, DrawY + 150), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Colonization Desire: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.ColonizationDesire.ToString(), new Vector2(DrawX, DrawY + TotalFadeCycles), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Wealth: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Wealth.ToString(), new Vector2(DrawX, DrawY + 150), Color.White);
     
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Is Saving Up To Settle: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.IsSavingUpToSettle.ToString(), new Vector2(DrawX, DrawY + 180), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Is Saving Up To Settle: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.IsSavingUpToSettle.ToString(), new Vector2(DrawX, DrawY + 180), Color.White);
     
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Structures: " + structureCount.ToString(), new Vector2(DrawX, DrawY + 210), Color.White);
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Groups: " + groupCount.ToString(), new Vector2(DrawX, DrawY + 240), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Structures: " + structureCount.ToString(), new Vector2(DrawX, DrawY + 210), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Groups: " + groupCount.ToString(), new Vector2(DrawX, DrawY + 240), Color.White);
     
-    bdo._spriteBatch.DrawString(Game1.BabyShibafont, "Districts: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Districts.Count().ToString(), new Vector2(DrawX, DrawY + 270), Color.White);
+    game._spriteBatch.DrawString(Game1.BabyShibafont, "Districts: " + Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location.Districts.Count().ToString(), new Vector2(DrawX, DrawY + 270), Color.White);
     }
     
     }
@@ -279,7 +279,7 @@ namespace Lightrealm
     {
     instructionY = MaxY - (lineHeight * 38) - 300;
     }
-    bdo._spriteBatch.DrawString(BabyShibafont, "Use Scroll Wheel to see Past Announcements", new Vector2(50, instructionY), Color.Gray);
+    game._spriteBatch.DrawString(BabyShibafont, "Use Scroll Wheel to see Past Announcements", new Vector2(50, instructionY), Color.Gray);
     // Hitboxes for the same entity on the same row are merged when the gap between them is 30 px
     // or less. For example, boxes at X 50 (width 40) and X 95 (width 60) become one box at X 50
     // with width 105. Distinct then drops exact repeats.
@@ -326,9 +326,9 @@ namespace Lightrealm
     // Only the ascendant view puts a translucent backing behind the text. Its height is fixed at
     // 20 px.
     var backgroundRect = new Rectangle(50, yPosition, (int)textSize.X, padding);
-    bdo._spriteBatch.Draw(bdo.whiteRect, backgroundRect, new Color(0, 0, 0, 180));
+    game._spriteBatch.Draw(game.whiteRect, backgroundRect, new Color(0, 0, 0, 180));
     }
-    bdo._spriteBatch.DrawString(BabyShibafont, text, position, color);
+    game._spriteBatch.DrawString(BabyShibafont, text, position, color);
     
     foreach (var (word, charPos, wordIndex) in wordInfo)
     {
@@ -351,14 +351,14 @@ namespace Lightrealm
     }
     }
     
-    internal void DrawSeparatorLine(int y, ref gw area)
+    internal void DrawSeparatorLine(int y, ref SeparatorStyle area)
     {
     // The separator is a 3 px dark band with a 1 px light line along its middle row.
-    bdo._spriteBatch.Draw(bdo.whiteRect, 
+    game._spriteBatch.Draw(game.whiteRect, 
     new Rectangle(area.minX, y - 1, area.maxX - area.minX, 3), 
     area.darkGray);
     
-    bdo._spriteBatch.Draw(bdo.whiteRect, 
+    game._spriteBatch.Draw(game.whiteRect, 
     new Rectangle(area.minX + 1, y, area.maxX - area.minX - 1, 1), 
     area.lightGray);
     }
@@ -383,7 +383,7 @@ namespace Lightrealm
     return "monument";
     }
     string key = s.Type + s.Variant.ToString();
-    if (!bdo.StructureRects.ContainsKey(key))
+    if (!game.StructureRects.ContainsKey(key))
     {
     return s.Type;
     }
@@ -397,9 +397,9 @@ namespace Lightrealm
     /// </summary>
     internal int CompareDrawOrder((Entity entity, Rectangle rect) a, (Entity entity, Rectangle rect) b)
     {
-    int bottomA = a.entity is Structure structA ? DrawPositions[structA.DrawIndex].Item2 + bdo.StructureRects[GetDrawStructureType(structA)].Height : a.rect.Bottom;
+    int bottomA = a.entity is Structure structA ? DrawPositions[structA.DrawIndex].Item2 + game.StructureRects[GetDrawStructureType(structA)].Height : a.rect.Bottom;
     
-    return (b.entity is Structure structB ? DrawPositions[structB.DrawIndex].Item2 + bdo.StructureRects[GetDrawStructureType(structB)].Height : b.rect.Bottom,
+    return (b.entity is Structure structB ? DrawPositions[structB.DrawIndex].Item2 + game.StructureRects[GetDrawStructureType(structB)].Height : b.rect.Bottom,
     a.rect.Left).CompareTo(
     (bottomA,
     b.rect.Left));
@@ -420,7 +420,7 @@ namespace Lightrealm
     }
     
     var handText = AppendageItemText(appendage, heldObject, isMain, true);
-    bdo._spriteBatch.DrawString(Shibafont, handText, position, Color.White);
+    game._spriteBatch.DrawString(Shibafont, handText, position, Color.White);
     // The hitbox points at the held item if there is one, else at the hand itself.
     Entity toAdd = heldObject != null ? heldObject : appendage;
     EntityHitboxes.Add((new Rectangle(position.ToPoint(), Shibafont.MeasureString(handText).ToPoint()), toAdd));
@@ -434,7 +434,7 @@ namespace Lightrealm
     var handName = GetHandDescription(appendage, isMain, heldObject, false);
     var handState = wasActuallyDropped ? handName + "[Dropped]" : AppendageItemText(appendage, heldObject, isMain, false);
     var handColor = wasActuallyDropped ? new Color(255, 255, 0) : Color.White;
-    bdo._spriteBatch.DrawString(Shibafont, handState, position, handColor);
+    game._spriteBatch.DrawString(Shibafont, handState, position, handColor);
     Entity toAdd = heldObject != null ? heldObject : appendage;
     EntityHitboxes.Add((new Rectangle(position.ToPoint(), Shibafont.MeasureString(handState).ToPoint()), toAdd));
     
@@ -465,10 +465,10 @@ namespace Lightrealm
     // The prompt is indexed by how many subjects are already chosen, so each pick moves to the
     // command's next prompt.
     beginning = RecognizedCommands[SelectedCommand].Item3[SelectedEntities.Count];
-    bdo._spriteBatch.DrawString(font, beginning, new Vector2(startX, startY), Color.White);
+    game._spriteBatch.DrawString(font, beginning, new Vector2(startX, startY), Color.White);
     
     // Draw message for new subject
-    bdo._spriteBatch.DrawString(font, "If you need a subject not mentioned recently, hold [CTRL] and start typing.", new Vector2(startX, startY + lineSpacing), Color.White);
+    game._spriteBatch.DrawString(font, "If you need a subject not mentioned recently, hold [CTRL] and start typing.", new Vector2(startX, startY + lineSpacing), Color.White);
     
     // Draw the first column
     for (i = 0; i < itemsPerColumn; i++)
@@ -483,7 +483,7 @@ namespace Lightrealm
     itemColor = ColorConverter[((Object)Entities[i]).Materials[0].Color];
     }
     }
-    bdo._spriteBatch.DrawString(font, items[i].Replace('_', ' '), new Vector2(x, y), itemColor);
+    game._spriteBatch.DrawString(font, items[i].Replace('_', ' '), new Vector2(x, y), itemColor);
     // Hitboxes share the item's index, so a click maps straight back to items and Entities. Each
     // one is a fixed 400 px wide, whatever the text width.
     dynamicHitboxes[i] = new Rectangle(x, y, 400, lineSpacing);
@@ -501,7 +501,7 @@ namespace Lightrealm
     {
     itemColor = ColorConverter[((Object)Entities[i]).Materials[0].Color];
     }
-    bdo._spriteBatch.DrawString(font, items[i].Replace('_', ' '), new Vector2(x, y), itemColor);
+    game._spriteBatch.DrawString(font, items[i].Replace('_', ' '), new Vector2(x, y), itemColor);
     dynamicHitboxes[i] = new Rectangle(x, y, 400, lineSpacing);
     y += lineSpacing;
     }
@@ -516,7 +516,7 @@ namespace Lightrealm
     // Draw the first column
     for (int i1 = 0; i1 < itemsPerColumn1; i1++)
     {
-    bdo._spriteBatch.DrawString(font, items[i1].Replace('_', ' '), new Vector2(x1, y1), Color.White);
+    game._spriteBatch.DrawString(font, items[i1].Replace('_', ' '), new Vector2(x1, y1), Color.White);
     dynamicHitboxes[i1] = new Rectangle(x1, y1, 400, lineSpacing);
     y1 += lineSpacing;
     }
@@ -526,7 +526,7 @@ namespace Lightrealm
     x1 += xNext1;
     for (int i2 = itemsPerColumn1; i2 < items.Count(); i2++)
     {
-    bdo._spriteBatch.DrawString(font, items[i2].Replace('_', ' '), new Vector2(x1, y1), Color.White);
+    game._spriteBatch.DrawString(font, items[i2].Replace('_', ' '), new Vector2(x1, y1), Color.White);
     dynamicHitboxes[i2] = new Rectangle(x1, y1, 400, lineSpacing);
     y1 += lineSpacing;
     }
@@ -559,7 +559,7 @@ namespace Lightrealm
     bool isHovering = false;
     // Hover is only tested while the raw mouse position is inside the window, so a cursor outside
     // it collapses the panel.
-    if (MouseState.X >= 0 && MouseState.Y >= 0 && MouseState.X < bdo.Window.ClientBounds.Width && MouseState.Y < bdo.Window.ClientBounds.Height)
+    if (MouseState.X >= 0 && MouseState.Y >= 0 && MouseState.X < game.Window.ClientBounds.Width && MouseState.Y < game.Window.ClientBounds.Height)
     {
     isHovering = leftTabRect.Contains(scaledMousePosition) ||
     rightTabRect.Contains(scaledMousePosition);

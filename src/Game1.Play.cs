@@ -235,7 +235,7 @@ namespace Lightrealm
             {
                 return;
             }
-            Gs.UpdateTabs();
+            Drawer.UpdateTabs();
             KeyboardState keyboard = Keyboard.GetState();
             bool ctrl = keyboard.IsKeyDown(Keys.LeftControl) || keyboard.IsKeyDown(Keys.RightControl);
 
@@ -435,7 +435,7 @@ namespace Lightrealm
                 // the party's region sits at the centre of the surroundings map (bottom right).
                 (int x, int y) = (RegionXMod, RegionYMod);
                 (RegionXMod, RegionYMod) = (2150 - 3 * TileXDistance * 2, 1070 - 3 * TileZDistance * 2);
-                Gs.DrawTiles(region.X, region.Z, 11, 11, 2f, 5, true);
+                Drawer.DrawTiles(region.X, region.Z, 11, 11, 2f, 5, true);
                 (RegionXMod, RegionYMod) = (x, y);
                 _spriteBatch.End();
                 _spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp, null, null, null, scaleMatrix);
@@ -456,17 +456,17 @@ namespace Lightrealm
             scene.AddRange(nearby.Select(a => ((Entity)a, GetEntityHitbox(a))));
             scene.AddRange(objects.Select(o => ((Entity)o, GetEntityHitbox(o))));
             scene.RemoveAll(e => e.rect.IsEmpty);
-            scene.Sort(Gs.CompareDrawOrder);
+            scene.Sort(Drawer.CompareDrawOrder);
             scene.Reverse();
             foreach (var (entity, rect) in scene)
             {
                 switch (entity)
                 {
                     case Structure s:
-                        _spriteBatch.Draw(StructureSheet, rect, StructureRects[Gs.GetDrawStructureType(s)], Color.White);
+                        _spriteBatch.Draw(StructureSheet, rect, StructureRects[Drawer.GetDrawStructureType(s)], Color.White);
                         break;
                     case Architect a:
-                        Gs.DrawArchitect(a, rect.X, rect.Y, 0.2, rect.Center.X > DrawCenterX, false);
+                        Drawer.DrawArchitect(a, rect.X, rect.Y, 0.2, rect.Center.X > DrawCenterX, false);
                         break;
                     case Object o when FurnitureRects.TryGetValue(o.Type, out Rectangle furniture):
                         _spriteBatch.Draw(FurnitureSheet, rect, furniture, Color.White);
@@ -484,8 +484,8 @@ namespace Lightrealm
             float light = (float)Math.Clamp(me.Energy / 100, 0.15, 1);
             _spriteBatch.Draw(HealthGuiT, HealRect, new Color(light, light, light));
             _spriteBatch.DrawString(BabyShibafont, $"Energy {Math.Round(me.Energy)}   {(me.Stance == "prone" ? "lying down" : me.Stance + "ing")}{(me.Invisible ? ", hidden" : "")}{(me.OnTopOfStructure != null ? ", on " + me.OnTopOfStructure.ReferredToNames[0] : "")}", new Vector2(50, 75), Color.White);
-            Gs.DrawHandState(me.MainInteractionAppendage, me.MainHeldObject, true, new Vector2(50, 110), me.OffHeldObject == null);
-            Gs.DrawHandState(me.OffInteractionAppendage, me.OffHeldObject, false, new Vector2(50, 160), me.MainHeldObject == null);
+            Drawer.DrawHandState(me.MainInteractionAppendage, me.MainHeldObject, true, new Vector2(50, 110), me.OffHeldObject == null);
+            Drawer.DrawHandState(me.OffInteractionAppendage, me.OffHeldObject, false, new Vector2(50, 160), me.MainHeldObject == null);
 
             _spriteBatch.DrawString(BabyShibafont, "Nearby", new Vector2(700, 50), Color.LightGray);
             DrawContinuous(_spriteBatch, uniqueArchitects, new Vector2(700, 80), BabyShibafont, 20);
@@ -497,7 +497,7 @@ namespace Lightrealm
             _spriteBatch.DrawString(BabyShibafont, "Objects", new Vector2(1900, 320), Color.LightGray);
             DrawEntityNames(new Vector2(1850, 250), new EntityList<Entity>(objects), "Objects");
 
-            Gs.DrawAnnouncements();
+            Drawer.DrawAnnouncements();
             DrawDistrictMap(me, party);
 
             DrawTabs(_spriteBatch, CMDPullUpT);
@@ -509,7 +509,7 @@ namespace Lightrealm
             {
                 List<Entity> page = RelevantEntities.Skip(CurrentCommandBuilderPage * 20).Take(20).ToList();
                 _spriteBatch.Draw(ThisListT, new Rectangle(780, 560, 1100, 500), new Color(40, 40, 40));
-                Gs.DrawItemColumns(page.Select(GetDisplayName).ToList(), 800, 580, 30, 0, BabyShibafont, page);
+                Drawer.DrawItemColumns(page.Select(GetDisplayName).ToList(), 800, 580, 30, 0, BabyShibafont, page);
                 _spriteBatch.DrawString(BabyShibafont, $"Page {CurrentCommandBuilderPage + 1} of {Math.Max(1, MaxCommandBuilderPage)}{(SubjectPrompt != "" ? $"   searching \"{SubjectPrompt}\"" : "")}", new Vector2(1240, 1012), Color.White);
             }
             string prompt = ActiveKeyboard || !string.IsNullOrEmpty(me.Prompt) ? $"> {me.Prompt}_" : "[Enter] type a command   [Q W E A D Z X C] or the arrows: move   hover the tabs below for actions";

@@ -108,12 +108,12 @@ namespace Lightrealm
             };
             StateDraws["dead"] = () =>
             {
-                Gs.DrawAnnouncements();
+                Drawer.DrawAnnouncements();
                 Party party = GameWorld.GamePlayerAssociation.ActiveParty;
                 DrawCenteredText(_spriteBatch, $"{party.Name} has fallen.", 300, Shibafont, Color.Red);
                 for (int i = 0; i < party.Architects.Count; i++)
                 {
-                    Gs.DrawArchitect(party.Architects[i], 1280 - party.Architects.Count * 80 + i * 160, 500, 0.5, false, false);
+                    Drawer.DrawArchitect(party.Architects[i], 1280 - party.Architects.Count * 80 + i * 160, 500, 0.5, false, false);
                 }
                 if (DeadTryAgain.InvisibleLock)
                 {

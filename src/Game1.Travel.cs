@@ -73,7 +73,7 @@ namespace Lightrealm
             StateDraws["travelmenu"] = DrawTravelMap;
             StateDraws["triggerrupture"] = () =>
             {
-                Gs.DrawTiles();
+                Drawer.DrawTiles();
                 DrawCenteredText(_spriteBatch, "Choose where the ethereal rupture strikes: Enter to confirm, Escape to cancel.", 20, BabyShibafont, Color.Violet);
             };
             StateDraws["exposition"] = () =>
@@ -552,17 +552,17 @@ namespace Lightrealm
             Party party = TravelParty;
             if (ZoomOnMap)
             {
-                Gs.DrawTiles(party.MapCursorX, party.MapCursorZ, ZoomSegment, ZoomSegment, ZoomScale, ZoomRadius, true);
+                Drawer.DrawTiles(party.MapCursorX, party.MapCursorZ, ZoomSegment, ZoomSegment, ZoomScale, ZoomRadius, true);
             }
             else
             {
-                Gs.DrawTiles();
+                Drawer.DrawTiles();
                 Region hovered = GameWorld.WorldMap.FirstOrDefault(r => r.BoundingBox().Contains(ScaledMouse));
                 if (hovered != null && hovered.Explored && (hovered.Location == null || hovered.Location.Explored))
                 {
-                    Gs.DrawX = 1900;
-                    Gs.DrawY = 40;
-                    Gs.DrawRegionInfo();
+                    Drawer.DrawX = 1900;
+                    Drawer.DrawY = 40;
+                    Drawer.DrawRegionInfo();
                 }
             }
             _spriteBatch.DrawString(BabyShibafont, LastTravelActMsg, new Vector2(RegionXMod, 1380), Color.White);

@@ -45,7 +45,7 @@ namespace Lightrealm
                 bool tabRaised = new[] { conversationTabRect, informationTabRect, requestsTabRect, engagementTabRect, combatTabRect, movementTabRect }.Any(tab => tab.Y != 1380);
                 if (GameState == "travelmenu" ? TutorialPhase == 40 : TutorialStates.Contains(GameState) && !tabRaised)
                 {
-                    Gs.DrawTutorialText();
+                    Drawer.DrawTutorialText();
                 }
                 else
                 {

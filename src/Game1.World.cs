@@ -12,7 +12,7 @@ namespace Lightrealm
 {
     public partial class Game1 : Game
     {
-        private sealed partial class gs
+        private sealed partial class ScreenDrawer
         {
             /// <summary>
             /// Draws the world map in up to four passes: terrain, decorations and alerts, ascendant
@@ -24,10 +24,10 @@ namespace Lightrealm
             /// </summary>
             internal void DrawTiles(System.Nullable<int> centerX = default, System.Nullable<int> centerZ = default, System.Nullable<int> segmentWidth = default, System.Nullable<int> segmentHeight = default, float tileScale = 1f, System.Nullable<int> tileRadius = default, bool isSegment = false)
             {
-                // The gt value is passed by ref to WithinHexRadius, so its isSegment field must be
+                // The TileView is passed by ref to WithinHexRadius, so its isSegment field must be
                 // set before that call.
-                Game1.gt a;
-                a.isSegment = isSegment;
+                Game1.TileView view;
+                view.isSegment = isSegment;
                 if (Game1.GameWorld == null)
                     return;
                 // Calculate render bounds
@@ -41,7 +41,7 @@ namespace Lightrealm
                 int zOffset = 0;
                 // If any one of the four segment arguments is missing, the full map bounds are
                 // kept even when isSegment is true.
-                if (a.isSegment && centerX.HasValue && centerZ.HasValue && segmentWidth.HasValue && segmentHeight.HasValue)
+                if (view.isSegment && centerX.HasValue && centerZ.HasValue && segmentWidth.HasValue && segmentHeight.HasValue)
                 {
                     // Calculate segment bounds
                     int halfSegWidth = segmentWidth.Value / 2;
@@ -98,14 +98,14 @@ namespace Lightrealm
                     // Assumes a batch is already open when this method is called. Each End/Begin
                     // pair switches the blend state while keeping scaleMatrix. Segments use point
                     // sampling and the full map uses linear sampling.
-                    this.bdo._spriteBatch.End();
-                    this.bdo._spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive, !a.isSegment ? SamplerState.LinearClamp : SamplerState.PointClamp, null, null, null, this.scaleMatrix);
-                    this.bdo._spriteBatch.Draw(this.bdo.Tiles96, cursorRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
+                    this.game._spriteBatch.End();
+                    this.game._spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive, !view.isSegment ? SamplerState.LinearClamp : SamplerState.PointClamp, null, null, null, this.scaleMatrix);
+                    this.game._spriteBatch.Draw(this.game.Tiles96, cursorRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
                 }
-                this.bdo._spriteBatch.End();
+                this.game._spriteBatch.End();
                 // Terrain is drawn with additive blending, so the overlay colours brighten the
                 // tile texture rather than replace it.
-                this.bdo._spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive, !a.isSegment ? SamplerState.LinearClamp : SamplerState.PointClamp, null, null, null, this.scaleMatrix);
+                this.game._spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Additive, !view.isSegment ? SamplerState.LinearClamp : SamplerState.PointClamp, null, null, null, this.scaleMatrix);
                 // First pass: draw base terrain
                 for (int x = renderStartX; x < renderEndX; x++)
                 {
@@ -116,7 +116,7 @@ namespace Lightrealm
                         // This clip uses a Euclidean distance on offset coordinates. The ascendant
                         // pass below uses true hex distance, so the two circles differ slightly at
                         // the rim.
-                        if (a.isSegment && tileRadius.HasValue && centerX.HasValue && centerZ.HasValue)
+                        if (view.isSegment && tileRadius.HasValue && centerX.HasValue && centerZ.HasValue)
                         {
                             int terrainDx = x - centerX.Value;
                             int terrainDz = z - centerZ.Value;
@@ -132,7 +132,7 @@ namespace Lightrealm
                         bool highlight = (Game1.GameState == "travelmenu" || Game1.GameState == "triggerrupture") && (Game1.GameWorld.GamePlayerAssociation.ActiveParty.MapCursorX == x && Game1.GameWorld.GamePlayerAssociation.ActiveParty.MapCursorZ == z) || Game1.GameState == "ascendant" && (Game1.GameWorld.GamePlayerAssociation.AscendantX == x && Game1.GameWorld.GamePlayerAssociation.AscendantZ == z || Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location.Region.X == x && Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location.Region.Z == z || Game1.GameWorld.GamePlayerAssociation.Parties.Where((Party p) => p != Game1.GameWorld.GamePlayerAssociation.ActiveParty).Any((Party p) => p.Leader.Location != null && p.Leader.Location.Region.X == x && p.Leader.Location.Region.Z == z));
                         int drawX;
                         int drawZ;
-                        if (a.isSegment)
+                        if (view.isSegment)
                         {
                             int relativeX = x - centerX.Value;
                             int relativeZ = z - centerZ.Value;
@@ -148,15 +148,15 @@ namespace Lightrealm
                         }
                         Microsoft.Xna.Framework.Rectangle drawRect = new Microsoft.Xna.Framework.Rectangle(drawX, drawZ, (int)(Game1.TileSize * tileScale), (int)(Game1.TileSize * tileScale));
                         // Check if this region is currently marked for movement
-                        if (this.bdo.FlashTick > 50 && Game1.GameWorld.GamePlayerAssociation != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty.CurrentlyMarkedRegions.Contains(Game1.GameWorld.WorldMap[index]))
+                        if (this.game.FlashTick > 50 && Game1.GameWorld.GamePlayerAssociation != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty.CurrentlyMarkedRegions.Contains(Game1.GameWorld.WorldMap[index]))
                         {
-                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.LimeGreen);
+                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.LimeGreen);
                         }
                         else
                         {
                             // The full-map cursor replaces the terrain of its own tile, and
                             // continue skips that tile's terrain draw.
-                            if (!a.isSegment)
+                            if (!view.isSegment)
                             {
                                 var cursorX = -1;
                                 var cursorZ = -1;
@@ -171,13 +171,13 @@ namespace Lightrealm
                                 {
                                     if (cursorX == x && cursorZ == z)
                                     {
-                                        this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
+                                        this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
                                         continue;
                                     }
                                 }
                             }
                             // The segment center is left empty while it is selected
-                            if (!a.isSegment || x != centerX.Value || z != centerZ.Value || Game1.GameState != "travelmenu" && (Game1.GameState != "ascendant" || this.bdo.FlashTick < 50))
+                            if (!view.isSegment || x != centerX.Value || z != centerZ.Value || Game1.GameState != "travelmenu" && (Game1.GameState != "ascendant" || this.game.FlashTick < 50))
                             {
                                 // In travel menu, ascendant and triggerrupture states only
                                 // explored tiles show terrain. Other states reveal the whole map.
@@ -229,7 +229,7 @@ namespace Lightrealm
                                     }
                                     // Highlighted terrain is hidden during the second half of the
                                     // flash cycle, which makes it blink.
-                                    if (!highlight || this.bdo.FlashTick <= 50)
+                                    if (!highlight || this.game.FlashTick <= 50)
                                     {
                                         // Holding LeftControl+R swaps the terrain for a cursor
                                         // tinted by the tile's hyperregion colour. This is read
@@ -237,11 +237,11 @@ namespace Lightrealm
                                         KeyboardState state = Keyboard.GetState();
                                         if (state.IsKeyDown(Keys.LeftControl) && state.IsKeyDown(Keys.R))
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Game1.ColorConverter[Game1.GameWorld.WorldMap[index].Hyperregion.Color]);
+                                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Game1.ColorConverter[Game1.GameWorld.WorldMap[index].Hyperregion.Color]);
                                         }
                                         else if (Game1.GameWorld.WorldMap[index].Biome != "void")
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96[Game1.GameWorld.WorldMap[index].Biome], combinedOverlay);
+                                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96[Game1.GameWorld.WorldMap[index].Biome], combinedOverlay);
                                         }
                                     }
                                 }
@@ -249,9 +249,9 @@ namespace Lightrealm
                         }
                     }
                 }
-                this.bdo._spriteBatch.End();
+                this.game._spriteBatch.End();
                 // Decorations use alpha blending so sprites cover the terrain beneath them.
-                this.bdo._spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, !a.isSegment ? SamplerState.LinearClamp : SamplerState.PointClamp, null, null, null, this.scaleMatrix);
+                this.game._spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, !view.isSegment ? SamplerState.LinearClamp : SamplerState.PointClamp, null, null, null, this.scaleMatrix);
                 // Second pass: draw ports, locations, outlines and units
                 for (int x = renderStartX; x < renderEndX; x++)
                 {
@@ -259,7 +259,7 @@ namespace Lightrealm
                     {
                         int drawX;
                         int drawZ;
-                        if (a.isSegment)
+                        if (view.isSegment)
                         {
                             int relativeX = x - centerX.Value;
                             int relativeZ = z - centerZ.Value;
@@ -275,20 +275,20 @@ namespace Lightrealm
                         int index = x + z * Game1.GameWorld.Width;
                         // Marked regions repeat the lime blink here so that decorations do not
                         // cover it.
-                        if (this.bdo.FlashTick > 50 && Game1.GameWorld.GamePlayerAssociation != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty.CurrentlyMarkedRegions.Contains(Game1.GameWorld.WorldMap[index]))
+                        if (this.game.FlashTick > 50 && Game1.GameWorld.GamePlayerAssociation != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty.CurrentlyMarkedRegions.Contains(Game1.GameWorld.WorldMap[index]))
                         {
-                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.LimeGreen);
+                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.LimeGreen);
                         }
                         else
                         {
                             bool highlight = (Game1.GameState == "travelmenu" || Game1.GameState == "triggerrupture") && Game1.GameWorld.GamePlayerAssociation.ActiveParty.MapCursorX == x && Game1.GameWorld.GamePlayerAssociation.ActiveParty.MapCursorZ == z || Game1.GameState == "ascendant" && (Game1.GameWorld.GamePlayerAssociation.AscendantX == x && Game1.GameWorld.GamePlayerAssociation.AscendantZ == z || Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location.Region.X == x && Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location.Region.Z == z || Game1.GameWorld.GamePlayerAssociation.Parties.Where((Party p) => p != Game1.GameWorld.GamePlayerAssociation.ActiveParty).Any((Party p) => p.Leader.Location != null && p.Leader.Location.Region.X == x && p.Leader.Location.Region.Z == z));
                             // Decorations on highlighted tiles blink with the flash tick
-                            if (!highlight || this.bdo.FlashTick < 50 && Game1.GameState != "travelmenu")
+                            if (!highlight || this.game.FlashTick < 50 && Game1.GameState != "travelmenu")
                             {
                                 // This Euclidean clip runs only for tiles that reach the
                                 // decoration branch. Marked tiles outside the radius still get the
                                 // lime cursor drawn above.
-                                if (a.isSegment && tileRadius.HasValue && centerX.HasValue && centerZ.HasValue)
+                                if (view.isSegment && tileRadius.HasValue && centerX.HasValue && centerZ.HasValue)
                                 {
                                     int localDx = x - centerX.Value;
                                     int localDz = z - centerZ.Value;
@@ -299,7 +299,7 @@ namespace Lightrealm
                                 if (!string.IsNullOrEmpty(Game1.GameWorld.WorldMap[index].PortName))
                                 {
                                     if (Game1.GameState != "travelmenu" && Game1.GameState != "ascendant" && Game1.GameState != "triggerrupture" || Game1.GameWorld.WorldMap[index].Explored)
-                                        this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["port"], Microsoft.Xna.Framework.Color.White);
+                                        this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["port"], Microsoft.Xna.Framework.Color.White);
                                 }
                                 if (Game1.GameWorld.WorldMap[index].Location != null)
                                 {
@@ -314,11 +314,11 @@ namespace Lightrealm
                                         // TileRects64.
                                         if (Game1.GameWorld.ProcgenStructures.Contains(location.Type))
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.Tiles64, drawRect, this.bdo.TileRects64[location.Layout], Game1.ColorConverter[location.Color]);
+                                            this.game._spriteBatch.Draw(this.game.Tiles64, drawRect, this.game.TileRects64[location.Layout], Game1.ColorConverter[location.Color]);
                                         }
                                         else
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.Tiles64, drawRect, this.bdo.TileRects64[$"{location.PrimaryRace.Name}{location.Type}"], Microsoft.Xna.Framework.Color.White);
+                                            this.game._spriteBatch.Draw(this.game.Tiles64, drawRect, this.game.TileRects64[$"{location.PrimaryRace.Name}{location.Type}"], Microsoft.Xna.Framework.Color.White);
                                         }
                                     }
                                     // Draw faction outlines only for locations with active plans
@@ -330,12 +330,12 @@ namespace Lightrealm
                                             {
                                                 if (district.DistrictArchitects.Any((Architect f) => f.AssignedFaction == faction))
                                                 {
-                                                    this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["outline"], Microsoft.Xna.Framework.Color.Goldenrod);
+                                                    this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["outline"], Microsoft.Xna.Framework.Color.Goldenrod);
                                                     break;
                                                 }
                                                 else
                                                 {
-                                                    this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["outline"], new Microsoft.Xna.Framework.Color(255, 100, 0));
+                                                    this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["outline"], new Microsoft.Xna.Framework.Color(255, 100, 0));
                                                 }
                                             }
                                         }
@@ -345,7 +345,7 @@ namespace Lightrealm
                                 // owner's colour.
                                 if (Game1.GameState == "generatehistory" && Game1.GameWorld.WorldMap[index].Owner != null)
                                 {
-                                    this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["outline"], Game1.ColorConverter[Game1.GameWorld.WorldMap[index].Owner.EntityColor]);
+                                    this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["outline"], Game1.ColorConverter[Game1.GameWorld.WorldMap[index].Owner.EntityColor]);
                                 }
                                 // In the travel menu, unit alerts appear within two hex rings of
                                 // the segment centre, or of the map cursor on the full map.
@@ -353,7 +353,7 @@ namespace Lightrealm
                                 {
                                     int centerXForCollision;
                                     int centerZForCollision;
-                                    if (a.isSegment)
+                                    if (view.isSegment)
                                     {
                                         centerXForCollision = centerX.Value;
                                         centerZForCollision = centerZ.Value;
@@ -363,7 +363,7 @@ namespace Lightrealm
                                         centerXForCollision = Game1.GameWorld.GamePlayerAssociation.ActiveParty.MapCursorX;
                                         centerZForCollision = Game1.GameWorld.GamePlayerAssociation.ActiveParty.MapCursorZ;
                                     }
-                                    if (Game1.WithinHexRadius(centerXForCollision, centerZForCollision, x, z, 2, ref a))
+                                    if (Game1.WithinHexRadius(centerXForCollision, centerZForCollision, x, z, 2, ref view))
                                     {
                                         bool isTravelerFound = false;
                                         bool isColossalFound = false;
@@ -390,15 +390,15 @@ namespace Lightrealm
                                         // Apply color based on unit types found
                                         if (isColossalFound)
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.Red);
+                                            this.game._spriteBatch.Draw(this.game.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.Red);
                                         }
                                         else if (isTravelerFound)
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.Cyan);
+                                            this.game._spriteBatch.Draw(this.game.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.Cyan);
                                         }
                                         else if (isUnitFound)
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.White);
+                                            this.game._spriteBatch.Draw(this.game.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.White);
                                         }
                                     }
                                 }
@@ -411,7 +411,7 @@ namespace Lightrealm
                                     {
                                         if (u != null && Game1.GameWorld.GamePlayerAssociation.Associates.Any((Architect f) => f.AssignedFaction == u.AssignedFaction))
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.Blue);
+                                            this.game._spriteBatch.Draw(this.game.ExclamationT, drawRect, Microsoft.Xna.Framework.Color.Blue);
                                         }
                                     }
                                 }
@@ -429,7 +429,7 @@ namespace Lightrealm
                         {
                             int drawX;
                             int drawZ;
-                            if (a.isSegment && tileRadius.HasValue && centerX.HasValue && centerZ.HasValue)
+                            if (view.isSegment && tileRadius.HasValue && centerX.HasValue && centerZ.HasValue)
                             {
                                 // Use cube coordinates (q, r, s) for hexagonal distance
                                 int q1 = centerX.Value - ((centerZ.Value - (centerZ.Value & 1)) / 2);
@@ -443,7 +443,7 @@ namespace Lightrealm
                                     continue;
                             }
                             int index = x + z * Game1.GameWorld.Width;
-                            if (a.isSegment)
+                            if (view.isSegment)
                             {
                                 int localCursorX = x - centerX.Value;
                                 int localCursorZ = z - centerZ.Value;
@@ -481,13 +481,13 @@ namespace Lightrealm
                                 }
                                 if (outlineColor != Microsoft.Xna.Framework.Color.Transparent)
                                 {
-                                    this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["outline"], outlineColor);
+                                    this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["outline"], outlineColor);
                                 }
                             }
                             int ascensionX = Game1.GameWorld.GamePlayerAssociation.AscendantX;
                             int ascensionZ = Game1.GameWorld.GamePlayerAssociation.AscendantZ;
                             // Draw selection cursor, cycling through the objects at this position
-                            if (this.bdo.FlashTick >= 50)
+                            if (this.game.FlashTick >= 50)
                             {
                                 bool showAscendantCursor = ascensionX == x && ascensionZ == z;
                                 bool showPartyCursor = Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location != null && Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location.Region.X == x && Game1.GameWorld.GamePlayerAssociation.ActiveParty.Leader.Location.Region.Z == z;
@@ -498,13 +498,13 @@ namespace Lightrealm
                                     // Assumes FlashTick stays below 100. Otherwise currentPhase
                                     // falls past every slice and no cursor is drawn.
                                     int timePerCursor = 50 / availableCursors;
-                                    int currentPhase = this.bdo.FlashTick - 50;
+                                    int currentPhase = this.game.FlashTick - 50;
                                     int cursorIndex = 0;
                                     if (showAscendantCursor)
                                     {
                                         if (currentPhase >= cursorIndex * timePerCursor && currentPhase < (cursorIndex + 1) * timePerCursor)
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
+                                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
                                             // continue only moves on to the next tile. Nothing
                                             // follows the cursor block in this iteration.
                                             continue;
@@ -515,7 +515,7 @@ namespace Lightrealm
                                     {
                                         if (currentPhase >= cursorIndex * timePerCursor && currentPhase < (cursorIndex + 1) * timePerCursor)
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.Magenta);
+                                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.Magenta);
                                             continue;
                                         }
                                         cursorIndex++;
@@ -524,7 +524,7 @@ namespace Lightrealm
                                     {
                                         if (currentPhase >= cursorIndex * timePerCursor && currentPhase < (cursorIndex + 1) * timePerCursor)
                                         {
-                                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.Cyan);
+                                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.Cyan);
                                         }
                                         else
                                         {
@@ -560,14 +560,14 @@ namespace Lightrealm
                             {
                                 var start = routePoints2D[i];
                                 var end = routePoints2D[(i + 1) % routePoints2D.Count];
-                                DrawTradeRouteLine(this.bdo._spriteBatch, start, end, Microsoft.Xna.Framework.Color.SaddleBrown);
+                                DrawTradeRouteLine(this.game._spriteBatch, start, end, Microsoft.Xna.Framework.Color.SaddleBrown);
                             }
                         }
                     }
                 }
                 // Neighbour highlights are skipped in ascendant state so they do not clash with
                 // the cycling cursors.
-                if (a.isSegment && centerX.HasValue && centerZ.HasValue && Game1.GameState != "ascendant")
+                if (view.isSegment && centerX.HasValue && centerZ.HasValue && Game1.GameState != "ascendant")
                 {
                     // Highlight the neighbors of the segment center
                     int segmentCenterX = centerX.Value;
@@ -608,7 +608,7 @@ namespace Lightrealm
                             int drawX = segmentRegionXMod + relativeX * (int)(Game1.TileXDistance * tileScale) + (neighborZ % 2 == 1 ? (int)(Game1.TileXDistance * tileScale) / 2 : 0) + zOffset;
                             int drawZ = segmentRegionYMod + relativeZ * (int)(Game1.TileZDistance * tileScale);
                             Microsoft.Xna.Framework.Rectangle drawRect = new Microsoft.Xna.Framework.Rectangle(drawX, drawZ, (int)(Game1.TileSize * tileScale), (int)(Game1.TileSize * tileScale));
-                            this.bdo._spriteBatch.Draw(this.bdo.Tiles96, drawRect, this.bdo.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
+                            this.game._spriteBatch.Draw(this.game.Tiles96, drawRect, this.game.TileRects96["cursor"], Microsoft.Xna.Framework.Color.White);
                         }
                     }
                 }

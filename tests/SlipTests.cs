@@ -48,11 +48,11 @@ namespace Lightrealm.Tests
         private void Draw(string method, Func<SpriteBatch, object[]> args)
         {
             var batch = (SpriteBatch)typeof(Game1).GetField("_spriteBatch", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fixture.Game);
-            object gs = typeof(Game1).GetField("Gs", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fixture.Game);
+            object drawer = typeof(Game1).GetField("Drawer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fixture.Game);
             batch.Begin();
             try
             {
-                gs.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(gs, args(batch));
+                drawer.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(drawer, args(batch));
             }
             finally
             {
