@@ -223,7 +223,7 @@ namespace Lightrealm
 					// Cost drops one per path level and stops at 0. Cooldown is 15 divided by
 					// Speed, so a Speed of 0 gives infinity rather than an exception because of
 					// the double division.
-					abilityCostCooldown = $"Energy, {Math.Max(0, 15 - caster.PathOfHeatLevel)}" + $"   Cooldown, {Math.Round((double)15 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {Math.Max(0, 15 - caster.PathOfHeatLevel)}" + $"   Cooldown, {Math.Round(15 / caster.Speed, 2)}";
 					Architect? taregetedfsarchitect = Game1.LensedArchitect;
 					// Without a lensed target, a Dexterity of 4 stands in for an average one,
 					// giving a 30 + 4 x 5 = 50% dodge chance.
@@ -248,7 +248,7 @@ namespace Lightrealm
 					break;
 				case "starstrike":
 					int adjustedstarenergy = Math.Max(0, 12 - caster.PathOfStarsLevel);
-					double starStrikeCooldown = Math.Round((double)15 / caster.Speed, 2);
+					double starStrikeCooldown = Math.Round(15 / caster.Speed, 2);
 					abilityCostCooldown = $"Energy, {adjustedstarenergy}" + $"   Cooldown, {starStrikeCooldown}";
 					int SPFocus = caster.Focus;
 					int SPStrength = caster.Strength;
@@ -275,7 +275,7 @@ namespace Lightrealm
 					}
 					break;
 				case "fire spectral bolt":
-					abilityCostCooldown = $"Energy, {Math.Max(0, 15 - caster.PathOfDeathLevel)}" + $"   Cooldown, {Math.Round((double)15 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {Math.Max(0, 15 - caster.PathOfDeathLevel)}" + $"   Cooldown, {Math.Round(15 / caster.Speed, 2)}";
 					Architect? fsbarchitect = Game1.LensedArchitect;
 					int fsbTargetdex = fsbarchitect?.Dexterity ?? 4;
 					int fsbdodge = 30 + (fsbTargetdex * 5);
@@ -287,7 +287,7 @@ namespace Lightrealm
 				case "water bolt":
 					// The value shown as the energy cost here is baseCooldownTime, the same
 					// derived value used by the other spells below.
-					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round((double)15 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round(15 / caster.Speed, 2)}";
 					effects += "   -r(3-" + (5 + caster.Focus) + ") Energy," +
 						"   +r(0-100) DestabilizedCycles," +
 						"   +r(50-100) WetCycles," +
@@ -295,21 +295,21 @@ namespace Lightrealm
 						"   -2 Integrity to all BodyParts";
 					break;
 				case "chaos flare":
-					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round((double)20 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round(20 / caster.Speed, 2)}";
 					effects += "   +r(2-4) FireSeconds," +
 						"   -r(4-" + (7 + caster.Focus * 2) + ") Energy," +
 						"   +r(0-49) DestabilizedCycles," +
 						"   -r(" + (10 + caster.Focus * 2) + ") Integrity to some BodyParts (50% chance each)";
 					break;
 				case "ice shock":
-					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round((double)18 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round(18 / caster.Speed, 2)}";
 					effects += "   +r(0-" + (100 + caster.Focus * 10) + ") WetCycles," +
 						"   +r(0-" + (100 + caster.Focus * 10) + ") DestabilizedCycles," +
 						"   -r(" + (10 + caster.Focus) + ") Integrity to half of BodyParts";
 					break;
 				case "starsmite":
 					int adjustedenergy = Math.Max(0, 25 - caster.PathOfStarsLevel);
-					abilityCostCooldown = $"Energy, {adjustedenergy}" + $"   Cooldown, {Math.Round((double)15 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {adjustedenergy}" + $"   Cooldown, {Math.Round(15 / caster.Speed, 2)}";
 
 					effects += "   Deals r(10-" + (15 + caster.PathOfStarsLevel) + ") Integrity damage to each body part," +
 					"   +r(2-" + (2 + caster.PathOfStarsLevel) + ") Bleeding," +
@@ -317,14 +317,14 @@ namespace Lightrealm
 					break;
 				case "evoke strike":
 					int adjustedEvokeStrikeEnergy = Math.Max(0, 10 - caster.PathOfLightLevel);
-					abilityCostCooldown = $"Energy, {adjustedEvokeStrikeEnergy}" + $"   Cooldown, {Math.Round((double)15 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {adjustedEvokeStrikeEnergy}" + $"   Cooldown, {Math.Round(15 / caster.Speed, 2)}";
 
 					effects += "   Requires spark to evoke, deals r(10-" + (caster.PathOfLightLevel * 5) + ") Integrity damage to a random body part," +
 					"   +r(5-" + (5 + caster.PathOfLightLevel) + ") Bleeding," +
 					"   +r(5-" + (5 + caster.PathOfLightLevel) + ") Pain.";
 					break;
 				case "flash flame":
-					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round((double)12 / caster.Speed, 2)}";
+					abilityCostCooldown = $"Energy, {baseCooldownTime}" + $"   Cooldown, {Math.Round(12 / caster.Speed, 2)}";
 					effects += $"   +r(3-6) FireSeconds";
 					break;
 				// Default case if ability name does not match any case

@@ -353,7 +353,7 @@ public partial class Game1 : Microsoft.Xna.Framework.Game
         {
             // Both sides enter combat for 100 cycles.
             target.CombatCycles = 100;
-            (o.Thrower as Architect).CombatCycles = 100;
+            o.Thrower.CombatCycles = 100;
 
             target.ChangeOpinion(o.Thrower, -75);
 
@@ -367,7 +367,7 @@ public partial class Game1 : Microsoft.Xna.Framework.Game
 
             // Hit strength is twice the thrower's Dexterity plus throwing proficiency, so
             // Dexterity 3 and proficiency 2 give 10.
-            foreach (TextStorage t in target_body_part.TakeDamageFromObject(o, 2 * ((o.Thrower as Architect).Dexterity + (o.Thrower as Architect).GetProficiency("throwing"))))
+            foreach (TextStorage t in target_body_part.TakeDamageFromObject(o, 2 * (o.Thrower.Dexterity + o.Thrower.GetProficiency("throwing"))))
             {
                 target.AnnounceToParty(t.Data, t.Color, t.Entities);
             }
@@ -431,7 +431,7 @@ public partial class Game1 : Microsoft.Xna.Framework.Game
             o.Thrower.AnnounceToParty("The " + o.ReferredToNames[0] + " has collided into " + object_in_area.ReferredToNames[0] + "!", Color.Orange, new EntityList<Entity> { o, object_in_area });
 
             // The target object then takes further damage scaled by throwing proficiency plus 3.
-            foreach (TextStorage t in object_in_area.TakeDamageFromObject(o, (o.Thrower as Architect).GetProficiency("throwing") + 3))
+            foreach (TextStorage t in object_in_area.TakeDamageFromObject(o, o.Thrower.GetProficiency("throwing") + 3))
             {
                 o.Thrower.AnnounceToParty(t.Data, t.Color, t.Entities);
             }
@@ -462,7 +462,7 @@ public partial class Game1 : Microsoft.Xna.Framework.Game
                 if (object_in_area.Owner != null)
                 {
                     (object_in_area.Owner as Architect).CombatCycles = 100;
-                    (o.Thrower as Architect).CombatCycles = 100;
+                    o.Thrower.CombatCycles = 100;
                     (object_in_area.Owner as Architect).ChangeOpinion(o.Thrower, -75);
                 }
             }

@@ -40,7 +40,7 @@ namespace Lightrealm
     {
     // This compares by reference, so a group counts only when its leader sits in this exact
     // Location object.
-    if ((object)kv.Leader.Location == (object)Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location)
+    if (kv.Leader.Location == Game1.GameWorld.WorldMap[x + y * Game1.GameWorld.Width].Location)
     {
     groupCount += 1;
     }

@@ -634,8 +634,8 @@ namespace Lightrealm
                 {
                     if (subObj is Object)
                     {
-                        allObjects.Add((Entity)subObj);
-                        RetrieveAllObjects((Object)subObj);
+                        allObjects.Add(subObj);
+                        RetrieveAllObjects(subObj);
                     }
                 }
             }

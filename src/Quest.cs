@@ -158,10 +158,10 @@ namespace Lightrealm
                         // a twelfth of that. For example, Cycle 600000000 gives 24.8, rounded
                         // toward zero to 24, 24 % 12 = 0, +1 = month 1. The same Cycle gives year
                         // 2, since 600000000 / 290304000 is about 2.07, rounded toward zero.
-                        var yearMonth = ((int)Math.Round((double)Game1.GameWorld.Cycle / 24192000, MidpointRounding.ToZero) % 12) + 1;
+                        var yearMonth = ((int)Math.Round(Game1.GameWorld.Cycle / 24192000, MidpointRounding.ToZero) % 12) + 1;
                         // MidpointRounding.ToZero keeps the year and month from advancing at the
                         // half-way mark, which default rounding would do.
-                        var yearYear = (int)Math.Round((double)Game1.GameWorld.Cycle / 290304000, MidpointRounding.ToZero);
+                        var yearYear = (int)Math.Round(Game1.GameWorld.Cycle / 290304000, MidpointRounding.ToZero);
                         string yearTextForHistoricalEvent = "(" + yearMonth.ToString() + "/" + yearYear.ToString() + ")";
                         if (QuestHook.Contains("dyingman"))
                         {
@@ -776,20 +776,20 @@ namespace Lightrealm
                         if (InflictX == null || !(InflictX is Object targetCon) || !InflictX.IsValidQuestTarget()) { FailStep("The entity you were supposed to deactivate was not avalid quest target."); continue; }
                         if (Game1.GameWorld.rnd.Next(2) == 0)
                         {
-                            EntityWhoseQuestGetsAdvanced = targetCon as Object;
+                            EntityWhoseQuestGetsAdvanced = targetCon;
                             ThisEntityWillBeFlippedToTheBackground = false;
                             theirMessageHasAnyAssociatedActions = "approach";
-                            associatedEntityHistoricalMessage = $"As you shut down {(targetCon as Object).ReferredToNames[0]}, an ancient symbol emnates, did this come from {associatedLocation.Name}?";
-                            associatedEntities.Add(targetCon as Object);
+                            associatedEntityHistoricalMessage = $"As you shut down {targetCon.ReferredToNames[0]}, an ancient symbol emnates, did this come from {associatedLocation.Name}?";
+                            associatedEntities.Add(targetCon);
                             associatedEntities.Add(associatedLocation);
                         }
                         else
                         {
-                            EntityWhoseQuestGetsAdvanced = targetCon as Object;
+                            EntityWhoseQuestGetsAdvanced = targetCon;
                             ThisEntityWillBeFlippedToTheBackground = false;
                             theirMessageHasAnyAssociatedActions = "approach";
-                            associatedEntityHistoricalMessage = $"{(targetCon as Object).ReferredToNames[0]} flickers weakly before a distorted voice emerges: \"Access denied... Reconfigure at {associatedLocation.Name}.\".";
-                            associatedEntities.Add(targetCon as Object);
+                            associatedEntityHistoricalMessage = $"{targetCon.ReferredToNames[0]} flickers weakly before a distorted voice emerges: \"Access denied... Reconfigure at {associatedLocation.Name}.\".";
+                            associatedEntities.Add(targetCon);
                             associatedEntities.Add(associatedLocation);
                         }
                     }
