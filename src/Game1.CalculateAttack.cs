@@ -49,7 +49,7 @@ namespace Lightrealm
             int month = (int)Math.Round(GameWorld.Cycle / 24192000d, MidpointRounding.ToZero) % 12 + 1;
             // One year is 290304000 cycles, which is twelve months of 24192000. Rounding toward
             // zero truncates, so a Cycle of 300000000 is year 1.
-            int year = (int)Math.Round(GameWorld.Cycle / 290304000d, MidpointRounding.ToZero);            
+            int year = (int)Math.Round(GameWorld.Cycle / WorldGenerator.CyclesPerYear, MidpointRounding.ToZero);            
             string dateString = "(" + month.ToString() + "/" + year.ToString() + ")";
 
             List<TextStorage> announcements = new List<TextStorage>();            

@@ -294,7 +294,7 @@ namespace Lightrealm
                 var seasonNum =  ((int)Math.Round((decimal)(GameWorld.Cycle / 24192000.0), MidpointRounding.ToZero) % 12) + 1;
                 // The year number is truncated toward zero too, so it only moves up once a full
                 // year of cycles has passed, as the season moves up once a full season has.
-                var yearNum = (int)Math.Round((decimal)(GameWorld.Cycle / 290304000.0), MidpointRounding.ToZero);
+                var yearNum = (int)Math.Round((decimal)(GameWorld.Cycle / WorldGenerator.CyclesPerYear), MidpointRounding.ToZero);
                 string timestamp = "(" + seasonNum.ToString() + "/" + yearNum.ToString() + ")";
 
                 if (triggerPhrases[MessageID].Any(trigger => Response.StartsWith(trigger, StringComparison.OrdinalIgnoreCase)))

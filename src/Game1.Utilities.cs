@@ -185,11 +185,11 @@ namespace Lightrealm
                 XPneeded *= growth;
 
                 // Cap the growing value at 2,147,483,647
-                if (XPneeded > 2147483647)
+                if (XPneeded > int.MaxValue)
                 {
                     // Returns as soon as the value passes int.MaxValue, so later levels never
                     // overflow.
-                    return 2147483647;
+                    return int.MaxValue;
                 }
             }
 

@@ -161,7 +161,7 @@ namespace Lightrealm
                         var yearMonth = ((int)Math.Round(Game1.GameWorld.Cycle / 24192000, MidpointRounding.ToZero) % 12) + 1;
                         // MidpointRounding.ToZero keeps the year and month from advancing at the
                         // half-way mark, which default rounding would do.
-                        var yearYear = (int)Math.Round(Game1.GameWorld.Cycle / 290304000, MidpointRounding.ToZero);
+                        var yearYear = (int)Math.Round(Game1.GameWorld.Cycle / WorldGenerator.CyclesPerYear, MidpointRounding.ToZero);
                         string yearTextForHistoricalEvent = "(" + yearMonth.ToString() + "/" + yearYear.ToString() + ")";
                         if (QuestHook.Contains("dyingman"))
                         {
@@ -846,7 +846,7 @@ namespace Lightrealm
                 // "continue" after a FailStep call repeats the current step, not the next one. Failure
                 // reasons are only tallied in QuestFailureReasons once Cycle / 290304000 exceeds
                 // 180; at that divisor this is after year 180.
-                void FailStep(string reason){FailedQuestPoints++; if (Game1.GameWorld.Cycle/290304000d > 180) { if (Quest.QuestFailureReasons.ContainsKey(reason)) { Quest.QuestFailureReasons[reason]++; } else { Quest.QuestFailureReasons[reason] = 1; } }  foreach (var Console in Game1.GameWorld.QuestConsoles) { if (Console.QuestConsoleUsedFor == this && !Objectives.Any(o => o.InflictUponEntityX == Console)) Console.QuestConsoleUsedFor = null; } if (DeadHook != null) { DeadHook.IsAlive = true; Game1.GameWorld.HistoricalEvents.Remove(DeadHookEvent); DeadHook = null; } i--; }
+                void FailStep(string reason){FailedQuestPoints++; if (Game1.GameWorld.Cycle / WorldGenerator.CyclesPerYear > 180) { if (Quest.QuestFailureReasons.ContainsKey(reason)) { Quest.QuestFailureReasons[reason]++; } else { Quest.QuestFailureReasons[reason] = 1; } }  foreach (var Console in Game1.GameWorld.QuestConsoles) { if (Console.QuestConsoleUsedFor == this && !Objectives.Any(o => o.InflictUponEntityX == Console)) Console.QuestConsoleUsedFor = null; } if (DeadHook != null) { DeadHook.IsAlive = true; Game1.GameWorld.HistoricalEvents.Remove(DeadHookEvent); DeadHook = null; } i--; }
             }
 
             string GetRandomMessage(string[] messages)
