@@ -22,7 +22,7 @@ namespace Lightrealm
             /// The segment branches in the loops still read centerX.Value and centerZ.Value, so
             /// isSegment must never be passed without a centre.
             /// </summary>
-            internal void DrawTiles(System.Nullable<int> centerX = default, System.Nullable<int> centerZ = default, System.Nullable<int> segmentWidth = default, System.Nullable<int> segmentHeight = default, float tileScale = 1f, System.Nullable<int> tileRadius = default, bool isSegment = false)
+            internal void DrawTiles(int? centerX = null, int? centerZ = null, int? segmentWidth = null, int? segmentHeight = null, float tileScale = 1f, int? tileRadius = null, bool isSegment = false)
             {
                 // The TileView is passed by ref to WithinHexRadius, so its isSegment field must be
                 // set before that call.

@@ -7,10 +7,11 @@ using Xunit;
 namespace Lightrealm.Tests
 {
     /// <summary>
-    /// The plain slips of the first commit, each through the mended method.
+    /// Edge cases of rules and lists that several parts of the game rest on, each through the
+    /// method that handles it.
     /// </summary>
     [Collection("game")]
-    public class SlipTests : IDisposable
+    public class EdgeCaseTests : IDisposable
     {
         private readonly GameFixture fixture;
         private readonly Race human = new Race { Name = "human", Color = "tan", RaceLetter = "h" };
@@ -18,7 +19,7 @@ namespace Lightrealm.Tests
         private readonly District district = new District { Name = "Lowgate" };
         private readonly Architect ada;
 
-        public SlipTests(GameFixture fixture)
+        public EdgeCaseTests(GameFixture fixture)
         {
             this.fixture = fixture;
             Game1.GameWorld = new World(2, 2, 5);
@@ -150,8 +151,8 @@ namespace Lightrealm.Tests
         [Fact]
         public void SubjectColumnsMayListMoreItemsThanEntities()
         {
-            Game1.RecognizedCommands["slip_test"] = (new List<string>(), new List<string> { "object" }, new List<string> { "With what?" });
-            Game1.SelectedCommand = "slip_test";
+            Game1.RecognizedCommands["column_test"] = (new List<string>(), new List<string> { "object" }, new List<string> { "With what?" });
+            Game1.SelectedCommand = "column_test";
             Game1.SelectedEntities = new List<Entity>();
             Game1.CommandBuilderStage = "pickingsubjects";
             try
@@ -164,7 +165,7 @@ namespace Lightrealm.Tests
             {
                 Game1.CommandBuilderStage = "none";
                 Game1.SelectedCommand = "";
-                Game1.RecognizedCommands.Remove("slip_test");
+                Game1.RecognizedCommands.Remove("column_test");
             }
         }
 
