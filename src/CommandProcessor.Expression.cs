@@ -52,7 +52,7 @@ namespace Lightrealm
             {
                 return Say($"You don't carry the {o.ReferredToNames[0]}.");
             }
-            var drink = new Object(a, "drink", new EntityList<Material>(), a) { Name = brew, Description = $"{Game1.Capitalize(brew)} brewed by {a.Name}." };
+            var drink = new Object(a, "drink", new EntityList<Material>(o.Materials), a) { Name = brew, Description = $"{Game1.Capitalize(brew)} brewed by {a.Name}." };
             drink.ReferredToNames.Insert(0, brew);
             a.Inventory.Add(drink);
             Game1.SFX.Add(Game1.Brewing);

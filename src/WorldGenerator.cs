@@ -24,7 +24,7 @@ namespace Lightrealm
             ("bone", "bone", "ivory"),
             ("oak", "wood", "saddlebrown"), ("pine", "wood", "burlywood"), ("birch", "wood", "wheat"), ("ebony", "wood", "darkslategray"),
             ("leather", "leather", "sienna"), ("hide", "leather", "tan"),
-            ("glass", "glass", "lightcyan"),
+            ("glass", "glass", "lightcyan"), ("ice", "ice", "lightblue"), ("sand", "sand", "sandybrown"), ("fiber", "fiber", "darkkhaki"),
             ("linen", "cloth", "linen"), ("wool", "cloth", "beige"), ("silk", "cloth", "lavenderblush"), ("cotton", "cloth", "white"), ("hemp", "cloth", "khaki"), ("velvet", "cloth", "darkred"), ("felt", "cloth", "darkolivegreen"),
             ("parchment", "sheet", "antiquewhite"), ("vellum", "sheet", "oldlace"), ("paper", "sheet", "white"),
             ("archaeon", "metaphysic", "aquamarine"), ("energy", "metaphysic", "yellow"), ("flame", "metaphysic", "orangered"), ("spectre", "metaphysic", "ghostwhite"),

@@ -249,6 +249,10 @@ namespace Lightrealm.Tests
             Assert.Single(ada.Invocations);
             Assert.Empty(ada.Inventory);
             Assert.Equal(3, ada.CooldownCycles);
+
+            ada.Inventory.Add(new Object(null, "tea crate", new EntityList<Material> { oak }, null));
+            Assert.True(Run(ada, "brew", ada.Inventory[0]));
+            Assert.Equal(new[] { oak }, ada.Inventory.Single(o => o.Type == "drink").Materials);
         }
 
         [Fact]

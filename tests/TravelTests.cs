@@ -143,7 +143,7 @@ namespace Lightrealm.Tests
         }
 
         [Fact]
-        public void GatheringWoodBuildsARaftAndWaitingPassesTime()
+        public void GatheringWoodBuildsARaftEachGatheredGoodHasItsMaterialAndWaitingPassesTime()
         {
             party.MapCursorX = 5;
             Game1.ButtonActions[Game1.AssembleRaft]();
@@ -156,6 +156,16 @@ namespace Lightrealm.Tests
             Game1.ButtonActions[Game1.AssembleRaft]();
             Assert.Single(party.Leader.Inventory, o => o.Type == "raft");
             Assert.DoesNotContain(party.Leader.Inventory, o => o.Type == "log");
+
+            (Game1.CurrentlySelectedWorldWidth, Game1.CurrentlySelectedWorldLength, Game1.NumberOfCivilizations) = (24, 24, 3);
+            w.Materials = WorldGenerator.Generate(11).Materials;
+            Game1.GameWorld = w;
+            foreach (string biome in new[] { "tundra", "desert", "plains" })
+            {
+                w.WorldMap[5 + 2 * 8].Biome = biome;
+                Game1.ButtonActions[Game1.StopAndGather]();
+            }
+            Assert.Equal(new[] { "ice cube", "sand pile", "fiber bunch" }, party.Leader.Inventory.Skip(1).Select(o => o.Materials[0].Name + " " + o.Type));
 
             double start = w.Cycle;
             Game1.ButtonActions[Game1.WaitOneWeek]();
